@@ -1,0 +1,16 @@
+namespace Sytavio.CHE
+{
+	public enum ChaosRewardRarity
+	{
+        SMALL,
+        MEDIUM,
+        BIG
+    }
+
+    public enum ChaosRewardType
+	{
+        MONEY,
+        PIECE,
+        GAMBIT
+    }
+}

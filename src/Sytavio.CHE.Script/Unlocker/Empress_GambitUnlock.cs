@@ -1,0 +1,45 @@
+using Sytavio.Core;
+using blu = Sytavio.Core;
+
+namespace Sytavio.CHE
+{
+    public class Empress_GambitUnlock : BaseGambitUnlocker
+    {
+        [UnityEngine.SerializeField] private int m_TurnToReach = 20;
+
+        protected override void SubscribeToEvent()
+        {
+            blu.SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn += IncreaseBraveKnightUnlock;
+        }
+
+        protected override void UnSubscribeToEvent()
+        {
+            if (blu.SingletonMonoBehaviour<TurnManager>.Instance)
+                blu.SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn -= IncreaseBraveKnightUnlock;
+        }
+
+        private void IncreaseBraveKnightUnlock()
+        {
+            bool existKnight = false;
+            bool existRook = false;
+            foreach ( var VARIABLE in blu.SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
+            {
+                if(VARIABLE.GetPieceType().Equals(PieceType.KNIGHT))
+                    existKnight = true;
+                
+                if(VARIABLE.GetPieceType().Equals(PieceType.ROOK))
+                    existRook = true;
+                
+                if( existKnight && existRook)
+                {
+                    DataManager.Instance.Data.EmpressUnlock++;
+                    if (DataManager.Instance.Data.EmpressUnlock < m_TurnToReach) return;
+                    
+                    blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                    Destroy(gameObject);
+                    return;
+                }
+            }
+        }
+    }
+}

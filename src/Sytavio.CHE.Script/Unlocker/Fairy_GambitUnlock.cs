@@ -1,0 +1,48 @@
+using Sytavio.Core;
+using UnityEngine;
+using blu = Sytavio.Core;
+
+namespace Sytavio.CHE
+{
+    public class Fairy_GambitUnlock : BaseGambitUnlocker
+    {
+        [SerializeField] private int m_BenedictionTileToHaveOnPromotion = 8;
+
+        protected override void SubscribeToEvent()
+        {
+            blu.SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer += CheckIfUnlock;
+        }
+
+        protected override void UnSubscribeToEvent()
+        {
+            if (blu.SingletonMonoBehaviour<PromotionManager>.Instance)
+                blu.SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer -= CheckIfUnlock;
+        }
+
+        private void CheckIfUnlock(PieceType _)
+        {
+            int counter = 0;
+
+            var tiles = blu.SingletonMonoBehaviour<BoardManager>.Instance.Board;
+
+            var maxRow = tiles.GetUpperBound(0);
+            var maxCol = tiles.GetUpperBound(1);
+            
+            for (int i = tiles.GetLowerBound(0); i <= maxRow; i++)
+            {
+                for (int j = tiles.GetLowerBound(1); j <= maxCol; j++)
+                {
+                    if(tiles[i, j].IsBenediction)
+                        counter++;
+                    
+                    if(counter < m_BenedictionTileToHaveOnPromotion)
+                        continue;
+                    
+                    blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                    Destroy(gameObject);
+                    return;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Sytavio.Core;
+using blu = Sytavio.Core;
+
+namespace Sytavio.CHE
+{
+    public class GloriousEvolution_GambitUnlock : BaseGambitUnlocker
+    {
+        protected override void SubscribeToEvent()
+        {
+            Sytavio.Core.SingletonMonoBehaviour<SellManager>.Instance.OnSellPiece += CheckIfUnlock;
+        }
+
+        protected override void UnSubscribeToEvent()
+        {
+            if(Sytavio.Core.SingletonMonoBehaviour<SellManager>.Instance)
+                Sytavio.Core.SingletonMonoBehaviour<SellManager>.Instance.OnSellPiece -= CheckIfUnlock;
+        }
+
+        private void CheckIfUnlock(BasePieceBehaviour piece)
+        {   
+            if(piece.GetPieceType().Equals(PieceType.QUEEN) ||
+                (piece.GetPieceType().Equals(PieceType.BISHOP) && blu.SingletonMonoBehaviour<GambitManager>.Instance.PopeEnable)) 
+            {
+                blu.DataManager.Instance.Data.GloriousEvolution_Unlock++;
+
+                if (blu.DataManager.Instance.Data.GloriousEvolution_Unlock < 10) return;
+            
+                blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                Destroy(gameObject);
+            }
+        }
+    }
+}

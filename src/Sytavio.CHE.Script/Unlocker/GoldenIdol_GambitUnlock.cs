@@ -1,0 +1,34 @@
+using blu = Sytavio.Core;
+
+namespace Sytavio.CHE
+{
+    public class GoldenIdol_GambitUnlock : BaseGambitUnlocker
+    {
+        [UnityEngine.SerializeField] private int m_GoldenTileToPlace = 30;
+
+        protected override void SubscribeToEvent()
+        {
+            Sytavio.Core.SingletonMonoBehaviour<TileManager>.Instance.OnPlaceTile += CheckIfUnlock;
+        }
+
+        protected override void UnSubscribeToEvent()
+        {
+            if (Sytavio.Core.SingletonMonoBehaviour<TileManager>.Instance)
+            {
+                Sytavio.Core.SingletonMonoBehaviour<TileManager>.Instance.OnPlaceTile -= CheckIfUnlock;
+            }
+        }
+
+        private void CheckIfUnlock(TileType tile)
+        {
+            if (!tile.Equals(TileType.GOLD)) return;
+            
+            blu.DataManager.Instance.Data.GoldenIdol_Unlock++;
+
+            if (!(blu.DataManager.Instance.Data.GoldenIdol_Unlock >= m_GoldenTileToPlace)) return;
+
+            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace Sytavio.Core {
+
+	public enum State {
+		MENU,
+		INGAME,
+		WIN,
+		LOSE,
+		PROMOTION,
+		PIECE_SELECTION,
+		BOARD_PLACEMENT,
+		SHOP,
+		TILE_PLACEMENT,
+		GACHAPON,
+		WHEEL_GAME,
+		PACHINKO,
+		SETTINGS,
+		COLLECTION,
+		CREDITS,
+		PAUSE,
+		START_RUN,
+		LOAD_RUN,
+		RESULT,
+		RUN_INFO,
+		STRAIN,
+		DIFFICULTY,
+		TWITCH
+	};
+}

@@ -1,0 +1,6 @@
+namespace Sytavio.Module.Audio {
+	public enum SoundType {
+		SoundEffect,
+		Ambience
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Sytavio.CHE
+{
+    public abstract class Condition : ScriptableObject
+    {
+        public abstract string _infoText();
+        public abstract bool IsValid();
+    }
+}
