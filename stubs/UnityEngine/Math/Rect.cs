@@ -1,0 +1,33 @@
+// Stand-in for Unity's UnityEngine.Rect (engine not available here): 2D rectangle by position and size.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect
+    {
+        [SerializeField] private float m_XMin;
+        [SerializeField] private float m_YMin;
+        [SerializeField] private float m_Width;
+        [SerializeField] private float m_Height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            m_XMin = x;
+            m_YMin = y;
+            m_Width = width;
+            m_Height = height;
+        }
+
+        public float x { get { return m_XMin; } set { m_XMin = value; } }
+        public float y { get { return m_YMin; } set { m_YMin = value; } }
+        public float width { get { return m_Width; } set { m_Width = value; } }
+        public float height { get { return m_Height; } set { m_Height = value; } }
+        public float xMin { get { return Math.Min(m_XMin, m_XMin + m_Width); } }
+        public float yMin { get { return Math.Min(m_YMin, m_YMin + m_Height); } }
+        public float xMax { get { return Math.Max(m_XMin, m_XMin + m_Width); } }
+        public float yMax { get { return Math.Max(m_YMin, m_YMin + m_Height); } }
+
+        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+    }
+}
