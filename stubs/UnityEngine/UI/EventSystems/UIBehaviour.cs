@@ -1,0 +1,33 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour (engine not available here): the MonoBehaviour base of the UI components, with overridable lifecycle methods.
+using UnityEngine;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake()
+        {
+        }
+
+        protected virtual void OnEnable()
+        {
+        }
+
+        protected virtual void Start()
+        {
+        }
+
+        protected virtual void OnDisable()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+    }
+}
