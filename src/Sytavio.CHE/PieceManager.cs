@@ -225,26 +225,26 @@ namespace Sytavio.CHE
 			{
 				pieceType = global::Sytavio.CHE.PieceType.QUEEN;
 			}
-			global::Sytavio.Core.DataModel.Model.Gambit_Focus destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.PAWN;
+			global::Sytavio.CHE.Gambit_Focus destination = global::Sytavio.CHE.Gambit_Focus.PAWN;
 			switch (pieceType)
 			{
 			case global::Sytavio.CHE.PieceType.PAWN:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.PAWN;
+				destination = global::Sytavio.CHE.Gambit_Focus.PAWN;
 				break;
 			case global::Sytavio.CHE.PieceType.ROOK:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.ROOK;
+				destination = global::Sytavio.CHE.Gambit_Focus.ROOK;
 				break;
 			case global::Sytavio.CHE.PieceType.KNIGHT:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.KNIGHT;
+				destination = global::Sytavio.CHE.Gambit_Focus.KNIGHT;
 				break;
 			case global::Sytavio.CHE.PieceType.BISHOP:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.BISHOP;
+				destination = global::Sytavio.CHE.Gambit_Focus.BISHOP;
 				break;
 			case global::Sytavio.CHE.PieceType.QUEEN:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.QUEEN;
+				destination = global::Sytavio.CHE.Gambit_Focus.QUEEN;
 				break;
 			case global::Sytavio.CHE.PieceType.KING:
-				destination = global::Sytavio.Core.DataModel.Model.Gambit_Focus.KING;
+				destination = global::Sytavio.CHE.Gambit_Focus.KING;
 				break;
 			}
 			global::Sytavio.Core.SingletonMonoBehaviour<global::Sytavio.CHE.BuildBalanceManager>.Instance.IncreaseGambitInfluence(destination, -1f);

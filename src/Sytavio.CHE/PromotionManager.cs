@@ -165,7 +165,7 @@ namespace Sytavio.CHE
 			Destroy(m_PieceToPromotePlayer.gameObject);
 			OnPromote?.Invoke();
 			OnPromotePlayer?.Invoke(basePieceBehaviour.GetPieceType(false));
-			global::Sytavio.Core.SingletonMonoBehaviour<global::Sytavio.CHE.BuildBalanceManager>.Instance.IncreaseGambitInfluence(global::Sytavio.Core.DataModel.Model.Gambit_Focus.PROMOTION, 0.05f);
+			global::Sytavio.Core.SingletonMonoBehaviour<global::Sytavio.CHE.BuildBalanceManager>.Instance.IncreaseGambitInfluence(global::Sytavio.CHE.Gambit_Focus.PROMOTION, 0.05f);
 			global::Sytavio.Core.SingletonMonoBehaviour<global::Sytavio.Core.GameManager>.Instance.InGame();
 			global::Sytavio.Core.SingletonMonoBehaviour<global::Sytavio.CHE.TurnManager>.Instance.EnemyTurn();
 		}

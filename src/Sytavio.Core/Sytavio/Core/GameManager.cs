@@ -23,6 +23,7 @@ namespace Sytavio.Core {
 		RUN_INFO,
 		STRAIN,
 		DIFFICULTY,
-		TWITCH
+		TWITCH,
+		NULL
 	};
 }
