@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Sytavio.CHE;
 using Sytavio.Core;
-using SaveSystem;
 using UnityEngine;
 
 namespace Sytavio.SaveSystem

@@ -3,7 +3,7 @@ using Sytavio.SaveSystem;
 using UnityEngine;
 using System.IO;
 
-namespace Sytavio.SaveSystem.Sytavio.SaveSystem
+namespace Sytavio.SaveSystem
 {
     public static class Settings
     {

@@ -1,4 +1,4 @@
-namespace Sytavio.SeededRandom.Sytavio.SeededRandom
+namespace Sytavio.SeededRandom
 {
     public static class SeedUtils
     {

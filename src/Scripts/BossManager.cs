@@ -91,7 +91,7 @@ namespace Sytavio.CHE
                 m_BossIndex = ChessDataManager.Instance.CurrentWave / 5;
                 InstantiateBoss();
             }
-            else if (state == State.FAILURE || state == State.STRAIN)
+            else if (state == State.LOSE || state == State.STRAIN)
             {
                 if (m_CurrentBoss)
                 {

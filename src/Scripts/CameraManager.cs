@@ -61,7 +61,7 @@ namespace Sytavio.CHE
         
         private void Behave(State state)
         {
-            if (state == State.WIN || state == State.FAILURE || state == State.RESULT)
+            if (state == State.WIN || state == State.LOSE || state == State.RESULT)
             {
                 Move(m_DefaultPosition,1,0f);
                 return;

@@ -1,8 +1,6 @@
 using System;
 using Sytavio.Audio;
 using Sytavio.Core;
-using Sytavio.Localization;
-using Sytavio.Localization.TranslationProvider;
 using ChocDino.UIFX;
 using DG.Tweening;
 using TMPro;

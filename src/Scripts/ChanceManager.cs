@@ -17,7 +17,7 @@ namespace Sytavio.CHE
         }
         public bool ComputeChance(float numerator, float denominator, string occurrenceName)
         {
-            var random = ChessDataManager.Instance.GetRandomOccurrence(occurrenceName);
+            var random = ChessDataManager.Instance.GetRandomOccurrence(occurrenceName, 0f, 1f);
 
             if (DataManager.Instance.Data.Patience_Used)
             {

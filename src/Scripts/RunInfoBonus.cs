@@ -1,6 +1,4 @@
 using Sytavio.Core;
-using Sytavio.Localization;
-using Sytavio.Localization.TranslationProvider;
 using DG.Tweening;
 using System;
 using TMPro;

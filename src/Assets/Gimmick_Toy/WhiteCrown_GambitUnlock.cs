@@ -28,7 +28,7 @@ namespace Sytavio.CHE
 		{
 			if (piece.GetPieceType() == PieceType.BISHOP && SingletonMonoBehaviour<GambitManager>.Instance.PopeEnable || piece.GetPieceType() == PieceType.QUEEN)
 			{
-				if (SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) == PieceColor.WHITE)
+				if (SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) == TileColor.WHITE)
 				{
 					DataManager.Instance.Data.WhiteCrown_Unlock++;
 

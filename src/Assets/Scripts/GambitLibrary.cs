@@ -74,7 +74,7 @@ namespace Sytavio.CHE
 
         private void Behave(State state)
         {
-            if (state == State.LOAD_RUN || state == State.TITLE_SCREEN)
+            if (state == State.LOAD_RUN || state == State.MENU)
             {
                 GambitsInShop.Clear();
             }

@@ -12,7 +12,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
-using Sytavio.UI.Widgets;
 
 
 namespace Sytavio.CHE
@@ -216,7 +215,7 @@ namespace Sytavio.CHE
         {
             yield return new WaitForSeconds(delay);
 
-            AudioManager.Play(AudioEvents.ComputerBoss_StartWriting, volume: 0.0f);
+            AudioManager.Play(AudioEvents.ComputerBoss_StartWriting, customVolume: 0.0f);
             #region SHOW TEXT BOOT
             {
                 HideFace();
@@ -230,7 +229,7 @@ namespace Sytavio.CHE
 
                 for (int i = 0; i < formattedSentence.Length; i++)
                 {
-                    AudioManager.Play(AudioEvents.ComputerBoss_Wright, volume: 0.0f);
+                    AudioManager.Play(AudioEvents.ComputerBoss_Wright, customVolume: 0.0f);
                     m_PowerExecutionText.text += formattedSentence[i];
                     yield return new WaitForSeconds(0.05f);
                 }
@@ -301,7 +300,7 @@ namespace Sytavio.CHE
                     ));
 
                 m_Glitch.enabled = true;
-                AudioManager.Play(AudioEvents.NoiseGlitchEffect, volume: 0.0f);
+                AudioManager.Play(AudioEvents.NoiseGlitchEffect, customVolume: 0.0f);
                 yield return new WaitForSeconds(m_GlitchActivationTime);
                 m_Glitch.enabled = false;
             }
@@ -320,7 +319,7 @@ namespace Sytavio.CHE
                         m_DelayBetweenBrokenPixel.y));
                     m_BrokenPixel.enabled = true;
 
-                    AudioManager.Play(AudioEvents.BlackSquareNoise, volume: 0.0f);
+                    AudioManager.Play(AudioEvents.BlackSquareNoise, customVolume: 0.0f);
 
                     yield return new WaitForSeconds(m_BrokenPixelActivationTime);
                     m_BrokenPixel.enabled = false;
@@ -410,9 +409,9 @@ namespace Sytavio.CHE
                 }
                 else
                 {
-                    AudioManager.Play(AudioEvents.ComputerRotation, volume: 0.0f);
+                    AudioManager.Play(AudioEvents.ComputerRotation, customVolume: 0.0f);
                     m_TargetRotation = Quaternion.Euler(0.0f, 0.0f, randomInt);
-                    AudioManager.Play(AudioEvents.Computer_Sparks, volume: 0.0f);
+                    AudioManager.Play(AudioEvents.Computer_Sparks, customVolume: 0.0f);
                     m_PS_Sparkles[Random.Range(0, m_PS_Sparkles.Length)].Play();
 
                     yield return new WaitForSeconds(Random.Range(1.0f, m_MaxWaitTime));
@@ -430,7 +429,7 @@ namespace Sytavio.CHE
                 return;
             }
 
-            AudioManager.Play(AudioEvents.ComputerBoss_Capture, pitch: Random.Range(0.9f, 1.2f), volume: 0.0f);
+            AudioManager.Play(AudioEvents.ComputerBoss_Capture, pitch: Random.Range(0.9f, 1.2f), customVolume: 0.0f);
 
             if (m_GlitchHeadCoroutine != null)
             {
@@ -483,7 +482,7 @@ namespace Sytavio.CHE
         private IEnumerator CO_ComputeStrategy()
         {
             string formattedSentence = m_CurrentThinkingStrategySentence.Replace("<br>", "\n");
-            AudioManager.Play(AudioEvents.ComputerBoss_StartWriting, volume: 0.0f);
+            AudioManager.Play(AudioEvents.ComputerBoss_StartWriting, customVolume: 0.0f);
             yield return new WaitForSeconds(0.05f);
 
             m_TXT_Strategy.text = "";
@@ -492,7 +491,7 @@ namespace Sytavio.CHE
             {
                 if (!char.IsWhiteSpace(formattedSentence[i]))
                 {
-                    AudioManager.Play(AudioEvents.ComputerBoss_Wright, volume: 0.0f);
+                    AudioManager.Play(AudioEvents.ComputerBoss_Wright, customVolume: 0.0f);
                 }
 
                 m_TXT_Strategy.text += formattedSentence[i];
@@ -500,7 +499,7 @@ namespace Sytavio.CHE
             }
 
             yield return new WaitForSeconds(1.0f);
-            AudioManager.Play(AudioEvents.ComputerBoss_StopWriting, volume: 0.0f);
+            AudioManager.Play(AudioEvents.ComputerBoss_StopWriting, customVolume: 0.0f);
             ChangeStateToIdle();
         }
 
@@ -518,7 +517,7 @@ namespace Sytavio.CHE
                 return;
             }
 
-            AudioManager.Play(AudioEvents.ComputerBoss_Captured, pitch: Random.Range(0.9f, 1.2f), volume: 0.0f);
+            AudioManager.Play(AudioEvents.ComputerBoss_Captured, pitch: Random.Range(0.9f, 1.2f), customVolume: 0.0f);
 
             if (m_GlitchHeadCoroutine != null)
             {
@@ -560,7 +559,7 @@ namespace Sytavio.CHE
             }
 
             BossManager.Instance.onWinComputer?.Invoke();
-            AudioManager.Play(AudioEvents.BossComputer_Death, volume: 0.0f);
+            AudioManager.Play(AudioEvents.BossComputer_Death, customVolume: 0.0f);
 
             #region SWITCH VISUAL DIE
             {

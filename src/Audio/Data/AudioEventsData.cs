@@ -1,5 +1,5 @@
 using UnityEngine;
-using DCFactory.SerializableDictionaries.V1;
+using Sytavio.Core;
 
 namespace Sytavio.Module.Audio
 {

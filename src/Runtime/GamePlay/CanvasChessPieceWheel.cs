@@ -130,7 +130,7 @@ namespace Sytavio.CHE
                 WheelSlotBehaviour slot = m_Wheels[i];
                 slot.transform.localScale = Vector3.zero;
                 slot.transform.DOScale(Vector3.one, 0.25f).SetDelay(1.75f + pitch).SetEase(Ease.OutBack);
-                AudioManager.Play(AudioEvents.UI_WheelAppear, false, Random.Range(0.8f, 1.2f), offset: 1.75f + pitch);
+                AudioManager.Play(AudioEvents.UI_WheelAppear, false, Random.Range(0.8f, 1.2f), delay: 1.75f + pitch);
                 pitch += 0.25f;
             }
             StartCoroutine(CO_LaunchWheels(2.5f));
@@ -193,7 +193,7 @@ namespace Sytavio.CHE
             {
                 if (i >= m_WheelAvailable) break;
 
-                AudioManager.Play(AudioEvents.WheelShowPiece, false, 0.8f + (float)i / 10, offset: 0.25f * i);
+                AudioManager.Play(AudioEvents.WheelShowPiece, false, 0.8f + (float)i / 10, delay: 0.25f * i);
                 slot.StopWheel(m_Pieces[i], 0.25f * i);
                 i++;
             }

@@ -4,7 +4,6 @@ using Sytavio.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using MileRia.Widgets;
 using Rewired;
 using DG.Tweening;
 using Sytavio.Widgets;

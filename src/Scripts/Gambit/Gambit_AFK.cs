@@ -78,7 +78,7 @@ namespace Sytavio.CHE
             for (int i = 0; i < 3; i++)
             {
                 if(StockManager.Instance.RoomAvailable())
-                    StockManager.Instance.AddPiece((PieceType)ChessDataManager.Instance.GetRandomOccurrence("AFK"), transform.position);
+                    StockManager.Instance.AddPiece((PieceType)ChessDataManager.Instance.GetRandomOccurrence("AFK", 0, (int)PieceType.NONE), transform.position);
             }
 
             for (int i = 0; i < 2; ++i)

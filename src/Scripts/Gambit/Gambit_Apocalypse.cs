@@ -41,7 +41,7 @@ namespace Sytavio.CHE
             if (!StockManager.Instance.RoomAvailable())
                 return;
                 
-            StockManager.Instance.AddPiece(PieceType.KNIGHT, transform.position, isUpgrade:true);
+            StockManager.Instance.AddPiece(PieceType.KNIGHT, transform.position);
         }
     }
 }

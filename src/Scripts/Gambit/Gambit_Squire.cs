@@ -48,7 +48,7 @@ namespace Sytavio.CHE
                     return;
                 }
 
-                if (t.Piece != null && piece.GetPieceType(isWhite:true) == PieceType.NONE &&
+                if (t.Piece != null && piece.GetPieceType(realType:true) == PieceType.NONE &&
                     SingletonMonoBehaviour<GambitManager>.Instance.MinirookActivated)
                 {
                     SingletonMonoBehaviour<GambitManager>.Instance.OnMiniRookDeny?.Invoke();

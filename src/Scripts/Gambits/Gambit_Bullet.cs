@@ -1,6 +1,6 @@
 using Sytavio.Audio;
 using Sytavio.Core;
-using Sytavio.Module;
+using Sytavio.Module.Audio;
 using UnityEngine;
 
 namespace Sytavio.CHE

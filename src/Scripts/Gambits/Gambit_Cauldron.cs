@@ -79,7 +79,7 @@ namespace Sytavio.CHE
                     return;
 
                 string occurrenceKey = "CAULDRON";
-                PieceType type = m_Types[ChessDataManager.Instance.GetRandomOccurrence(occurrenceKey)];
+                PieceType type = m_Types[ChessDataManager.Instance.GetRandomOccurrence(occurrenceKey, 0, m_Types.Length)];
 
                 StockManager.Instance.AddPiece(type, transform.position, false);
 

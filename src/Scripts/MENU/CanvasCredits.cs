@@ -1,10 +1,8 @@
 using System;
 using Sytavio.Audio;
 using Sytavio.Core;
-using Sytavio.Localize;
 using Sytavio.Module.Audio;
 using DG.Tweening;
-using Localize;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

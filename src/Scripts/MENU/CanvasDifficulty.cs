@@ -1,7 +1,6 @@
 using System;
 using Sytavio.Audio;
 using Sytavio.Core;
-using Sytavio.Localize;
 using Sytavio.Module.Audio;
 using DG.Tweening;
 using TMPro;

@@ -1,6 +1,5 @@
 using Sytavio.Audio;
 using Sytavio.Core;
-using Sytavio.Localize;
 using Sytavio.Module.Audio;
 using TMPro;
 using UnityEngine;

@@ -124,7 +124,7 @@ namespace Sytavio.CHE
 
         private void Behave(State state)
         {
-            if (state == State.MAIN_MENU)
+            if (state == State.MENU)
             {
                 BGM_Manager.Instance.SwitchBGM("BGM_MainMenu");
                 

@@ -9,13 +9,13 @@ namespace Sytavio.CHE
 
         protected override void SubscribeToEvent()
         {
-            Sytavio.Core.SingletonMonoBehaviour<global::EnemyManager>.Instance.OnCantMoveBecauseOfTrap += CheckIfUnlock;
+            Sytavio.Core.SingletonMonoBehaviour<EnemyManager>.Instance.OnCantMoveBecauseOfTrap += CheckIfUnlock;
         }
 
         protected override void UnSubscribeToEvent()
         {
-            if(Sytavio.Core.SingletonMonoBehaviour<global::EnemyManager>.Instance)
-                Sytavio.Core.SingletonMonoBehaviour<global::EnemyManager>.Instance.OnCantMoveBecauseOfTrap -= CheckIfUnlock;
+            if(Sytavio.Core.SingletonMonoBehaviour<EnemyManager>.Instance)
+                Sytavio.Core.SingletonMonoBehaviour<EnemyManager>.Instance.OnCantMoveBecauseOfTrap -= CheckIfUnlock;
         }
 
         private void CheckIfUnlock()

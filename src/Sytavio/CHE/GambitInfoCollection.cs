@@ -1,9 +1,7 @@
 using Febucci.UI.Core;
 using Febucci.UI.Core.Parsing;
 using Sytavio.Core;
-using DCFactory.Widgets;
 using DG.Tweening;
-using DoomLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using Febucci.UI.Core;
 using Sytavio.Core;
-using DCFactory.Widgets;
 using DG.Tweening;
-using DoomLib;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

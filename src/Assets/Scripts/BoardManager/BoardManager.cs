@@ -84,7 +84,7 @@ namespace Sytavio.CHE
 
 		private void Behave(State state)
 		{
-			if (state == State.ENDING || state == State.PIECE_SELECTION)
+			if (state == State.RESULT || state == State.PIECE_SELECTION)
 			{
 				m_BoardToMove.transform.DOKill();
 				m_BoardToMove.transform.position = new Vector3(0, -2, 0);

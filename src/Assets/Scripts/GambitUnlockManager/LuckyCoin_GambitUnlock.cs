@@ -21,7 +21,7 @@ namespace Sytavio.CHE
 
         private void CheckIfUnlock(TokenType tokenType)
         {
-            if (tokenType != TokenType.GOLD)
+            if (tokenType != TokenType.GAMBIT)
                 return;
 
             DataManager.Instance.Data.LuckyCoin_Unlock++;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Sytavio.CHE.GamePlay;
 using Sytavio.Core;
-using Sytavio.Gambits;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,7 +45,7 @@ namespace Sytavio.CHE
 
         private void Behave(State state)
         {
-            if(state == State.GAME_OVER)
+            if(state == State.LOSE)
             {
                 if(m_CurrentOutline)
                 {

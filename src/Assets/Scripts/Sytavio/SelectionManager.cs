@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Sytavio.Core;
 using UnityEngine;
 using Sytavio.SaveSystem;
-using Sytavio.UI.Widgets;
 using Sytavio.Audio;
 using Sytavio.Module.Audio;
 
@@ -377,7 +376,7 @@ namespace Sytavio.CHE
                 m_WaitingForSecondClick_Gambit = false;
                 if (m_CurrentGambit)
                 {
-                    AudioManager.Play(AudioEvents.DropChessPiece, false, UnityEngine.Random.Range(0.7f, 0.9f), volume: 0.1f);
+                    AudioManager.Play(AudioEvents.DropChessPiece, false, UnityEngine.Random.Range(0.7f, 0.9f), customVolume: 0.1f);
 
                     if (hit_GambitPlace.transform)
                     {
@@ -779,7 +778,7 @@ namespace Sytavio.CHE
 
                                         Destroy(tempTile.Piece.gameObject, 0.6f);
 
-                                        AudioManager.Play(AudioEvents.PieceBreak, false, UnityEngine.Random.Range(0.8f, 1.1f), volume: 0.25f);
+                                        AudioManager.Play(AudioEvents.PieceBreak, false, UnityEngine.Random.Range(0.8f, 1.1f), customVolume: 0.25f);
                                         StartCoroutine(CO_Shake(0.25f));
 
                                         tempTile.Piece.CaptureEffect();
@@ -1266,7 +1265,7 @@ namespace Sytavio.CHE
             m_PreviousTile = null;
             m_Tile = null;
 
-            AudioManager.Play(AudioEvents.DropChessPiece, false, UnityEngine.Random.Range(0.9f, 1.1f), volume: 0.1f);
+            AudioManager.Play(AudioEvents.DropChessPiece, false, UnityEngine.Random.Range(0.9f, 1.1f), customVolume: 0.1f);
         }
         /// <summary>
         /// Method to handle tile selection when modifying the tile stack in tile placement. Trigger an event to send the right information to GameManager.

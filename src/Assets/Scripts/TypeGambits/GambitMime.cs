@@ -19,7 +19,7 @@ namespace Sytavio.CHE
         }
 
         private void Capture(BasePieceBehaviour capturingPiece, BasePieceBehaviour capturedPiece, TileBehaviour tile){
-            if(capturingPiece.GetPieceType(false) == PieceType.BISHOP && SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) == TileColorGlobal.LIGHT){
+            if(capturingPiece.GetPieceType(false) == PieceType.BISHOP && SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) == TileColor.WHITE){
                 m_Piece=capturingPiece;
                 StartCoroutine(CO_Trigger(0.3f));
             }

@@ -126,7 +126,7 @@ namespace Sytavio.CHE
 
                 lNewInfos = lHitPiece.transform.GetComponentInChildren<BaseInfos>();
 
-                if (lPiece.PieceColor != EColor.E_WHITE)
+                if (lPiece.PieceColor != PieceColor.WHITE)
                 {
                     return;
                 }

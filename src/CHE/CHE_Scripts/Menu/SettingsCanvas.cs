@@ -8,7 +8,6 @@ using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
 using Sytavio.SaveSystem;
-using Sytavio.SaveSystem.Module;
 using UnityEngine.Serialization;
 
 namespace Sytavio.CHE
@@ -297,7 +296,7 @@ namespace Sytavio.CHE
             
             DataManager.Instance.SettingData.ResolutionIndex = m_ResolutionIndex;
 
-            SaveSystem.SaveSystem.Settings.Store();
+            SaveSystem.Settings.Store();
         }
 
         private System.Collections.IEnumerator CO_PlayCloseSound(float delay)

@@ -58,7 +58,7 @@ namespace Sytavio.CHE
                 m_CurrentWaves[i] = CloneWave(w);
                 indexInRound++;
 
-                if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.MASK] == true)
+                if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.QUEEN_ARMY] == true)
                 {
                     bool queenFounded = false;
                     foreach (PieceType p in m_CurrentWaves[i].Pieces)
@@ -76,12 +76,12 @@ namespace Sytavio.CHE
                     }
                 }
 
-                if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.MAGICIAN])
+                if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.MODIFICATOR_ARMY])
                 {
                     bool modifierFounded = false;
                     foreach (PieceState p in m_CurrentWaves[i].State)
                     {
-                        if (p != PieceState.BOSS && p != PieceState.DEFAULT)
+                        if (p != PieceState.BOSS && p != PieceState.NONE)
                         {
                             modifierFounded = true;
                         }

@@ -2,10 +2,7 @@ using System;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.Module.Event;
-using Sytavio.PieceHandling;
 using ChocDino.UIFX;
-using DCFactory.Widgets;
 using DG.Tweening;
 using Febucci.TextAnimatorForUnity;
 using Febucci.TextAnimatorForUnity.Rendering;
@@ -176,7 +173,7 @@ namespace Sytavio.CHE
             m_Used = true;
 
             // Add to stock
-            StockManager.Instance.AddPiece(m_PieceType, transform.position, raiseError: false, updateDroppableChances: false, checkSpace: false, placeAtDefault: !StockManager.Instance.RoomAvailable());
+            StockManager.Instance.AddPiece(m_PieceType, transform.position, goOnBoard: !StockManager.Instance.RoomAvailable());
 
             m_Icon.enabled = false;
             HideExplanation();

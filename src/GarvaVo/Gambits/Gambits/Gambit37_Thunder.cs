@@ -1,8 +1,5 @@
 using System.Collections;
 using Sytavio.Audio;
-using Sytavio.Core.Gameplay.Board;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using UnityEngine;
 
 namespace Sytavio.CHE

@@ -1,7 +1,4 @@
 using Sytavio.Core;
-using Sytavio.Core.Gameplay.Board;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using UnityEngine;
 
 namespace Sytavio.CHE
@@ -25,7 +22,7 @@ namespace Sytavio.CHE
         private void Behave(PieceType pieceType)
         {
             if (pieceType != PieceType.ROOK) return;
-            StartCoroutine(CO_Trigger());
+            StartCoroutine(CO_Trigger(0.3f));
         }
         public override void Trigger()
         {

@@ -1,7 +1,4 @@
 using Sytavio.Audio;
-using Sytavio.Core.Gameplay.Board;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using Sytavio.Module.Audio;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System.Collections;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using UnityEngine;
 
 namespace Sytavio.CHE

@@ -1,6 +1,3 @@
-using Sytavio.Core.Gameplay.Board;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using UnityEngine;
 
 namespace Sytavio.CHE
@@ -29,7 +26,7 @@ namespace Sytavio.CHE
         {
             if (playerPiece.GetPieceType() != PieceType.ROOK) return;
             m_Piece = enemyPiece;
-            StartCoroutine(CO_Trigger());
+            StartCoroutine(CO_Trigger(0.3f));
         }
 
         public override void Trigger()

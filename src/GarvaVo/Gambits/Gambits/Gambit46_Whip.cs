@@ -1,6 +1,3 @@
-using Sytavio.Core.Gameplay.Board;
-using Sytavio.Core.Gameplay.Pieces;
-using Sytavio.Core.Manager;
 using UnityEngine;
 
 namespace Sytavio.CHE
@@ -28,7 +25,7 @@ namespace Sytavio.CHE
         {
             if (huntingPiece.GetPieceType() == PieceType.KNIGHT ||
                 huntingPiece.Modifier.IsPromoted && GambitManager.Instance.PegasusActivated)
-                StartCoroutine(CO_Trigger());
+                StartCoroutine(CO_Trigger(0.3f));
         }
 
         public override void Trigger()

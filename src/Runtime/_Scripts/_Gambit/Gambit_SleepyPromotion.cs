@@ -28,7 +28,7 @@ namespace Sytavio.CHE
             foreach(BasePieceBehaviour p in FindObjectsOfType<BasePieceBehaviour>())
             {
                 if (p.PieceColor == PieceColor.BLACK) continue;
-                if(p.GetPieceType(true) == PieceType.MINI_ROOK && SingletonMonoBehaviour<GambitManager>.Instance.MinirookActivated)
+                if(p.GetPieceType(true) == PieceType.PAWN && SingletonMonoBehaviour<GambitManager>.Instance.MinirookActivated)
                 {
                     miniRookFound = true;
                 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sytavio.Core;
-using static UnityEngine.GraphicsBuffer;
 using System.Collections.Generic;
 
 namespace Sytavio.CHE

@@ -29,7 +29,7 @@ namespace Sytavio.CHE
                 m_Piece = capturingPiece;
                 StartCoroutine(CO_Trigger(0.3f));
             }
-            else if (capturedPiece.GetPieceType(true) == PieceType.MINI_ROOK && SingletonMonoBehaviour<GambitManager>.Instance.MinirookActivated)
+            else if (capturedPiece.GetPieceType(true) == PieceType.PAWN && SingletonMonoBehaviour<GambitManager>.Instance.MinirookActivated)
             {
                 SingletonMonoBehaviour<GambitManager>.Instance.OnMiniRookDeny?.Invoke();
             }

@@ -3,7 +3,6 @@ using System.Linq;
 using Sytavio.Audio;
 using Sytavio.CHE.GameSpecific;
 using Sytavio.Core;
-using DCFactory.Widgets;
 using DG.Tweening;
 using Febucci.UI;
 using Febucci.UI.Core;

@@ -68,7 +68,7 @@ namespace Sytavio.CHE
                     m_TXT_Description.text = node["result"]["most_used_tile"];
                     var tile = SingletonMonoBehaviour<StatManager>.Instance.GetMostUsedTile();
                     var col = Color.white;
-                    if (tile == TileType.NONE)
+                    if (tile == TileType.NULL)
                     {
                         col.a = 0;
                     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Sytavio.Audio;
 using Sytavio.CHE;
-using Sytavio.CHE.DEBUGGING;
 using Sytavio.Module.Audio;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Sytavio.Module.Audio;
 using Sytavio.Audio;
-using Sytavio.VFX;
 
 namespace Sytavio.CHE
 {
@@ -110,7 +109,7 @@ namespace Sytavio.CHE
         Random.Range(0.8f, 1.1f));
       m_Container.DOSizeDelta(new Vector2(800, 600), 0.65f).SetEase(Ease.OutCubic).SetDelay(0.7f);
       AudioManager.Play(AudioEvents.Swoosh, false,
-        Random.Range(0.6f, 0.8f), startDelay: 0.7f);
+        Random.Range(0.6f, 0.8f), delay: 0.7f);
 
       m_Group.DOFade(1, 0.3f).SetDelay(1.35f);
       m_WheelBackgroundImage.DOFade(1, 0.5f).SetDelay(1.35f);
@@ -118,7 +117,7 @@ namespace Sytavio.CHE
       float wheelDelay = 0;
 
       int wheelCount = 3;
-      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[Strain.ROMAN_NUMERAL])
+      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.DIFFICULT_START])
       {
         wheelCount = 2;
         m_Wheels[2].gameObject.SetActive(false);
@@ -149,7 +148,7 @@ namespace Sytavio.CHE
         wheel.transform.DOScale(Vector3.one, 0.25f).SetDelay(1.75f + wheelDelay).SetEase(Ease.OutCubic);
         AudioManager.Play(AudioEvents.UI_WheelAppear, false,
           Random.Range(0.8f, 1.2f),
-          startDelay: 1.75f + wheelDelay);
+          delay: 1.75f + wheelDelay);
 
         if (i == 0 && SingletonMonoBehaviour<StrainManager>.Instance.TemporaryBonus[0])
           wheel.Initialize(true);
@@ -180,7 +179,7 @@ namespace Sytavio.CHE
 
       int wheelCount = 3;
       if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryBonus[0]) m_CanUseButtons = true;
-      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[Strain.ROMAN_NUMERAL])
+      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.DIFFICULT_START])
         wheelCount = 2;
 
       for (int i = 0; i < wheelCount; i++)
@@ -230,7 +229,7 @@ namespace Sytavio.CHE
 
       int pieceIndex = 0;
       int wheelCount = 3;
-      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[Strain.ROMAN_NUMERAL])
+      if (SingletonMonoBehaviour<StrainManager>.Instance.TemporaryStrain[(int)Strain.DIFFICULT_START])
         wheelCount = 2;
 
       for (int i = 0; i < wheelCount; i++)
@@ -244,14 +243,14 @@ namespace Sytavio.CHE
         wheel.StopWheel(m_Pieces[pieceIndex], 0.25f * pieceIndex);
         AudioManager.Play(AudioEvents.WheelShowPiece, false,
           0.8f + (pieceIndex / 10f),
-          startDelay: 0.25f * pieceIndex);
+          delay: 0.25f * pieceIndex);
         pieceIndex++;
       }
 
       m_RotativeTransform.DOScale(Vector3.zero, 0.65f).SetEase(Ease.InOutBack).SetDelay(2f);
       AudioManager.Play(AudioEvents.Swoosh, false,
         Random.Range(0.5f, 0.8f),
-        startDelay: 2.3f);
+        delay: 2.3f);
 
       Invoke("BoardPlacement", 3);
       PrepareGameData();

@@ -6,7 +6,6 @@ using UnityEngine.Rendering.PostProcessing;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
 using Sytavio.Audio;
-using Sytavio.UI.Widgets;
 
 namespace Sytavio.CHE
 {
@@ -70,7 +69,7 @@ namespace Sytavio.CHE
                 return;
             }
 
-            AudioManager.Play(AudioEvents.Boss_Deer_Apparition, false, volumeLerp: 0.5f);
+            AudioManager.Play(AudioEvents.Boss_Deer_Apparition, false, customVolume: 0.5f);
             Invoke(nameof(Appear), 4);
         }
 
@@ -195,7 +194,7 @@ namespace Sytavio.CHE
                 return;
             }
 
-            AudioManager.Play(AudioEvents.S_Boss_Deer_Happy, volume: UnityEngine.Random.Range(0.9f, 1.2f));
+            AudioManager.Play(AudioEvents.S_Boss_Deer_Happy, customVolume: UnityEngine.Random.Range(0.9f, 1.2f));
 
             OnHappy?.Invoke();
             m_State = BossState.HAPPY;
@@ -239,7 +238,7 @@ namespace Sytavio.CHE
                 return;
             }
 
-            AudioManager.Play(AudioEvents.S_Boss_Deer_Sad, volume: UnityEngine.Random.Range(0.8f, 1.1f));
+            AudioManager.Play(AudioEvents.S_Boss_Deer_Sad, customVolume: UnityEngine.Random.Range(0.8f, 1.1f));
 
             OnAngry?.Invoke();
             m_State = BossState.SAD;
@@ -261,7 +260,7 @@ namespace Sytavio.CHE
             }
 
             SingletonMonoBehaviour<BossManager>.Instance.onWinDeer?.Invoke();
-            AudioManager.Play(AudioEvents.S_Boss_Deer_Dead, volume: UnityEngine.Random.Range(0.8f, 1.1f));
+            AudioManager.Play(AudioEvents.S_Boss_Deer_Dead, customVolume: UnityEngine.Random.Range(0.8f, 1.1f));
 
 
             OnDeath?.Invoke();

@@ -6,7 +6,6 @@ using ChocDino.UIFX;
 using TMPro;
 using Sytavio.Audio;
 using Sytavio.Module.Audio;
-using Sytavio.Gameplay;
 
 namespace Sytavio.CHE
 {
@@ -537,7 +536,7 @@ namespace Sytavio.CHE
         }
 
         [ContextMenu("Turn To Shield")]
-        public void TurnToShield(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToShield(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             Reset();
             m_IsProtection = true;
@@ -547,7 +546,7 @@ namespace Sytavio.CHE
         }
 
         [ContextMenu("Turn To Gold")]
-        public void TurnToGold(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToGold(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             Reset();
             m_IsGolden = true;
@@ -558,7 +557,7 @@ namespace Sytavio.CHE
         }
 
         [ContextMenu("Turn To Benediction")]
-        public void TurnToBenediction(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToBenediction(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             Reset();
             m_IsBenediction = true;
@@ -569,7 +568,7 @@ namespace Sytavio.CHE
         }
 
         [ContextMenu("Turn To Hunter")]
-        public void TurnToHunter(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToHunter(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             Reset();
             IsHunter = true;
@@ -578,7 +577,7 @@ namespace Sytavio.CHE
             TileVisual.HunterAnimation(showAnimation, pieceBehaviour);
             SingletonMonoBehaviour<TileManager>.Instance.OnModifyTile?.Invoke();
         }
-        public void TurnToPhantom(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToPhantom(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             Reset();
             IsPhantom = true;
@@ -594,7 +593,7 @@ namespace Sytavio.CHE
             TurnToCursed(true, m_Piece);
         }
 
-        public void TurnToCursed(bool showAnimation, BasePieceBehaviour pieceBehaviour = null)
+        public void TurnToCursed(bool showAnimation = true, BasePieceBehaviour pieceBehaviour = null)
         {
             AudioManager.Play(AudioEvents.S_CursedTIle_Appear, false, Random.Range(0.9f, 1.2f));
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.UI.Widgets;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -309,7 +309,7 @@ namespace Sytavio.CHE
 
         private void Behave(State state)
         {
-            if(state == State.START)
+            if(state == State.START_RUN)
             {
                 Pat = false;
             }

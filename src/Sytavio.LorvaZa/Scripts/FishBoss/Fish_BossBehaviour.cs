@@ -1,7 +1,6 @@
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.UI.Widgets;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;

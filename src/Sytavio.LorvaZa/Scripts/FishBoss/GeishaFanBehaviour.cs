@@ -27,7 +27,7 @@ namespace Sytavio.CHE
             int lignIndex = tile.transform.parent.GetSiblingIndex() * 2;
 
             int depthValue = 0;
-            if(tile.TileColor == PieceColor.WHITE)
+            if(tile.TileColor == TileColor.WHITE)
             {
                 depthValue = 1;
             }

@@ -81,7 +81,7 @@ namespace Sytavio.CHE
 
             UpdateInfos();
             
-            if (m_CurrentPiece != null && m_CurrentPiece.EnemyAbilityModifier.CurrentState != EnemyAbilityModifier.State.NULL)
+            if (m_CurrentPiece != null && m_CurrentPiece.EnemyAbilityModifier.CurrentState != PieceState.NONE)
             {
                 m_ShouldBeShown = true;
             }
@@ -131,7 +131,7 @@ namespace Sytavio.CHE
             string localizationName = "";
             string localizationDescription = "";
 
-            if (piece == null || piece.EnemyAbilityModifier.CurrentState == EnemyAbilityModifier.State.NULL)
+            if (piece == null || piece.EnemyAbilityModifier.CurrentState == PieceState.NONE)
             {
                 m_CapsuleEnemyModifier.SetActive(false);
                 return;

@@ -28,6 +28,7 @@ namespace Sytavio.CHE
         Touch,
         Gamepad,
         Mouse,
+        Keyboard,
     }
     public class ControlSchemeManager : SingletonMonoBehaviour<ControlSchemeManager>
     {

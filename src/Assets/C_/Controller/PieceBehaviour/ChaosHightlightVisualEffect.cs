@@ -61,7 +61,7 @@ namespace Sytavio.CHE
             m_Text.transform.DOScale(endValue: Vector3.one, duration: 0.2f).SetDelay(0.3f);
             
             
-            m_PercentageText.SetValue(countingFrom: 0);
+            m_PercentageText.SetValue(value: 0);
             StartCoroutine(routine: CO_LaunchCountingText(delay: 0.5f));
         }
 
@@ -69,7 +69,7 @@ namespace Sytavio.CHE
         {
             yield return new WaitForSeconds(seconds: delay);
             // launch countingUp
-            m_PercentageText.CountFromTo(countingFrom: 0, countingTo: m_Vote, fadeCountingOverSec: 1f);
+            m_PercentageText.CountFromTo(baseValue: 0, targetValue: m_Vote, duration: 1f);
             
             yield return new WaitForSeconds(seconds: 1.2f);
             // bump the level

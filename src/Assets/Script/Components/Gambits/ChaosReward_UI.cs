@@ -115,7 +115,7 @@ namespace Sytavio.CHE
 
         private void Hide(State state)
         {
-            if (state == State.RUN_PLAYING)
+            if (state == State.INGAME)
             {
                 m_RewiredSelectable.interactable = false;
                 gameObject.SetActive(false);

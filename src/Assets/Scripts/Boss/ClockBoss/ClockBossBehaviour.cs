@@ -3,8 +3,6 @@ using System.Collections;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.UI;
-using Sytavio.UI.Widgets;
 using DG.Tweening;
 using UnityEngine;
 

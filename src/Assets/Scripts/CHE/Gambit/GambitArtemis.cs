@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sytavio.Core;
-using Sytavio.Module.Storage;
 using Sytavio.CHE;
 using DG.Tweening;
 using Sytavio.Module.Audio;

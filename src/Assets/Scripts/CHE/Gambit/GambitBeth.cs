@@ -1,7 +1,6 @@
 using UnityEngine;
 using Sytavio.Core;
 using System.Collections;
-using Sytavio.Module.Storage;
 using Sytavio.CHE;
 using DG.Tweening;
 using Sytavio.Module.Audio;

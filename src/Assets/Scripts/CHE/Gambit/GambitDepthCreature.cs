@@ -1,7 +1,6 @@
 using UnityEngine;
 using Sytavio.Core;
 using Sytavio.Audio;
-using Sytavio.Const;
 
 namespace Sytavio.CHE
 {

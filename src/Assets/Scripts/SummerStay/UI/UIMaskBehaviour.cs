@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Helpers;
 using Sytavio.Core;
 using TMPro;
 using UnityEngine;

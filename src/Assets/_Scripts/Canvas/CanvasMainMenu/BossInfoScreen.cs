@@ -4,7 +4,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using DebugLog = Sytavio.Core.DebugLog;
 
 namespace Sytavio.CHE
 {

@@ -3,7 +3,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using DebugLog = Sytavio.Core.DebugLog;
 
 namespace Sytavio.CHE
 {

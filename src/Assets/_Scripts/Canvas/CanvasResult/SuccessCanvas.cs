@@ -6,7 +6,6 @@ using Sytavio.Core;
 using Sytavio.Module.Audio;
 using DG.Tweening;
 using UnityEngine;
-using DebugLog = Sytavio.Core.DebugLog;
 using Random = UnityEngine.Random;
 
 namespace Sytavio.CHE

@@ -4,7 +4,6 @@ using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
 using DG.Tweening;
-using I2.Loc;
 using Rewired;
 using TMPro;
 using UnityEngine;

@@ -5,11 +5,9 @@ using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
 using DG.Tweening;
-using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.ScriptableObjectDropdown;
 
 namespace Sytavio.CHE
 {

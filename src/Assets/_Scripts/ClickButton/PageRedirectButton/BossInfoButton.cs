@@ -5,7 +5,6 @@ using Sytavio.Module.Audio;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using DebugLog = Sytavio.Core.DebugLog;
 
 namespace Sytavio.CHE
 {

@@ -1,10 +1,8 @@
 using System.Collections;
-using Sytavio.AbstractInput;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module;
 using Sytavio.Module.Audio;
-using Sytavio.Save;
 using Sytavio.TextHelpers;
 using DG.Tweening;
 using TMPro;
@@ -125,7 +123,7 @@ namespace Sytavio.CHE
             m_Container.DOKill();
             m_Button.DOKill();
 
-            AudioManager.Play(AudioEvents.Swoosh, aPitch: Random.Range(0.8f, 1.1f));
+            AudioManager.Play(AudioEvents.Swoosh, pitch: Random.Range(0.8f, 1.1f));
             m_Button.localScale = Vector3.zero;
 
             m_Text_WinCoinReward.DOFade(0, 0);
@@ -146,8 +144,8 @@ namespace Sytavio.CHE
             m_Text_WinCoinReward.DOFade(1, 0.2f).SetDelay(1f);
             m_Text_WinCoinReward_Explanation.DOFade(1, 0.2f).SetDelay(1.15f);
             m_Text_WinCoinReward_Dollars.DOFade(1, 0.2f).SetDelay(1.15f);
-            AudioManager.Play(AudioEvents.Pop, aPitch: 0.8f, aDelay: 1f);
-            AudioManager.Play(AudioEvents.UI_Toggle, aPitch: 0.8f, aDelay: 1.15f);
+            AudioManager.Play(AudioEvents.Pop, pitch: 0.8f, delay: 1f);
+            AudioManager.Play(AudioEvents.UI_Toggle, pitch: 0.8f, delay: 1.15f);
             int reward = SingletonMonoBehaviour<ChessDataManager>.Instance.RewardPerGame[(SingletonMonoBehaviour<ChessDataManager>.Instance.CurrentWave - 1) % 5];
             StartCoroutine(CO_CountToWithDelay(m_Text_WinCoinReward_DollarsCountingText, 0, reward, 0.2f, 1.15f));
 
@@ -156,8 +154,8 @@ namespace Sytavio.CHE
             m_Text_PiecesCaptured_Dollars.DOFade(1, 0.2f).SetDelay(1.4f);
             
 
-            AudioManager.Play(AudioEvents.Pop, aPitch: 0.9f, aDelay: 1.25f);
-            AudioManager.Play(AudioEvents.UI_Toggle, aPitch: 0.9f, aDelay: 1.4f);
+            AudioManager.Play(AudioEvents.Pop, pitch: 0.9f, delay: 1.25f);
+            AudioManager.Play(AudioEvents.UI_Toggle, pitch: 0.9f, delay: 1.4f);
 
             StartCoroutine(CO_CountToWithDelay(m_Text_PiecesCaptured_DollarsCountingText, 0, SingletonMonoBehaviour<ChessDataManager>.Instance.PiecesCaptured, 0.2f, 1.4f));
 
@@ -165,8 +163,8 @@ namespace Sytavio.CHE
             m_Text_PiecesBonus_Explanation.DOFade(1, 0.2f).SetDelay(1.65f);
             m_Text_PiecesBonus_Dollars.DOFade(1, 0.2f).SetDelay(1.65f);
             
-            AudioManager.Play(AudioEvents.Pop, aPitch: 1f, aDelay: 1.5f);
-            AudioManager.Play(AudioEvents.UI_Toggle, aPitch: 1f, aDelay: 1.65f);
+            AudioManager.Play(AudioEvents.Pop, pitch: 1f, delay: 1.5f);
+            AudioManager.Play(AudioEvents.UI_Toggle, pitch: 1f, delay: 1.65f);
 
             int piecesBonusValue = 10;
 
@@ -217,8 +215,8 @@ namespace Sytavio.CHE
                 return;
             }
             m_PS_Juice.Play();
-            AudioManager.Play(AudioEvents.BigButton, aPitch: Random.Range(0.9f, 1.1f));
-            AudioManager.Play(AudioEvents.Sell, aPitch: Random.Range(0.9f, 1.1f));
+            AudioManager.Play(AudioEvents.BigButton, pitch: Random.Range(0.9f, 1.1f));
+            AudioManager.Play(AudioEvents.Sell, pitch: Random.Range(0.9f, 1.1f));
 
             m_ButtonClicked = true;
             m_CanClick = false;
@@ -233,7 +231,7 @@ namespace Sytavio.CHE
             SingletonMonoBehaviour<ChessDataManager>.Instance.IncreaseCoin(m_ValueEarned);
             SingletonMonoBehaviour<MoneyAnimationManager>.Instance.SpawnMoney(m_Button.transform, m_ValueEarned);
             SingletonMonoBehaviour<InterfaceManager>.Instance.OnGetMoneyButtonClicked?.Invoke();
-            AudioManager.Play(AudioEvents.Swoosh, aPitch: Random.Range(0.8f, 1.1f),aDelay: 0.6f);
+            AudioManager.Play(AudioEvents.Swoosh, pitch: Random.Range(0.8f, 1.1f),delay: 0.6f);
         }
 
         private void ChangeState()

@@ -36,7 +36,7 @@ namespace Sytavio.CHE
             bool visual = false;
             foreach (BasePieceBehaviour piece in FindObjectsOfType<BasePieceBehaviour>())
             {
-                if (piece.PieceColor == Color.White && piece.GetPieceType() == PieceType.BISHOP)
+                if (piece.PieceColor == PieceColor.WHITE && piece.GetPieceType() == PieceType.BISHOP)
                 {
                     if (!visual)
                     {

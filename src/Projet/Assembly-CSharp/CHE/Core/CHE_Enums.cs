@@ -6,7 +6,8 @@ namespace Sytavio.CHE
 	public enum PieceColor
 	{
         WHITE, 
-        BLACK
+        BLACK,
+        NONE
 	}
 	
 	/// <summary>
@@ -38,6 +39,7 @@ namespace Sytavio.CHE
         Any = (1 << 0) | (1 << 1),
         None = (1 << 2),
         Tap = (1 << 3),
+        PRESSED_AND_HELD = (1 << 4),
     }
     
     public enum PieceType
@@ -266,16 +268,5 @@ namespace Sytavio.CHE
         Left = 2,
         Up = 4,
         Down = 8,
-    }
-
-    public enum EPlatform
-    {
-        Unknown = 0,
-        Windows = 1,
-        Mac = 2,
-        Linux = 3,
-        Switch = 4,
-        Android = 5,
-        Ios = 6,
     }
 }

@@ -4,7 +4,6 @@ using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
 using DG.Tweening;
-using DCFactory.Widgets;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
@@ -425,7 +424,7 @@ namespace Sytavio.CHE
         
         private void SelectionSound()
         {
-            AudioManager.Play(AudioEvents.BigButton, followTransform: false, pitch: URandom.Range(0.9f, 1.1f));
+            AudioManager.Play(AudioEvents.BigButton, pitch: URandom.Range(0.9f, 1.1f));
         }
         #endregion
 

@@ -2,6 +2,7 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using Rewired;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {

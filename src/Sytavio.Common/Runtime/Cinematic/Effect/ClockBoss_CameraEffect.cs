@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using Sytavio.UI.Widgets;
 using System.Collections;
 using UnityEngine;
 

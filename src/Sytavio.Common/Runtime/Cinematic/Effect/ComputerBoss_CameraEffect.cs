@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using Sytavio.UI.Widgets;
 using UnityEngine;
 
 namespace Sytavio.CHE

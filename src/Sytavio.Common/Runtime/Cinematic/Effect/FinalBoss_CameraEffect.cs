@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Sytavio.Core;
 using UnityEngine;
-using Sytavio.UI.Widgets;
 
 namespace Sytavio.CHE
 {

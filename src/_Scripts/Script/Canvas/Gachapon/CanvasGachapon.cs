@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.UI;
 using DG.Tweening;
 using Febucci.UI;
 using UnityEngine;

@@ -442,7 +442,7 @@ namespace Sytavio.CHE
             PieceVisual.DOLocalMove(Vector3.zero, 0.1f).OnComplete(ResetOrderInLayer);
             PieceVisual.DOScale(new Vector3(1.2f, 0.8f, 1) * m_VisualScale.x, 0.15f).SetDelay(0.1f);
             PieceVisual.DOScale(m_VisualScale, 0.15f).SetDelay(0.25f).OnComplete(SetOnPosition);
-            AudioManager.Play(AudioEvents.DropChessPiece, pitch: UnityEngine.Random.Range(0.9f, 1.1f), volumeMod: 0, spatialBlend: 0.1f); 
+            AudioManager.Play(AudioEvents.DropChessPiece, pitch: UnityEngine.Random.Range(0.9f, 1.1f)); 
         }
 
         private void SetOnPosition() {
@@ -465,7 +465,7 @@ namespace Sytavio.CHE
 
             PieceVisual.DOLocalMove(Vector3.up * 0.8f, 0.1f);
             PieceVisual.DOLocalMove(Vector3.zero, 0.1f).SetDelay(0.2f).SetEase(Ease.InBack).OnComplete(ResetOrderInLayer);
-            AudioManager.Play(AudioEvents.DropChessPiece, pitch: UnityEngine.Random.Range(0.9f, 1.1f), volumeMod: 0, spatialBlend: 0.3f);
+            AudioManager.Play(AudioEvents.DropChessPiece, pitch: UnityEngine.Random.Range(0.9f, 1.1f));
             if (m_Particle != null && m_Particle.gameObject != null)
                 m_Particle.Play();
 

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using DCFactory.Widgets;
 using System.Collections;
 using UnityEngine;
 

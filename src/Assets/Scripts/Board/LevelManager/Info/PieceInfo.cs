@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using TMPro;
-using DCFactory.Widgets;
 using Sytavio.Core;
 
 namespace Sytavio.CHE

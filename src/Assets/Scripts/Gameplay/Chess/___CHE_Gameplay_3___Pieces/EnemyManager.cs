@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Sytavio.Module.Audio;
 using Sytavio.Audio;
-using Sytavio.UI.Widgets;
 
 
 namespace Sytavio.CHE
@@ -47,7 +46,7 @@ namespace Sytavio.CHE
         }
 
         void Behave(State state) {
-            if (state == State.LOAD) 
+            if (state == State.LOAD_RUN) 
                 StopAllCoroutines();
             if (GameManager.Instance.PreviousState == State.PAUSE) return;
             if (GameManager.Instance.PreviousState == State.RUN_INFO) return;
@@ -284,7 +283,7 @@ namespace Sytavio.CHE
             tileChosen.Piece = pieceToMove;
             pieceToMove.CurrentTile = tileChosen;
 
-            if (tileChosen.IsEnd && tileChosen.PromoteColor == PieceColor.BLACK && pieceToMove.PieceHierarchy == PieceHierarchy.COMMON)
+            if (tileChosen.IsEnd && tileChosen.PromoteColor == PieceColor.BLACK && pieceToMove.PieceHierarchy == PieceHierarchy.PAWN)
             {
                 pieceToMove.HighlightEffectEnemy();
                 StartCoroutine(CO_Promote(pieceToMove, tileChosen));

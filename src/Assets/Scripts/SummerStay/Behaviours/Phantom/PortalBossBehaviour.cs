@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using Sytavio.Audio;
-using Sytavio.CameraWork;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.UI.Widgets;
 using Random = UnityEngine.Random;
 
 namespace Sytavio.CHE

@@ -1,7 +1,6 @@
 using System;
 using Sytavio.Audio;
 using Sytavio.Core;
-using DCFactory.Widgets;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

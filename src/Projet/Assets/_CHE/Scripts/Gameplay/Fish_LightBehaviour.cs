@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Sytavio.CHE.Sytavio.CHE
+namespace Sytavio.CHE
 {
     public class Fish_LightBehaviour : MonoBehaviour
     {

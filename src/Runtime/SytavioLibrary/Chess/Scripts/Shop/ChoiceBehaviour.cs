@@ -2,9 +2,7 @@ using System;
 using Sytavio.Audio;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
-using Sytavio.PieceHandling;
 using ChocDino.UIFX;
-using DCFactory.Widgets;
 using DG.Tweening;
 using Febucci.TextAnimatorForUnity;
 using Febucci.TextAnimatorForUnity.Rendering;
@@ -244,7 +242,7 @@ namespace Sytavio.CHE
 
             m_Used = true;
 
-            AudioManager.Play(AudioEvents.TakePiece, randomPitch: Random.Range(1f, 1.1f));
+            AudioManager.Play(AudioEvents.TakePiece, pitch: Random.Range(1f, 1.1f));
 
             m_Icon.gameObject.SetActive(false);
             m_SellContainer.DOKill();

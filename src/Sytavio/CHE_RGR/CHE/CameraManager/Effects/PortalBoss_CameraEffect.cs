@@ -1,6 +1,5 @@
 using Sytavio;
 using Sytavio.Core;
-using Sytavio.UI.Widgets;
 
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DCFactory.SerializableDictionaries.V1;
+using Sytavio.Core;
 using UnityEngine;
 
 namespace Sytavio.Module.Audio

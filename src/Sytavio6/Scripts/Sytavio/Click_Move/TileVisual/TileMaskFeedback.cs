@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using Sytavio.Help;
 using DG.Tweening;
 using UnityEngine;
 

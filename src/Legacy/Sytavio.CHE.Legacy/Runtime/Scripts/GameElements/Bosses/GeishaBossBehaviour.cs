@@ -423,7 +423,7 @@ namespace Sytavio.CHE
 
         private void PlayJawDirectionChangeSound(bool movingUp)
         {
-            AudioManager.Play(movingUp ? AudioEvents.BossGeisha_JawUp : AudioEvents.BossGeisha_JawDown);
+            AudioManager.Play(movingUp ? AudioEvents.BossGeisha_Jaw_Up : AudioEvents.BossGeisha_Jaw_Down);
         }
 
         private void RotateHead()

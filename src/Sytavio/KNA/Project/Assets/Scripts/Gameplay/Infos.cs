@@ -49,7 +49,7 @@ namespace Sytavio.CHE
 
 				if (ControlSchemeManager.CurrentControlScheme == EControlScheme.Gamepad)
 				{
-					Sprite sprite = SingletonMonoBehaviour<GlyphManager>.Instance.GetButtonGlyph((int)StandardGamepadAction.ACTION_2);
+					Sprite sprite = SingletonMonoBehaviour<GlyphManager>.Instance.GetButtonGlyph(RewiredConsts.Action.UiSell);
 
 					string nameSprite = sprite != null ? "<sprite name=\"" + sprite.name + "\">" : "";
 

@@ -73,7 +73,7 @@ namespace Sytavio.CHE
             m_TXT_GameState.text = DataManager.Instance.Data.CurrentRunState switch
             {
                 State.INGAME => (string)lang["start-run"]["in-game-state"],
-                State.SHOP or State.RS_DISCARD_PILE or State.RS_REWARD_SCREEN or State.RS_REWARD_SCREEN_DONE => (string)lang["start-run"]["in-shop-state"],
+                State.SHOP or State.GACHAPON or State.WHEEL_GAME or State.PACHINKO => (string)lang["start-run"]["in-shop-state"],
                 _ => (string)lang["start-run"]["in-placement-state"],
             };
             m_NewRun.text = lang["start-run"]["start-run"];
@@ -110,7 +110,7 @@ namespace Sytavio.CHE
 
                 m_Container.DOKill();
                 m_Container.DOScale(Vector3.zero, m_Delay).SetEase(Ease.InBack);
-                AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f), maxVariation: 0.2f);
+                AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f));
             }
             else
             {
@@ -140,7 +140,7 @@ namespace Sytavio.CHE
 
                     m_Container.DOKill();
                     m_Container.DOScale(Vector3.zero, m_Delay).SetEase(Ease.InBack);
-                    AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f), maxVariation: 0.2f);
+                    AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f));
                 }
                 else
                 {
@@ -181,7 +181,7 @@ namespace Sytavio.CHE
             SelectionSound();
             m_Container.DOKill();
             m_Container.DOScale(Vector3.zero, m_Delay).SetEase(Ease.InBack);
-            AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f), maxVariation: 0.2f);
+            AudioManager.Play(AudioEvents.Swoosh, false, Random.Range(0.5f, 0.8f));
             StartCoroutine(CO_LoadRun(m_Delay));
         }
 
