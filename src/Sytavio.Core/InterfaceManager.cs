@@ -146,6 +146,11 @@ namespace Sytavio.Core
             m_CanvasRetry.SetActive(true);
         }
 
+        public void DisableQuickRestart()
+        {
+            m_CanvasRetry.SetActive(false);
+        }
+
         public void HideButtonsOnLose()
         {
             foreach (Transform l_Button in m_ButtonsHiddenOnLose)
