@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Sytavio.Core;
+using UnityEngine;
+using Sytavio.Module.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.Rendering.PostProcessing;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// Scene 1, the game: the camera, the event system, every manager of the game and the canvases the interface shows.
+    /// </summary>
+    public static class GameScene
+    {
+        /// <summary>
+        /// The managers that sit elsewhere than on an object of their own.
+        /// </summary>
+        private static readonly HashSet<Type> s_PlacedElsewhere = new HashSet<Type>
+        {
+            typeof(InterfaceManagerTutorial),
+            typeof(CameraManager),
+            typeof(Shaker),
+            typeof(InterfaceManager),
+            typeof(StartRunCanvas),
+            typeof(CanvasPreparation),
+        };
+
+        public static void Build()
+        {
+            SceneWiring l_Scene = new SceneWiring();
+            l_Scene.Manager<DataManager>();
+
+            GameObject l_Camera = l_Scene.Root("Main Camera");
+            l_Camera.tag = "MainCamera";
+            l_Camera.transform.position = new Vector3(0f, 0f, -10f);
+            l_Camera.AddComponent<Camera>();
+            PostProcessProfile l_Profile = l_Camera.AddComponent<PostProcessVolume>().profile;
+            l_Profile.AddSettings<Vignette>();
+            l_Profile.AddSettings<LensDistortion>();
+            l_Profile.AddSettings<ColorGrading>();
+            l_Scene.Add<CameraManager>(l_Camera);
+            l_Scene.Add<Shaker>(l_Camera);
+
+            l_Scene.Root("EventSystem").AddComponent<EventSystem>();
+
+            foreach (Type l_Type in Managers())
+            {
+                l_Scene.Add(l_Scene.Root(l_Type.Name), l_Type);
+            }
+
+            BuildInterface(l_Scene);
+            Wire(l_Scene);
+
+            l_Scene.Load();
+        }
+
+        /// <summary>
+        /// What the managers hold in the scene beyond their own object.
+        /// </summary>
+        private static void Wire(SceneWiring scene)
+        {
+            AudioEventsData l_AudioEvents = SceneWiring.Asset<AudioEventsData>();
+            foreach (string l_Name in l_AudioEvents.Events.Keys.ToList())
+            {
+                AudioData l_Event = l_AudioEvents.Events[l_Name];
+                l_Event.Clips = new List<AudioClip> { new AudioClip { name = l_Name } };
+                l_AudioEvents.Events[l_Name] = l_Event;
+            }
+
+            SceneWiring.Set(scene.Placed<AudioManager>(), "m_AudioEventFile", l_AudioEvents);
+
+            GlyphDisplay l_Glyphs = scene.Placed<GlyphDisplay>();
+            RectTransform l_GlyphParent = (RectTransform)new GameObject("Glyphs", typeof(RectTransform)).transform;
+            l_GlyphParent.SetParent(l_Glyphs.transform, false);
+            l_GlyphParent.gameObject.AddComponent<HorizontalLayoutGroup>();
+            SceneWiring.Set(l_Glyphs, "_parent", l_GlyphParent);
+        }
+
+        /// <summary>
+        /// Every manager of the game: the singletons.
+        /// </summary>
+        private static IEnumerable<Type> Managers()
+        {
+            return typeof(GameManager).Assembly.GetTypes()
+                .Where(t => !t.IsAbstract && !t.IsGenericType && IsSingleton(t) && !s_PlacedElsewhere.Contains(t))
+                .OrderBy(t => t.FullName);
+        }
+
+        private static bool IsSingleton(Type type)
+        {
+            for (Type l_Type = type.BaseType; l_Type != null; l_Type = l_Type.BaseType)
+            {
+                if (l_Type.IsGenericType && l_Type.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The canvas each state shows, hidden until the interface shows the one of the current state.
+        /// </summary>
+        private static readonly (State State, Type Type)[] s_Canvases =
+        {
+            (State.MENU, typeof(CanvasMenu)),
+            (State.START_RUN, typeof(StartRunCanvas)),
+            (State.DIFFICULTY, typeof(CanvasDifficulty)),
+            (State.STRAIN, typeof(CanvasStrainModifier)),
+            (State.PIECE_SELECTION, typeof(CanvasPieceSelector)),
+            (State.BOARD_PLACEMENT, typeof(CanvasPreparation)),
+            (State.WIN, typeof(WinCanvas)),
+            (State.PROMOTION, typeof(PromotionCanvas)),
+            (State.GACHAPON, typeof(CanvasGachapon)),
+            (State.WHEEL_GAME, typeof(CanvasChessPieceWheel)),
+            (State.PACHINKO, typeof(CanvasPachinko)),
+            (State.RESULT, typeof(SuccessCanvas)),
+            (State.LOSE, typeof(LoseCanvas)),
+            (State.RUN_INFO, typeof(RunInfoCanvas)),
+            (State.SETTINGS, typeof(SettingsCanvas)),
+            (State.COLLECTION, typeof(CollectionCanvas)),
+            (State.CREDITS, typeof(CanvasCredits)),
+        };
+
+        private static void BuildInterface(SceneWiring scene)
+        {
+            InterfaceManager l_Interface = scene.Manager<InterfaceManager>();
+            SerializableDictionary<State, GameObject> l_CanvasPerState = SceneWiring.Get<SerializableDictionary<State, GameObject>>(l_Interface, "m_CanvasPerState");
+
+            foreach ((State l_State, Type l_Type) in s_Canvases)
+            {
+                GameObject l_Canvas = Canvas(scene, "CNV_" + l_State);
+                scene.Add(l_Canvas, l_Type);
+                l_CanvasPerState[l_State] = l_Canvas;
+            }
+
+            scene.Add<MainTitlePieceBehaviour>(scene.Child(l_CanvasPerState[State.MENU], "MainTitlePiece"));
+        }
+
+        private static GameObject Canvas(SceneWiring scene, string name)
+        {
+            GameObject l_Canvas = scene.Root(name, false);
+            l_Canvas.AddComponent<Canvas>();
+            return l_Canvas;
+        }
+    }
+}

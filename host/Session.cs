@@ -1,0 +1,136 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// One run of the game on the stand-in engine, driven by the player's typed commands.
+    /// </summary>
+    public class Session
+    {
+        #region Fields
+
+        private bool m_QuitCommand;
+
+        private static readonly Assembly s_GameAssembly = typeof(Sytavio.Core.GameManager).Assembly;
+
+        public bool HasQuit => m_QuitCommand || Application.QuitRequested;
+
+        #endregion
+
+        #region Start
+
+        /// <summary>
+        /// Loads scene 0, as the player starts the game.
+        /// </summary>
+        public void Start()
+        {
+            EngineLoop.Reset();
+            DG.Tweening.DOTween.Clear();
+            EngineLoop.RunInitializers(s_GameAssembly);
+            SceneManager.SceneBuilder = Scenes.Build;
+            SceneManager.LoadScene(0);
+            EngineLoop.Tick();
+        }
+
+        #endregion
+
+        #region Commands
+
+        public string Execute(string line)
+        {
+            string[] l_Words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (l_Words.Length == 0 || l_Words[0].StartsWith("#"))
+            {
+                return null;
+            }
+
+            try
+            {
+                switch (l_Words[0])
+                {
+                    case "show":
+                        return ScreenText.Describe();
+                    case "press":
+                        return Press(l_Words[1], l_Words.Skip(2).ToArray());
+                    case "click":
+                        Pointer.Click(Pointer.Parse(l_Words, 1));
+                        return null;
+                    case "drag":
+                        Pointer.Drag(Pointer.Parse(l_Words, 1), Pointer.Parse(l_Words, Pointer.Span(l_Words, 1) + 1));
+                        return null;
+                    case "key":
+                        Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), l_Words[1], true));
+                        return null;
+                    case "wait":
+                        EngineLoop.Run(float.Parse(l_Words[1], CultureInfo.InvariantCulture));
+                        return null;
+                    case "quit":
+                        m_QuitCommand = true;
+                        return null;
+                    default:
+                        return "unknown command: " + l_Words[0];
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+                return "error: " + (e.InnerException ?? e).Message;
+            }
+        }
+
+        /// <summary>
+        /// What a UI button wired in the scene does: calls the handler on the live object, only while it is active.
+        /// </summary>
+        public string Press(string handler, string[] args)
+        {
+            int l_Dot = handler.LastIndexOf('.');
+            string l_TypeName = handler.Substring(0, l_Dot);
+            string l_MethodName = handler.Substring(l_Dot + 1);
+
+            Type l_Type = s_GameAssembly.GetTypes().FirstOrDefault(t => t.Name == l_TypeName || t.FullName == l_TypeName);
+            if (l_Type == null)
+            {
+                return "no such class: " + l_TypeName;
+            }
+
+            MonoBehaviour l_Target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+                .FirstOrDefault(b => l_Type.IsInstanceOfType(b) && b.isActiveAndEnabled);
+            if (l_Target == null)
+            {
+                return "not on screen: " + l_TypeName;
+            }
+
+            MethodInfo l_Method = l_Type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == l_MethodName && m.GetParameters().Length == args.Length);
+            if (l_Method == null)
+            {
+                return "no such handler: " + handler;
+            }
+
+            object[] l_Args = l_Method.GetParameters()
+                .Select((p, i) => Convert(args[i], p.ParameterType))
+                .ToArray();
+            l_Method.Invoke(l_Target, l_Args);
+            EngineLoop.Tick();
+            return null;
+        }
+
+        private static object Convert(string value, Type type)
+        {
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, value, true);
+            }
+
+            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,4 @@
+using Xunit;
+
+// The game's singletons are static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
