@@ -52,6 +52,10 @@ namespace Sytavio.CHE.Host
             }
 
             BuildInterface(l_Scene);
+            Gambits.Build(l_Scene);
+            Board.Build(l_Scene);
+            Bosses.Build(l_Scene);
+            Menus.Build(l_Scene);
             Wire(l_Scene);
 
             l_Scene.Load();

@@ -11,10 +11,21 @@ namespace Sytavio.CHE.Host
         private const int DRAG_FRAMES = 6;
 
         /// <summary>
-        /// A point in world units: "x y".
+        /// A point in world units: "x y", or the tile a player names: a board square ("b1") or a stock place ("stock1").
         /// </summary>
         public static Vector3 Parse(string[] words, int index)
         {
+            if (IsName(words[index]))
+            {
+                TileBehaviour l_Tile = Board.Square(words[index]);
+                if (l_Tile == null)
+                {
+                    throw new System.ArgumentException("no such square on screen: " + words[index]);
+                }
+
+                return l_Tile.transform.position;
+            }
+
             return new Vector3(
                 float.Parse(words[index], CultureInfo.InvariantCulture),
                 float.Parse(words[index + 1], CultureInfo.InvariantCulture),
@@ -26,7 +37,12 @@ namespace Sytavio.CHE.Host
         /// </summary>
         public static int Span(string[] words, int index)
         {
-            return index + 1;
+            return IsName(words[index]) ? index : index + 1;
+        }
+
+        private static bool IsName(string word)
+        {
+            return !float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
         }
 
         public static void Click(Vector3 world)
@@ -53,6 +69,23 @@ namespace Sytavio.CHE.Host
 
             Input.SetMouseButton(0, false);
             EngineLoop.Tick();
+        }
+
+        /// <summary>
+        /// The player types into the text field on screen, then leaves it.
+        /// </summary>
+        public static string Type(string text)
+        {
+            TMPro.TMP_InputField l_Field = System.Array.Find(Object.FindObjectsOfType<TMPro.TMP_InputField>(), f => f.isActiveAndEnabled);
+            if (l_Field == null)
+            {
+                return "no text field on screen";
+            }
+
+            l_Field.text = text;
+            l_Field.onEndEdit.Invoke(text);
+            EngineLoop.Tick();
+            return null;
         }
 
         public static void Key(KeyCode key)

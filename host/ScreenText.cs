@@ -31,6 +31,9 @@ namespace Sytavio.CHE.Host
                 }
             }
 
+            Board.Describe(l_Builder);
+            Menus.Describe(l_Builder);
+
             return l_Builder.ToString().TrimEnd();
         }
     }

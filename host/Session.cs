@@ -64,8 +64,17 @@ namespace Sytavio.CHE.Host
                     case "drag":
                         Pointer.Drag(Pointer.Parse(l_Words, 1), Pointer.Parse(l_Words, Pointer.Span(l_Words, 1) + 1));
                         return null;
+                    case "type":
+                        return Pointer.Type(string.Join(" ", l_Words.Skip(1)));
                     case "key":
                         Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), l_Words[1], true));
+                        return null;
+                    case "gamepad":
+                        Rewired.ReInput.SimulateGamepad(l_Words[1] == "on");
+                        EngineLoop.Tick();
+                        return null;
+                    case "button":
+                        Menus.Gamepad(int.Parse(l_Words[1]), l_Words.Length > 2 ? float.Parse(l_Words[2], CultureInfo.InvariantCulture) : (float?)null);
                         return null;
                     case "wait":
                         EngineLoop.Run(float.Parse(l_Words[1], CultureInfo.InvariantCulture));
@@ -92,6 +101,8 @@ namespace Sytavio.CHE.Host
             int l_Dot = handler.LastIndexOf('.');
             string l_TypeName = handler.Substring(0, l_Dot);
             string l_MethodName = handler.Substring(l_Dot + 1);
+            string l_ObjectName = l_TypeName.Contains('@') ? l_TypeName.Substring(l_TypeName.IndexOf('@') + 1) : null;
+            l_TypeName = l_ObjectName != null ? l_TypeName.Substring(0, l_TypeName.IndexOf('@')) : l_TypeName;
 
             Type l_Type = s_GameAssembly.GetTypes().FirstOrDefault(t => t.Name == l_TypeName || t.FullName == l_TypeName);
             if (l_Type == null)
@@ -100,7 +111,7 @@ namespace Sytavio.CHE.Host
             }
 
             MonoBehaviour l_Target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-                .FirstOrDefault(b => l_Type.IsInstanceOfType(b) && b.isActiveAndEnabled);
+                .FirstOrDefault(b => l_Type.IsInstanceOfType(b) && b.isActiveAndEnabled && (l_ObjectName == null || b.name == l_ObjectName));
             if (l_Target == null)
             {
                 return "not on screen: " + l_TypeName;

@@ -1,0 +1,589 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using Sytavio.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// What a run needs in the game scene: the board rows and their tiles, the stock, the piece prefabs of each type
+    /// and colour, and the screens that start a run (start run, piece selection, preparation).
+    /// </summary>
+    public static class Board
+    {
+        #region Fields
+
+        public const int TILE_LAYER = 6;
+        public const int PIECE_LAYER = 8;
+        public const int COLUMNS = 8;
+        public const int STOCK_SIZE = 7;
+        public const int WHEEL_COUNT = 3;
+        public const int PAT_DOT_COUNT = 3;
+        public const int BULB_COUNT = 8;
+
+        /// <summary>
+        /// The distance between two tiles, in world units: twice the half tile the board moves left by when a column is added.
+        /// </summary>
+        public const float SPACING = 0.84f;
+
+        private static readonly Vector3 s_StockVisible = new Vector3(-3f * SPACING, -3.5f, 0f);
+        private static readonly Vector3 s_StockHidden = new Vector3(-3f * SPACING, -8f, 0f);
+
+        private static readonly Vector2Int[] s_AllAround =
+        {
+            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
+            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
+        };
+
+        private static readonly Vector2Int[] s_KnightJumps =
+        {
+            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
+            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
+        };
+
+        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
+        private static readonly Vector2Int[] s_Diagonals = { new Vector2Int(1, 1), new Vector2Int(1, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 1) };
+
+        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
+
+        #endregion
+
+        #region Building
+
+        public static void Build(SceneWiring scene)
+        {
+            BuildBoard(scene);
+            BuildStock(scene);
+            BuildLibrary(scene);
+            BuildScreens(scene);
+        }
+
+        /// <summary>
+        /// The board that moves as a whole, and the two row prefabs (starting on a dark or a light tile) it is made of.
+        /// </summary>
+        private static void BuildBoard(SceneWiring scene)
+        {
+            BoardManager l_Manager = scene.Placed<BoardManager>();
+
+            GameObject l_BoardToMove = scene.Root("Board");
+            l_BoardToMove.transform.position = new Vector3(0f, -2f, 0f);
+            GameObject l_BoardParent = scene.Child(l_BoardToMove, "Rows");
+
+            SceneWiring.Set(l_Manager, "m_BoardToMove", l_BoardToMove.transform);
+            SceneWiring.Set(l_Manager, "m_BoardParent", l_BoardParent.transform);
+            SceneWiring.Set(l_Manager, "m_Raw_1", Row("Raw_1", TileColor.BLACK));
+            SceneWiring.Set(l_Manager, "m_Raw_2", Row("Raw_2", TileColor.WHITE));
+        }
+
+        private static RawBehaviour Row(string name, TileColor firstColor)
+        {
+            GameObject l_Row = new GameObject(name);
+            l_Row.MarkAsPrefab();
+            RawBehaviour l_Raw = l_Row.AddComponent<RawBehaviour>();
+            SceneWiring.ApplyData(l_Raw, nameof(RawBehaviour));
+
+            for (int i = 0; i < COLUMNS; i++)
+            {
+                TileColor l_Color = i % 2 == 0 ? firstColor : (firstColor == TileColor.WHITE ? TileColor.BLACK : TileColor.WHITE);
+                TileBehaviour l_Tile = Tile(l_Row.transform, "TILE_" + i, new Vector3(i * SPACING, 0f, 0f), l_Color);
+                l_Raw.TileVisuals.Add(l_Tile.gameObject);
+            }
+
+            Fill(l_Row);
+            return l_Raw;
+        }
+
+        /// <summary>
+        /// A tile: its collider on the tiles' layer, the place its piece sits on, its visual and its wave.
+        /// </summary>
+        private static TileBehaviour Tile(Transform parent, string name, Vector3 localPosition, TileColor color)
+        {
+            GameObject l_Object = new GameObject(name);
+            l_Object.transform.SetParent(parent, false);
+            l_Object.transform.localPosition = localPosition;
+            l_Object.layer = TILE_LAYER;
+            l_Object.AddComponent<BoxCollider2D>().size = Vector2.one * SPACING;
+
+            TileBehaviour l_Tile = l_Object.AddComponent<TileBehaviour>();
+            l_Tile.TileColor = color;
+            l_Tile.PlaceToPutPieces = Child(l_Object.transform, "PlaceToPutPieces", Vector3.zero);
+
+            Transform l_Container = Child(l_Object.transform, "Container", Vector3.zero);
+            SceneWiring.Set(l_Tile, "m_Container", l_Container);
+            SceneWiring.Set(l_Tile, "m_TileVisual", Child(l_Container, "Visual", Vector3.zero).gameObject.AddComponent<TileVisual>());
+            SceneWiring.Set(l_Tile, "m_WaveBehaviour", Child(l_Container, "Wave", Vector3.zero).gameObject.AddComponent<TileWaveBehaviour>());
+            return l_Tile;
+        }
+
+        /// <summary>
+        /// The stock: a row of places under the board, hidden below the screen until board placement shows it.
+        /// </summary>
+        private static void BuildStock(SceneWiring scene)
+        {
+            StockManager l_Manager = scene.Placed<StockManager>();
+            GameObject l_Root = l_Manager.gameObject;
+
+            Transform l_Stock = Child(l_Root.transform, "Stock", s_StockHidden);
+            TileBehaviour[] l_Places = new TileBehaviour[STOCK_SIZE];
+            for (int i = 0; i < STOCK_SIZE; i++)
+            {
+                TileBehaviour l_Place = Tile(l_Stock, "STOCK_" + (i + 1), new Vector3(i * SPACING, 0f, 0f), i % 2 == 0 ? TileColor.WHITE : TileColor.BLACK);
+                l_Place.IsStock = true;
+                l_Place.CanBeUsedForFormation = true;
+                if (i >= STOCK_SIZE - scene.Placed<StrainManager>().StockBlockCount)
+                {
+                    StockBlockBehaviour l_Block = l_Place.gameObject.AddComponent<StockBlockBehaviour>();
+                    SceneWiring.Set(l_Block, "m_Collider", l_Place.GetComponent<BoxCollider2D>());
+                }
+
+                l_Places[i] = l_Place;
+            }
+
+            SceneWiring.Set(l_Manager, "m_Places", l_Places);
+            SceneWiring.Set(l_Manager, "m_Stock", l_Stock);
+            SceneWiring.Set(l_Manager, "m_HiddenPlace", Child(l_Root.transform, "HiddenPlace", s_StockHidden));
+            SceneWiring.Set(l_Manager, "m_VisiblePlace", Child(l_Root.transform, "VisiblePlace", s_StockVisible));
+            SceneWiring.Set(l_Manager, "m_VisiblePlace_Boss", Child(l_Root.transform, "VisiblePlace_Boss", s_StockVisible));
+            Fill(l_Stock.gameObject);
+        }
+
+        #endregion
+
+        #region Library
+
+        /// <summary>
+        /// The library's assets: a piece prefab for each type and colour, the piece infos, blank sprites.
+        /// </summary>
+        private static void BuildLibrary(SceneWiring scene)
+        {
+            Library l_Library = scene.Placed<Library>();
+            SerializableDictionary<PieceType, BasePieceBehaviour> l_White = new SerializableDictionary<PieceType, BasePieceBehaviour>();
+            SerializableDictionary<PieceType, BasePieceBehaviour> l_Black = new SerializableDictionary<PieceType, BasePieceBehaviour>();
+            SerializableDictionary<PieceType, SO_PiecesInfo> l_Infos = new SerializableDictionary<PieceType, SO_PiecesInfo>();
+
+            foreach (PieceType l_Type in PieceTypes())
+            {
+                l_White[l_Type] = Piece(l_Type, PieceColor.WHITE);
+                l_Black[l_Type] = Piece(l_Type, PieceColor.BLACK);
+
+                SO_PiecesInfo l_Info = ScriptableObject.CreateInstance<SO_PiecesInfo>();
+                l_Info.name = nameof(SO_PiecesInfo) + "_" + l_Type;
+                SceneWiring.ApplyData(l_Info, l_Info.name);
+                l_Infos[l_Type] = l_Info;
+            }
+
+            SceneWiring.Set(l_Library, "m_PiecePerType_W", l_White);
+            SceneWiring.Set(l_Library, "m_PiecePerType_B", l_Black);
+            SceneWiring.Set(l_Library, "m_PieceInfoPerType", l_Infos);
+            SceneWiring.Set(l_Library, "m_SpritePerPiece", Sprites<PieceType>("Piece"));
+            SceneWiring.Set(l_Library, "m_ColorlessSpritePerPiece", Sprites<PieceType>("Colorless"));
+            SceneWiring.Set(l_Library, "m_PieceMovement", Sprites<PieceType>("Movement"));
+            SceneWiring.Set(l_Library, "m_TileSpritePerPiece", Sprites<TileType>("Tile"));
+        }
+
+        private static IEnumerable<PieceType> PieceTypes()
+        {
+            foreach (PieceType l_Type in Enum.GetValues(typeof(PieceType)))
+            {
+                if (l_Type != PieceType.NONE)
+                {
+                    yield return l_Type;
+                }
+            }
+        }
+
+        private static SerializableDictionary<TKey, Sprite> Sprites<TKey>(string prefix) where TKey : Enum
+        {
+            SerializableDictionary<TKey, Sprite> l_Sprites = new SerializableDictionary<TKey, Sprite>();
+            foreach (TKey l_Key in Enum.GetValues(typeof(TKey)))
+            {
+                l_Sprites[l_Key] = new Sprite { name = prefix + "_" + l_Key };
+            }
+
+            return l_Sprites;
+        }
+
+        /// <summary>
+        /// A piece prefab: its behaviour, its collider on the pieces' layer, its visual, and the places its moves are cast from,
+        /// one board spacing apart, forward being up the board for white and down for black.
+        /// </summary>
+        private static BasePieceBehaviour Piece(PieceType type, PieceColor color)
+        {
+            GameObject l_Object = new GameObject((color == PieceColor.WHITE ? "W_" : "B_") + type);
+            l_Object.MarkAsPrefab();
+            l_Object.layer = PIECE_LAYER;
+            l_Object.AddComponent<BoxCollider2D>().size = Vector2.one * SPACING * 0.8f;
+
+            BasePieceBehaviour l_Piece = (BasePieceBehaviour)l_Object.AddComponent(BehaviourType(type));
+            l_Object.AddComponent<PieceModifier>();
+            l_Object.AddComponent<PieceEnemyModifier>();
+            l_Object.AddComponent<PieceVisualEffect>();
+            l_Object.AddComponent<PieceApparitionEffect>();
+            l_Object.AddComponent<NoHeroStrainBehaviour>();
+
+            l_Piece.PieceColor = color;
+            l_Piece.PieceHierarchy = (PieceHierarchy)Enum.Parse(typeof(PieceHierarchy), type.ToString());
+            SceneWiring.Set(l_Piece, "m_Type", type);
+            SceneWiring.Set(l_Piece, "m_Collider", l_Object.GetComponent<BoxCollider2D>());
+
+            Transform l_Visual = Child(l_Object.transform, "Visual", Vector3.zero);
+            SpriteRenderer l_Renderer = l_Visual.gameObject.AddComponent<SpriteRenderer>();
+            l_Renderer.sprite = new Sprite { name = l_Object.name };
+            Child(l_Visual, "Highlight", Vector3.zero).gameObject.AddComponent<SpriteRenderer>();
+            l_Piece.PieceVisual = l_Visual;
+            l_Piece.Renderer = l_Renderer;
+            SceneWiring.Set(l_Object.GetComponent<PieceApparitionEffect>(), "m_RealVisual", l_Visual.gameObject);
+            l_Piece.TextSpawner = TextSpawner(l_Object.transform);
+
+            GameObject l_SellFill = new GameObject("SellFill", typeof(RectTransform), typeof(Image));
+            l_SellFill.transform.SetParent(l_Object.transform, false);
+            l_SellFill.AddComponent<UIFillController>().target = (RectTransform)l_SellFill.transform;
+
+            int l_Forward = color == PieceColor.WHITE ? 1 : -1;
+            Transform l_Moves = Child(l_Object.transform, "Moves", Vector3.zero);
+            SceneWiring.Set(l_Piece, "m_Neighbour", Places(l_Moves, "Neighbour", s_AllAround, 1));
+            switch (type)
+            {
+                case PieceType.PAWN:
+                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Forward", new[] { new Vector2Int(0, l_Forward) }, 1));
+                    SceneWiring.Set(l_Piece, "m_EatPlace", Places(l_Moves, "Eat", new[] { new Vector2Int(-1, l_Forward), new Vector2Int(1, l_Forward) }, 1));
+                    break;
+                case PieceType.KNIGHT:
+                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Jump", s_KnightJumps, 1));
+                    break;
+                case PieceType.KING:
+                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Step", s_AllAround, 1));
+                    break;
+                default:
+                    if (type != PieceType.BISHOP)
+                    {
+                        for (int i = 0; i < s_Lines.Length; i++)
+                        {
+                            SceneWiring.Set(l_Piece, "m_Line_" + (i + 1), Places(l_Moves, "Line_" + (i + 1), new[] { s_Lines[i] }, COLUMNS - 1));
+                        }
+                    }
+
+                    if (type != PieceType.ROOK)
+                    {
+                        for (int i = 0; i < s_Diagonals.Length; i++)
+                        {
+                            SceneWiring.Set(l_Piece, "m_Diago_" + (i + 1), Places(l_Moves, "Diago_" + (i + 1), new[] { s_Diagonals[i] }, COLUMNS - 1));
+                        }
+                    }
+
+                    break;
+            }
+
+            Fill(l_Object);
+            return l_Piece;
+        }
+
+        private static Type BehaviourType(PieceType type)
+        {
+            switch (type)
+            {
+                case PieceType.PAWN: return typeof(PawnPieceBehaviour);
+                case PieceType.ROOK: return typeof(RookPieceBehaviour);
+                case PieceType.KNIGHT: return typeof(KnightPieceBehaviour);
+                case PieceType.BISHOP: return typeof(BishopPieceBehaviour);
+                case PieceType.QUEEN: return typeof(QueenPieceBehaviour);
+                default: return typeof(KingPieceBehaviour);
+            }
+        }
+
+        /// <summary>
+        /// The places along each direction, 1 to reach steps away, nearest first.
+        /// </summary>
+        private static Transform[] Places(Transform parent, string name, Vector2Int[] directions, int reach)
+        {
+            List<Transform> l_Places = new List<Transform>();
+            foreach (Vector2Int l_Direction in directions)
+            {
+                for (int l_Step = 1; l_Step <= reach; l_Step++)
+                {
+                    Vector3 l_Offset = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * SPACING;
+                    l_Places.Add(Child(parent, name + "_" + l_Places.Count, l_Offset));
+                }
+            }
+
+            return l_Places.ToArray();
+        }
+
+        #endregion
+
+        #region Screens
+
+        /// <summary>
+        /// The parts of the run's screens that the code counts on: the coins text, the start run canvas's seed field,
+        /// pat dots and floating texts, the piece selector's three wheels and its light bulbs.
+        /// </summary>
+        private static void BuildScreens(SceneWiring scene)
+        {
+            ChessDataManager l_ChessData = scene.Placed<ChessDataManager>();
+            GameObject l_Coins = scene.Child(l_ChessData.gameObject, "Coins");
+            l_Coins.AddComponent<TextMeshProUGUI>();
+            SceneWiring.Set(l_ChessData, "m_CoinText", l_Coins.AddComponent<Sytavio.TextHelpers.CountingText>());
+
+            StartRunCanvas l_StartRun = scene.Placed<StartRunCanvas>();
+            Image[] l_PatDots = new Image[PAT_DOT_COUNT];
+            for (int i = 0; i < PAT_DOT_COUNT; i++)
+            {
+                l_PatDots[i] = scene.Child(l_StartRun.gameObject, "PatDot_" + (i + 1)).AddComponent<Image>();
+            }
+
+            SceneWiring.Set(l_StartRun, "m_PatDot", l_PatDots);
+
+            GameObject l_SeedField = scene.Child(scene.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
+            TMP_InputField l_Input = l_SeedField.AddComponent<TMP_InputField>();
+            l_Input.textComponent = scene.Child(l_SeedField, "SeedText").AddComponent<TextMeshProUGUI>();
+            SceneWiring.Set(l_StartRun, "m_InputField", l_Input);
+            SceneWiring.Set(l_StartRun, "m_TextSpawner", TextSpawner(l_StartRun.transform));
+
+            CanvasPieceSelector l_Selector = scene.Placed<CanvasPieceSelector>();
+            WheelSlotBehaviour[] l_Wheels = new WheelSlotBehaviour[WHEEL_COUNT];
+            for (int i = 0; i < WHEEL_COUNT; i++)
+            {
+                l_Wheels[i] = scene.Add<WheelSlotBehaviour>(scene.Child(l_Selector.gameObject, "Wheel_" + (i + 1)));
+                WheelPieceFeedback[] l_Feedbacks = new WheelPieceFeedback[PieceTypeCount];
+                for (int j = 0; j < l_Feedbacks.Length; j++)
+                {
+                    l_Feedbacks[j] = scene.Add<WheelPieceFeedback>(scene.Child(l_Wheels[i].gameObject, "Piece_" + (j + 1)));
+                }
+
+                SceneWiring.Set(l_Wheels[i], "m_PieceFeedback", l_Feedbacks);
+                SceneWiring.Set(l_Wheels[i], "m_AllWheelsPieceFeedback", l_Feedbacks);
+            }
+
+            SceneWiring.Set(l_Selector, "m_Wheels", l_Wheels);
+            LightBulbManager l_Bulbs = scene.Add<LightBulbManager>(l_Selector.gameObject);
+            for (int i = 0; i < BULB_COUNT; i++)
+            {
+                l_Bulbs.LightBulbs.Add(scene.Add<LightBulbBehaviour>(scene.Child(l_Selector.gameObject, "Bulb_" + (i + 1))));
+            }
+
+            SceneWiring.Set(l_Selector, "m_BulbManager", l_Bulbs);
+        }
+
+        private static int PieceTypeCount => Enum.GetValues(typeof(PieceType)).Length - 1;
+
+        #endregion
+
+        #region Squares
+
+        /// <summary>
+        /// The tile a player names: a board square in chess terms ("b1": file a.. from the left, rank 1 the player's
+        /// back row) or a stock place ("stock1".."stock7"). Null when there is no such tile on screen.
+        /// </summary>
+        public static TileBehaviour Square(string name)
+        {
+            name = name.ToLowerInvariant();
+            if (name.StartsWith("stock"))
+            {
+                int l_Index;
+                StockManager l_Stock = UnityEngine.Object.FindObjectOfType<StockManager>();
+                return l_Stock != null && int.TryParse(name.Substring(5), out l_Index) && l_Index >= 1 && l_Index <= l_Stock.Places.Length
+                    ? l_Stock.Places[l_Index - 1]
+                    : null;
+            }
+
+            TileBehaviour[,] l_Board = Tiles();
+            int l_Rank;
+            if (l_Board == null || name.Length < 2 || !int.TryParse(name.Substring(1), out l_Rank))
+            {
+                return null;
+            }
+
+            int l_Row = l_Board.GetLength(0) - l_Rank;
+            int l_Column = name[0] - 'a';
+            return l_Row >= 0 && l_Row < l_Board.GetLength(0) && l_Column >= 0 && l_Column < l_Board.GetLength(1)
+                ? l_Board[l_Row, l_Column]
+                : null;
+        }
+
+        private static TileBehaviour[,] Tiles()
+        {
+            BoardManager l_Manager = UnityEngine.Object.FindObjectOfType<BoardManager>();
+            TileBehaviour[,] l_Board = l_Manager != null ? l_Manager.Board : null;
+            return l_Board != null && l_Board.Length > 0 && l_Board[0, 0] != null ? l_Board : null;
+        }
+
+        /// <summary>
+        /// The board and the stock as text: pieces (KQRBNP yours, kqrbnp the enemy's) on light (.) and dark (:) tiles,
+        /// each followed by its tile type.
+        /// </summary>
+        public static void Describe(StringBuilder builder)
+        {
+            TileBehaviour[,] l_Board = Tiles();
+            if (l_Board == null)
+            {
+                return;
+            }
+
+            builder.AppendLine("[board] pieces KQRBNP yours, kqrbnp enemy; tiles . light : dark; $ gold + blessed ^ shield ! hunter ~ phantom % cursed _ fallen * shaking");
+            StringBuilder l_Files = new StringBuilder("     ");
+            for (int l_Column = 0; l_Column < l_Board.GetLength(1); l_Column++)
+            {
+                if (l_Board[0, l_Column] != null && l_Board[0, l_Column].gameObject.activeInHierarchy)
+                {
+                    l_Files.Append((char)('a' + l_Column)).Append("  ");
+                }
+            }
+
+            builder.AppendLine(l_Files.ToString().TrimEnd());
+            for (int l_Row = 0; l_Row < l_Board.GetLength(0); l_Row++)
+            {
+                StringBuilder l_Line = new StringBuilder("  " + (l_Board.GetLength(0) - l_Row) + "  ");
+                bool l_Landing = false;
+                for (int l_Column = 0; l_Column < l_Board.GetLength(1); l_Column++)
+                {
+                    TileBehaviour l_Tile = l_Board[l_Row, l_Column];
+                    if (l_Tile != null && l_Tile.gameObject.activeInHierarchy)
+                    {
+                        l_Line.Append(Cell(l_Tile)).Append(' ');
+                        l_Landing |= l_Tile.CanBeUsedForFormation;
+                    }
+                }
+
+                builder.AppendLine(l_Line.ToString().TrimEnd() + (l_Landing ? "   < landing" : ""));
+            }
+
+            StockManager l_Stock = UnityEngine.Object.FindObjectOfType<StockManager>();
+            if (l_Stock != null && l_Stock.Places != null)
+            {
+                StringBuilder l_Line = new StringBuilder("  stock");
+                for (int i = 0; i < l_Stock.Places.Length; i++)
+                {
+                    StockBlockBehaviour l_Block = l_Stock.Places[i].GetComponent<StockBlockBehaviour>();
+                    l_Line.Append("  " + (i + 1) + ":" + (l_Block != null && l_Block.IsActive ? "locked" : Cell(l_Stock.Places[i]).TrimEnd()));
+                }
+
+                builder.AppendLine(l_Line.ToString());
+            }
+        }
+
+        private static string Cell(TileBehaviour tile)
+        {
+            char l_Piece = tile.TileColor == TileColor.WHITE ? '.' : ':';
+            if (tile.Piece != null)
+            {
+                l_Piece = "PRNBQK"[(int)tile.Piece.GetPieceType(true)];
+                if (tile.Piece.PieceColor == PieceColor.BLACK)
+                {
+                    l_Piece = char.ToLowerInvariant(l_Piece);
+                }
+            }
+
+            char l_Type = tile.HasFell ? '_'
+                : tile.IsShaking ? '*'
+                : tile.IsGolden ? '$'
+                : tile.IsBenediction ? '+'
+                : tile.IsProtection ? '^'
+                : tile.IsHunter ? '!'
+                : tile.IsPhantom ? '~'
+                : tile.IsCursed ? '%'
+                : ' ';
+            return l_Piece.ToString() + l_Type;
+        }
+
+        #endregion
+
+        #region Prefab references
+
+        private static GameObject s_FloatingText;
+
+        /// <summary>
+        /// A spawner of floating texts, with the text it pools.
+        /// </summary>
+        public static Sytavio.Widgets.FloatingTextSpawner TextSpawner(Transform parent)
+        {
+            if (s_FloatingText == null)
+            {
+                s_FloatingText = new GameObject("FloatingText", typeof(RectTransform));
+                s_FloatingText.MarkAsPrefab();
+                s_FloatingText.AddComponent<TextMeshProUGUI>();
+                s_FloatingText.AddComponent<Sytavio.Widgets.FloatingText>();
+            }
+
+            GameObject l_Object = new GameObject("TextSpawner", typeof(RectTransform));
+            l_Object.transform.SetParent(parent, false);
+            Sytavio.Widgets.FloatingTextSpawner l_Spawner = l_Object.AddComponent<Sytavio.Widgets.FloatingTextSpawner>();
+            SceneWiring.Set(l_Spawner, "m_TextTemplate", s_FloatingText);
+            return l_Spawner;
+        }
+
+        private static Transform Child(Transform parent, string name, Vector3 localPosition)
+        {
+            GameObject l_Object = new GameObject(name);
+            l_Object.transform.SetParent(parent, false);
+            l_Object.transform.localPosition = localPosition;
+            return l_Object.transform;
+        }
+
+        /// <summary>
+        /// Fills the references left empty in a built object, as its prefab holds them: a component of that type in the
+        /// object itself, else a blank placeholder.
+        /// </summary>
+        private static void Fill(GameObject root)
+        {
+            HashSet<Component> l_Filled = new HashSet<Component>();
+            bool l_Added = true;
+            while (l_Added)
+            {
+                l_Added = false;
+                foreach (MonoBehaviour l_Component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    if (l_Component.GetType().Assembly != s_GameAssembly || !l_Filled.Add(l_Component))
+                    {
+                        continue;
+                    }
+
+                    FillFields(root, l_Component);
+                    l_Added = true;
+                }
+            }
+        }
+
+        private static void FillFields(GameObject root, Component component)
+        {
+            for (Type l_Type = component.GetType(); l_Type != null && l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
+            {
+                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (l_Field.IsStatic || l_Field.IsInitOnly || !(l_Field.IsPublic || l_Field.IsDefined(typeof(SerializeField), true))
+                        || !typeof(UnityEngine.Object).IsAssignableFrom(l_Field.FieldType)
+                        || (l_Field.GetValue(component) as UnityEngine.Object) != null)
+                    {
+                        continue;
+                    }
+
+                    if (IsRuntimeLink(l_Field.FieldType))
+                    {
+                        continue;
+                    }
+
+                    object l_Value = null;
+                    if (l_Field.FieldType.Assembly == s_GameAssembly)
+                    {
+                        l_Value = Array.Find(root.GetComponentsInChildren<Component>(true), c => l_Field.FieldType.IsInstanceOfType(c));
+                    }
+
+                    l_Field.SetValue(component, l_Value ?? SceneWiring.Blank(component, l_Field.Name, l_Field.FieldType));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The board's links that the game sets while it runs: a piece's tile, a tile's piece.
+        /// </summary>
+        private static bool IsRuntimeLink(Type type)
+        {
+            return typeof(TileBehaviour).IsAssignableFrom(type) || typeof(BasePieceBehaviour).IsAssignableFrom(type);
+        }
+
+        #endregion
+    }
+}
