@@ -114,7 +114,7 @@ namespace Sytavio.CHE.Host
 
             Transform l_Container = Child(l_Object.transform, "Container", Vector3.zero);
             SceneWiring.Set(l_Tile, "m_Container", l_Container);
-            SceneWiring.Set(l_Tile, "m_TileVisual", Child(l_Container, "Visual", Vector3.zero).gameObject.AddComponent<TileVisual>());
+            SceneWiring.Set(l_Tile, "m_TileVisual", l_Object.AddComponent<TileVisual>());
             SceneWiring.Set(l_Tile, "m_WaveBehaviour", Child(l_Container, "Wave", Vector3.zero).gameObject.AddComponent<TileWaveBehaviour>());
             return l_Tile;
         }
@@ -463,6 +463,25 @@ namespace Sytavio.CHE.Host
 
                 builder.AppendLine(l_Line.ToString());
             }
+
+            GameManager l_Game = GameManager.Instance;
+            ChessDataManager l_Data = ChessDataManager.Instance;
+            StringBuilder l_Lit = new StringBuilder();
+            for (int l_Row = 0; l_Row < l_Board.GetLength(0); l_Row++)
+            {
+                for (int l_Column = 0; l_Column < l_Board.GetLength(1); l_Column++)
+                {
+                    if (l_Board[l_Row, l_Column] != null && l_Board[l_Row, l_Column].SelectableTile)
+                    {
+                        l_Lit.Append(' ').Append((char)('a' + l_Column)).Append(l_Board.GetLength(0) - l_Row);
+                    }
+                }
+            }
+
+            string l_Turn = l_Game.CurrentState != State.INGAME ? "-" : TurnManager.Instance.CanPlay ? "yours" : "enemy's";
+            builder.AppendLine("  turn: " + l_Turn + "   lit:" + (l_Lit.Length > 0 ? l_Lit.ToString() : " -")
+                + "   coins: " + l_Data.Coins + "   wave: " + (l_Data.CurrentWave + 1) + "/" + l_Data.LastWave
+                + " (round " + l_Data.GetCurrentWave() + ", game " + l_Data.GetCurrentGame() + ")");
         }
 
         private static string Cell(TileBehaviour tile)
@@ -527,7 +546,7 @@ namespace Sytavio.CHE.Host
         /// Fills the references left empty in a built object, as its prefab holds them: a component of that type in the
         /// object itself, else a blank placeholder.
         /// </summary>
-        private static void Fill(GameObject root)
+        public static void Fill(GameObject root)
         {
             HashSet<Component> l_Filled = new HashSet<Component>();
             bool l_Added = true;

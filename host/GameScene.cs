@@ -26,6 +26,7 @@ namespace Sytavio.CHE.Host
             typeof(InterfaceManager),
             typeof(StartRunCanvas),
             typeof(CanvasPreparation),
+            typeof(ShopCanvas),
         };
 
         public static void Build()
@@ -56,6 +57,9 @@ namespace Sytavio.CHE.Host
             Board.Build(l_Scene);
             Bosses.Build(l_Scene);
             Menus.Build(l_Scene);
+            Shop.Build(l_Scene);
+            Play.Build(l_Scene);
+            Unlocks.Build(l_Scene);
             Wire(l_Scene);
 
             l_Scene.Load();
@@ -112,11 +116,14 @@ namespace Sytavio.CHE.Host
         private static readonly (State State, Type Type)[] s_Canvases =
         {
             (State.MENU, typeof(CanvasMenu)),
+            (State.INGAME, typeof(CanvasInfoOnBoard)),
+            (State.LOAD_RUN, typeof(LoadCurrentRun_Canvas)),
             (State.START_RUN, typeof(StartRunCanvas)),
             (State.DIFFICULTY, typeof(CanvasDifficulty)),
             (State.STRAIN, typeof(CanvasStrainModifier)),
             (State.PIECE_SELECTION, typeof(CanvasPieceSelector)),
             (State.BOARD_PLACEMENT, typeof(CanvasPreparation)),
+            (State.SHOP, typeof(ShopCanvas)),
             (State.WIN, typeof(WinCanvas)),
             (State.PROMOTION, typeof(PromotionCanvas)),
             (State.GACHAPON, typeof(CanvasGachapon)),

@@ -1,10 +1,10 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
 using Rewired;
+using Sytavio.CHE.GameSpecific;
 using Sytavio.Core;
 using TMPro;
 using UnityEngine;
@@ -37,7 +37,8 @@ namespace Sytavio.CHE.Host
             {
                 GlyphSelection l_Selection = ScriptableObject.CreateInstance<GlyphSelection>();
                 JsonUtility.FromJsonOverwrite(l_Item, l_Selection);
-                s_GlyphSelections[JsonDocument.Parse(l_Item).RootElement.GetProperty("Layer").GetString()] = l_Selection;
+                using JsonDocument l_Document = JsonDocument.Parse(l_Item);
+                s_GlyphSelections[l_Document.RootElement.GetProperty("Layer").GetString()] = l_Selection;
             }
 
             BuildMenu(scene);
@@ -46,6 +47,7 @@ namespace Sytavio.CHE.Host
             BuildStrains(scene);
             BuildCredits(scene);
             BuildGlyphs(scene);
+            BuildBoardFocus(scene);
 
             scene.Add<CanvasVisualFeedbacks>(scene.Root("CNV_VisualFeedbacks")).gameObject.AddComponent<Canvas>();
             SceneWiring.Set(scene.Placed<AmbianceManager>(), "m_Camera", scene.Placed<CameraManager>().GetComponent<Camera>());
@@ -122,7 +124,7 @@ namespace Sytavio.CHE.Host
             Buttons(l_Page["Graphics"], l_Settings, "LeftArrow_Resolution", "RightArrow_Resolution", "CheckFullScreen", "CheckVSync",
                 "CheckBorderEffect", "CheckChromaticAberration");
             Checks(l_Settings, l_Page["Graphics"], "m_FullScreen", "m_CheckVSync", "m_BorderEffects", "m_ChromaticAberration");
-            Slider l_Crt = Slider(l_Settings, l_Page["Graphics"], "m_CRT_Slider", l_Settings.OnCRTValueChanged);
+            Slider(l_Settings, l_Page["Graphics"], "m_CRT_Slider", l_Settings.OnCRTValueChanged);
             SceneWiring.Set(l_Settings, "m_CRTFilter", scene.Add<CRT>(scene.Root("CRT")));
 
             Texts(l_Settings, l_Page["Audio"], "m_TextHeaderMusicVolume", "m_TextHeaderSoundVolume");
@@ -160,8 +162,9 @@ namespace Sytavio.CHE.Host
                 GameObject l_Object = scene.Child(l_Container, "Difficulty");
                 DifficultyContainerBehaviour l_Level = l_Object.AddComponent<DifficultyContainerBehaviour>();
                 JsonUtility.FromJsonOverwrite(l_Item, l_Level);
-                l_Object.name = SceneWiring.Get<DIFFICULTY>(l_Level, "m_Difficulty").ToString();
-                l_Object.transform.localPosition = new Vector3(300f * (int)SceneWiring.Get<DIFFICULTY>(l_Level, "m_Difficulty"), 0f, 0f);
+                DIFFICULTY l_Name = SceneWiring.Get<DIFFICULTY>(l_Level, "m_Difficulty");
+                l_Object.name = l_Name.ToString();
+                l_Object.transform.localPosition = new Vector3(300f * (int)l_Name, 0f, 0f);
                 Texts(l_Level, l_Object, "m_TextDifficulty", "m_TextPreviousModifier");
                 SceneWiring.Set(l_Level, "m_Check", scene.Child(l_Object, "Done"));
 
@@ -307,6 +310,24 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
+        /// The gamepad on the board: the preparation canvas's layer lands on the board, where the gamepad's cursor moves.
+        /// </summary>
+        private static void BuildBoardFocus(SceneWiring scene)
+        {
+            CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
+            NavigationFocusSelectable l_Board = new GameObject("Board", typeof(RectTransform)).AddComponent<NavigationFocusSelectable>();
+            l_Board.transform.SetParent(l_Preparation.transform, false);
+            SceneWiring.Set(l_Board, "_gameplayArea", GameplayArea.Board);
+            SceneWiring.Set(l_Preparation, "m_BoardSelectable", l_Board);
+            SceneWiring.Set(l_Preparation, "m_NavigationLayer", Layer(l_Preparation.gameObject, l_Board));
+
+            GamePadSelectionManager l_Selection = scene.Placed<GamePadSelectionManager>();
+            GameObject l_Cursor = scene.Child(l_Selection.gameObject, "Cursor");
+            l_Cursor.AddComponent<SpriteRenderer>();
+            l_Selection._testPointer = l_Cursor.transform;
+        }
+
+        /// <summary>
         /// The button glyphs: one set for the keyboard, one for the gamepad, a blank sprite named after each key or button.
         /// </summary>
         private static void BuildGlyphs(SceneWiring scene)
@@ -394,10 +415,19 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             builder.AppendLine("Gamepad: " + (l_Selected != null ? l_Selected.transform.parent.name + "/" + l_Selected.name : "nothing selected"));
+            GamePadSelectionManager l_Cursor = GamePadSelectionManager.Instance;
+            if (l_Cursor != null && l_Cursor.HasFocus)
+            {
+                string l_Square = Enumerable.Range(0, 8).SelectMany(f => Enumerable.Range(1, 8).Select(r => (char)('a' + f) + r.ToString()))
+                    .Concat(Enumerable.Range(1, 10).Select(i => "stock" + i))
+                    .FirstOrDefault(n => Board.Square(n) != null && Vector2.Distance(Board.Square(n).transform.position, l_Cursor.Position) < 0.01f);
+                builder.AppendLine("  cursor on " + (l_Square ?? l_Cursor.Position.ToString()) + (SelectionManager.Instance.CurrentPiece != null ? ", holding " + SelectionManager.Instance.CurrentPiece.name : ""));
+            }
+
             foreach (GlyphDisplayEntry l_Entry in UnityEngine.Object.FindObjectsOfType<GlyphDisplayEntry>())
             {
                 builder.AppendLine("  " + string.Join(" ", l_Entry.GetComponentsInChildren<Image>().Where(i => i.sprite != null).Select(i => "[" + i.sprite.name + "]"))
-                    + " " + l_Entry.GetComponentInChildren<TMP_Text>().text);
+                    + " " + l_Entry.GetComponentInChildren<TMP_Text>(true).text);
             }
         }
 
@@ -455,13 +485,12 @@ namespace Sytavio.CHE.Host
             }
         }
 
-        private static Slider Slider(MonoBehaviour owner, GameObject parent, string field, UnityAction<float> onValueChanged)
+        private static void Slider(MonoBehaviour owner, GameObject parent, string field, UnityAction<float> onValueChanged)
         {
             Slider l_Slider = new GameObject(field, typeof(RectTransform)).AddComponent<Slider>();
             l_Slider.transform.SetParent(parent.transform, false);
             l_Slider.onValueChanged.AddListener(onValueChanged);
             SceneWiring.Set(owner, field, l_Slider);
-            return l_Slider;
         }
 
         private static void Text(MonoBehaviour owner, GameObject parent, string field)

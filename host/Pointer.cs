@@ -17,6 +17,12 @@ namespace Sytavio.CHE.Host
         {
             if (IsName(words[index]))
             {
+                Vector3? l_GambitPlace = Shop.GambitPlace(words[index].ToLowerInvariant());
+                if (l_GambitPlace != null)
+                {
+                    return l_GambitPlace.Value;
+                }
+
                 TileBehaviour l_Tile = Board.Square(words[index]);
                 if (l_Tile == null)
                 {
@@ -52,6 +58,20 @@ namespace Sytavio.CHE.Host
             Input.SetMouseButton(0, true);
             EngineLoop.Tick();
             Input.SetMouseButton(0, false);
+            EngineLoop.Tick();
+        }
+
+        /// <summary>
+        /// The right button pressed at a point and held for a while (selling is a hold, or a click without hold-to-sell).
+        /// </summary>
+        public static void RightClick(Vector3 world, float seconds)
+        {
+            MoveTo(world);
+            EngineLoop.Tick();
+            Input.SetMouseButton(1, true);
+            EngineLoop.Tick();
+            EngineLoop.Run(seconds);
+            Input.SetMouseButton(1, false);
             EngineLoop.Tick();
         }
 

@@ -21,7 +21,7 @@ namespace Sytavio.CHE.Host
                 : "Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
 
             foreach (IGrouping<string, TMP_Text> l_Canvas in Object.FindObjectsOfType<TMP_Text>()
-                         .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text))
+                         .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text) && !Unlocks.IsHiddenInfo(t))
                          .GroupBy(t => t.GetComponentInParent<Canvas>() != null ? t.GetComponentInParent<Canvas>().name : "(world)"))
             {
                 l_Builder.AppendLine("[" + l_Canvas.Key + "]");
@@ -32,6 +32,8 @@ namespace Sytavio.CHE.Host
             }
 
             Board.Describe(l_Builder);
+            Shop.Describe(l_Builder);
+            Unlocks.Describe(l_Builder);
             Menus.Describe(l_Builder);
 
             return l_Builder.ToString().TrimEnd();

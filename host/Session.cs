@@ -61,6 +61,10 @@ namespace Sytavio.CHE.Host
                     case "click":
                         Pointer.Click(Pointer.Parse(l_Words, 1));
                         return null;
+                    case "rightclick":
+                        int l_Last = Pointer.Span(l_Words, 1);
+                        Pointer.RightClick(Pointer.Parse(l_Words, 1), l_Words.Length > l_Last + 1 ? float.Parse(l_Words[l_Last + 1], CultureInfo.InvariantCulture) : 0f);
+                        return null;
                     case "drag":
                         Pointer.Drag(Pointer.Parse(l_Words, 1), Pointer.Parse(l_Words, Pointer.Span(l_Words, 1) + 1));
                         return null;
@@ -101,6 +105,8 @@ namespace Sytavio.CHE.Host
             int l_Dot = handler.LastIndexOf('.');
             string l_TypeName = handler.Substring(0, l_Dot);
             string l_MethodName = handler.Substring(l_Dot + 1);
+            int l_Number = l_TypeName.Contains('#') ? int.Parse(l_TypeName.Substring(l_TypeName.IndexOf('#') + 1)) : 1;
+            l_TypeName = l_TypeName.Contains('#') ? l_TypeName.Substring(0, l_TypeName.IndexOf('#')) : l_TypeName;
             string l_ObjectName = l_TypeName.Contains('@') ? l_TypeName.Substring(l_TypeName.IndexOf('@') + 1) : null;
             l_TypeName = l_ObjectName != null ? l_TypeName.Substring(0, l_TypeName.IndexOf('@')) : l_TypeName;
 
@@ -111,7 +117,9 @@ namespace Sytavio.CHE.Host
             }
 
             MonoBehaviour l_Target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-                .FirstOrDefault(b => l_Type.IsInstanceOfType(b) && b.isActiveAndEnabled && (l_ObjectName == null || b.name == l_ObjectName));
+                .Where(b => l_Type.IsInstanceOfType(b) && b.isActiveAndEnabled && (l_ObjectName == null || b.name == l_ObjectName))
+                .Skip(l_Number - 1)
+                .FirstOrDefault();
             if (l_Target == null)
             {
                 return "not on screen: " + l_TypeName;

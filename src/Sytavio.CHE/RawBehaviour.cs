@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine;
 
 namespace Sytavio.CHE
@@ -14,7 +13,6 @@ namespace Sytavio.CHE
         [SerializeField] private List<GameObject> m_TileVisuals = new List<GameObject>();
         [SerializeField] private int m_VisibleTile = 5;
         [SerializeField] private float m_DelayBetweenTiles = 0.05f;
-        [SerializeField] private float m_AppearDuration = 0.35f;
 
         #endregion
 
@@ -39,9 +37,9 @@ namespace Sytavio.CHE
             for (int i = 0; i < m_TileVisuals.Count; i++)
             {
                 m_TileVisuals[i].SetActive(i < m_VisibleTile);
-                if (i < m_VisibleTile && !instant)
+                if (i < m_VisibleTile)
                 {
-                    Appear(m_TileVisuals[i].transform, delay + i * m_DelayBetweenTiles);
+                    m_TileVisuals[i].GetComponent<TileVisual>().Appear(delay + i * m_DelayBetweenTiles, instant);
                 }
             }
         }
@@ -54,15 +52,8 @@ namespace Sytavio.CHE
             }
 
             m_TileVisuals[m_VisibleTile].SetActive(true);
-            Appear(m_TileVisuals[m_VisibleTile].transform, 0f);
+            m_TileVisuals[m_VisibleTile].GetComponent<TileVisual>().Appear(0f);
             m_VisibleTile++;
-        }
-
-        private void Appear(Transform tile, float delay)
-        {
-            tile.DOKill();
-            tile.localScale = Vector3.zero;
-            tile.DOScale(Vector3.one, m_AppearDuration).SetDelay(delay).SetEase(Ease.OutBack);
         }
 
         #endregion

@@ -164,27 +164,27 @@ namespace Sytavio.CHE
                 if (pieceOnStock != "" && !string.IsNullOrEmpty(pieceOnStock))
                 {
                     #region INTERPRET DATA
-                    if (pieceOnStock.Contains("P"))
+                    if (pieceOnStock.StartsWith("P"))
                     {
                         pieceType = PieceType.PAWN;
                     }
-                    else if (pieceOnStock.Contains("R"))
+                    else if (pieceOnStock.StartsWith("R"))
                     {
                         pieceType = PieceType.ROOK;
                     }
-                    else if (pieceOnStock.Contains("N"))
+                    else if (pieceOnStock.StartsWith("N"))
                     {
                         pieceType = PieceType.KNIGHT;
                     }
-                    else if (pieceOnStock.Contains("B"))
+                    else if (pieceOnStock.StartsWith("B"))
                     {
                         pieceType = PieceType.BISHOP;
                     }
-                    else if (pieceOnStock.Contains("Q"))
+                    else if (pieceOnStock.StartsWith("Q"))
                     {
                         pieceType = PieceType.QUEEN;
                     }
-                    else if (pieceOnStock.Contains("K"))
+                    else if (pieceOnStock.StartsWith("K"))
                     {
                         pieceType = PieceType.KING;
                     }

@@ -1,0 +1,139 @@
+using Sytavio.Core;
+using Sytavio.Module.Pooling;
+using Sytavio.TextHelpers;
+using Febucci.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// What a game in progress needs in the scene: the in-game canvas (turn indicator, wait, pause and run info buttons),
+    /// the win canvas's counted rewards, and the overlays the interface opens: quick restart and call to action.
+    /// </summary>
+    public static class Play
+    {
+        #region Fields
+
+        /// <summary>
+        /// The coins flying to the coin counter at once: a win pays at most 20 of them.
+        /// </summary>
+        private const int MONEY_POOL_SIZE = 20;
+
+        #endregion
+
+        #region Building
+
+        public static void Build(SceneWiring scene)
+        {
+            BuildInGame(scene);
+            BuildWin(scene);
+            BuildOverlays(scene);
+            BuildTutorial(scene);
+        }
+
+        /// <summary>
+        /// The in-game canvas: the board infos, whose turn it is, and the buttons the interface hides when the game is lost.
+        /// </summary>
+        private static void BuildInGame(SceneWiring scene)
+        {
+            GameObject l_Canvas = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
+
+            WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Canvas, "BTN_Wait"));
+            SceneWiring.Set(l_Wait, "m_Text", Text(scene, l_Wait.gameObject, "TXT_WaitCount"));
+            SceneWiring.Set(l_Wait, "m_InfinityIcon", scene.Child(l_Wait.gameObject, "Infinity", false));
+            GameObject l_Price = scene.Child(l_Wait.gameObject, "WaitPrice", false);
+            SceneWiring.Set(l_Wait, "m_WaitPriceContainer", l_Price);
+            SceneWiring.Set(l_Wait, "m_TXT_Price", Text(scene, l_Price, "TXT_WaitPrice"));
+
+            PauseButton l_Pause = scene.Add<PauseButton>(scene.Child(l_Canvas, "BTN_Pause"));
+            RunInfoButton l_RunInfo = scene.Add<RunInfoButton>(scene.Child(l_Canvas, "BTN_RunInfo"));
+
+            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_ButtonsHiddenOnLose", new[] { l_Wait.transform, l_Pause.transform, l_RunInfo.transform });
+        }
+
+        /// <summary>
+        /// The win canvas counts each reward up on the text that shows it.
+        /// </summary>
+        private static void BuildWin(SceneWiring scene)
+        {
+            WinCanvas l_Win = scene.Placed<WinCanvas>();
+            foreach (string l_Reward in new[] { "m_Text_WinCoinReward_Dollars", "m_Text_PiecesCaptured_Dollars", "m_Text_PiecesBonus_Dollars" })
+            {
+                TMP_Text l_Text = Text(scene, l_Win.gameObject, l_Reward);
+                SceneWiring.Set(l_Win, l_Reward, l_Text);
+                SceneWiring.Set(l_Win, l_Reward + "CountingText", l_Text.gameObject.AddComponent<CountingText>());
+            }
+
+            MoneyAnimationManager l_Money = scene.Placed<MoneyAnimationManager>();
+            GameObject l_Coin = new GameObject("Coin", typeof(RectTransform));
+            l_Coin.MarkAsPrefab();
+            l_Coin.AddComponent<TextMeshProUGUI>().text = "$";
+            ObjectPool l_Pool = scene.Child(l_Money.gameObject, "MoneyPool").AddComponent<ObjectPool>();
+            SceneWiring.Set(l_Pool, "m_PooledObject", l_Coin);
+            SceneWiring.Set(l_Pool, "m_InitialCount", MONEY_POOL_SIZE);
+            SceneWiring.Set(l_Money, "m_MoneyPool", l_Pool);
+        }
+
+        /// <summary>
+        /// The quick restart, always there (held R restarts the run), and the call to action, hidden until opened.
+        /// </summary>
+        private static void BuildOverlays(SceneWiring scene)
+        {
+            InterfaceManager l_Interface = scene.Placed<InterfaceManager>();
+
+            GameObject l_Retry = scene.Root("CNV_Retry");
+            l_Retry.AddComponent<Canvas>();
+            scene.Add<CanvasRetry>(l_Retry);
+            SceneWiring.Set(l_Interface, "m_CanvasRetry", l_Retry);
+
+            GameObject l_CallToAction = scene.Root("CNV_CallToAction", false);
+            l_CallToAction.AddComponent<Canvas>();
+            scene.Add<CanvasCallToAction>(l_CallToAction);
+            SceneWiring.Set(l_Interface, "m_CanvasCallToAction", l_CallToAction);
+        }
+
+        /// <summary>
+        /// The tutorial canvas, and the step it opens in game when a piece waits in the stock and there is room on the board.
+        /// </summary>
+        private static void BuildTutorial(SceneWiring scene)
+        {
+            TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
+            GameObject l_Canvas = scene.Root("CNV_Tutorial", false);
+            l_Canvas.AddComponent<Canvas>();
+            SceneWiring.Set(l_Tutorial, "m_CanvasTutorial", l_Canvas);
+            SceneWiring.Set(l_Tutorial, "m_CanvasTutorialChild", scene.Child(l_Canvas, "Steps").transform);
+            l_Tutorial.Background = scene.Child(l_Canvas, "Background").AddComponent<Image>();
+
+            GameObject l_Step = new GameObject("TutorialStockToBoard", typeof(RectTransform));
+            l_Step.MarkAsPrefab();
+            TutorialStockToBoard l_StockToBoard = l_Step.AddComponent<TutorialStockToBoard>();
+            SceneWiring.ApplyData(l_StockToBoard, nameof(TutorialStockToBoard));
+            GameObject l_Sentence = Child(l_Step, "TXT_Sentence");
+            SceneWiring.Set(l_StockToBoard, "m_Text", l_Sentence.AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_StockToBoard, "m_Typewriter", l_Sentence.AddComponent<TypewriterByCharacter>());
+            Button l_Next = Child(l_Step, "BTN_Next").AddComponent<Button>();
+            SceneWiring.Set(l_StockToBoard, "m_NextButton", l_Next.transform);
+            SceneWiring.Set(l_StockToBoard, "m_NextText", Child(l_Next.gameObject, "TXT_Next").AddComponent<TextMeshProUGUI>());
+            l_Step.AddComponent<NavigationLayer>().FirstSelected = l_Next;
+            Board.Fill(l_Step);
+            SceneWiring.Set(l_Tutorial, "m_TutorialPlacePieceFromStockToBoard", l_StockToBoard);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject l_Object = new GameObject(name, typeof(RectTransform));
+            l_Object.transform.SetParent(parent.transform, false);
+            return l_Object;
+        }
+
+        private static TMP_Text Text(SceneWiring scene, GameObject parent, string name)
+        {
+            return scene.Child(parent, name).AddComponent<TextMeshProUGUI>();
+        }
+
+        #endregion
+    }
+}

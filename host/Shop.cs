@@ -1,0 +1,607 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Sytavio.Core;
+using Sytavio.Module.Pooling;
+using Sytavio.TextHelpers;
+using Sytavio.Widgets;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// The shop and its token games: the shop canvas with its containers and buttons, the items it fills itself with
+    /// (gambit, piece, token and tile offers, each a prefab with its lock), the gachapon and its three capsule choices, the
+    /// piece wheel and its reward, the pachinko (a board of walls, pegs and a compartment per tile that the token really
+    /// falls through), the special tiles they give (src/Data/SO_Tiles.json), and the coins that fly to the coins text.
+    /// </summary>
+    public static class Shop
+    {
+        #region Fields
+
+        public const int BULB_COUNT = 8;
+        public const int GACHAPON_CHOICES = 3;
+
+        /// <summary>
+        /// The pachinko is laid out in canvas units, a hundred to a world unit, as its shakes and punches count them.
+        /// </summary>
+        public const float PX = 100f;
+
+        /// <summary>
+        /// Where the pachinko machine shows and hides (world units): far from the board and the other colliders its token could hit.
+        /// </summary>
+        private static readonly Vector3 s_PachinkoVisible = new Vector3(0f, 40f, 0f) * PX;
+        private static readonly Vector3 s_PachinkoHidden = new Vector3(0f, 60f, 0f) * PX;
+
+        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
+
+        /// <summary>
+        /// The links the game sets while it runs: what a choice shows, the tile info of the tile a compartment holds.
+        /// </summary>
+        private static readonly HashSet<Type> s_RuntimeLinks = new HashSet<Type>
+        {
+            typeof(TileInfos), typeof(TileBehaviour), typeof(BasePieceBehaviour), typeof(GambitBehaviour),
+        };
+
+        #endregion
+
+        #region Building
+
+        public static void Build(SceneWiring scene)
+        {
+            SO_Tiles[] l_Tiles = Menus.Items(nameof(SO_Tiles)).Select(Tile).ToArray();
+            BuildShop(scene);
+            BuildGachapon(scene);
+            BuildWheel(scene);
+            BuildPachinko(scene, l_Tiles);
+            BuildMoney(scene);
+        }
+
+        /// <summary>
+        /// The shop canvas: the container that slides in, the item, token and tile containers, the buttons, and the prefabs
+        /// of its offers. The tutorial points at the item container and the next button.
+        /// </summary>
+        private static void BuildShop(SceneWiring scene)
+        {
+            ShopCanvas l_Shop = scene.Placed<ShopCanvas>();
+            GameObject l_Root = l_Shop.gameObject;
+            GameObject l_Container = scene.Child(l_Root, "Container");
+            GameObject l_Items = scene.Child(l_Container, "Items");
+            GameObject l_Next = Button(l_Container, "ButtonNext");
+
+            SceneWiring.Set(l_Shop, "m_Container", l_Container.transform);
+            SceneWiring.Set(l_Shop, "m_VisiblePlace", scene.Child(l_Root, "VisiblePlace").transform);
+            SceneWiring.Set(l_Shop, "m_HiddenPlace", Place(l_Root, "HiddenPlace", new Vector3(0f, -1200f, 0f)));
+            SceneWiring.Set(l_Shop, "m_ItemContainer", l_Items.transform);
+            SceneWiring.Set(l_Shop, "m_TokenContainer", scene.Child(l_Container, "Tokens").transform);
+            SceneWiring.Set(l_Shop, "m_TileContainer", scene.Child(l_Container, "Tiles").transform);
+            SceneWiring.Set(l_Shop, "m_ButtonNext", l_Next.transform);
+
+            ShopnavigationUtility l_Navigation = l_Root.AddComponent<ShopnavigationUtility>();
+            SceneWiring.Set(l_Navigation, "next", l_Next.GetComponent<Selectable>());
+            SceneWiring.Set(l_Navigation, "reroll", Button(l_Container, "ButtonReroll").GetComponent<Selectable>());
+            SceneWiring.Set(l_Navigation, "upgrade", Button(l_Container, "ButtonUpgrade").GetComponent<Selectable>());
+            SceneWiring.Set(l_Shop, "m_Navigation", l_Navigation);
+
+            SceneWiring.Set(l_Shop, "m_GambitToBuyPrefab", Offer<GambitToBuy>("GambitToBuy", true));
+            SceneWiring.Set(l_Shop, "m_PieceToBuyPrefab", Offer<PieceToBuyButton>("PieceToBuy", true));
+            SceneWiring.Set(l_Shop, "m_TokenPrefabs", Menus.Items(nameof(TokenToBuy)).Select(TokenOffer).ToArray());
+            SceneWiring.Set(l_Shop, "m_TilePrefabs", Menus.Items(nameof(TileToBuy)).Select(TileOffer).ToArray());
+            Fill(l_Root);
+
+            TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
+            SceneWiring.Set(l_Tutorial, "m_ShopGambitParent", l_Items.transform);
+            SceneWiring.Set(l_Tutorial, "m_QuitShopButton", l_Next.transform);
+        }
+
+        /// <summary>
+        /// An offer of the shop: a button with its background (greyed once bought), and its lock when it has one.
+        /// </summary>
+        private static T Offer<T>(string name, bool locked) where T : MonoBehaviour
+        {
+            GameObject l_Root = new GameObject(name, typeof(RectTransform));
+            l_Root.MarkAsPrefab();
+            l_Root.AddComponent<Image>();
+            l_Root.AddComponent<Button>();
+            T l_Offer = l_Root.AddComponent<T>();
+            if (locked)
+            {
+                GameObject l_Lock = Child(l_Root, "Lock");
+                LockButton l_Button = l_Lock.AddComponent<LockButton>();
+                SceneWiring.Set(l_Button, "m_Parent", l_Root.transform);
+                SceneWiring.Set(l_Button, "m_Spawner", Board.TextSpawner(l_Lock.transform));
+            }
+
+            if (l_Offer is GambitToBuy)
+            {
+                GameObject l_Medals = Child(l_Root, "Medals");
+                l_Medals.SetActive(false);
+                SceneWiring.Set(l_Offer, "m_MedalFeedback", Medals(l_Medals));
+            }
+
+            Fill(l_Root);
+            return l_Offer;
+        }
+
+        /// <summary>
+        /// A token: the game it opens (gachapon, wheel or pachinko), its price and texts.
+        /// </summary>
+        private static TokenToBuy TokenOffer(string values)
+        {
+            TokenToBuy l_Token = Offer<TokenToBuy>("TokenToBuy", false);
+            JsonUtility.FromJsonOverwrite(values, l_Token);
+            l_Token.gameObject.name = "TokenToBuy_" + l_Token.TokenType;
+            return l_Token;
+        }
+
+        /// <summary>
+        /// A special tile the shop sells: a plain one, or one that also explains the piece it turns (the golden tile).
+        /// </summary>
+        private static TileToBuy TileOffer(string values)
+        {
+            string l_Holder = (string)System.Text.Json.Nodes.JsonNode.Parse(values)["Holder"];
+            GameObject l_Root = new GameObject(l_Holder, typeof(RectTransform));
+            l_Root.MarkAsPrefab();
+            l_Root.AddComponent<Image>();
+            l_Root.AddComponent<Button>();
+            TileToBuy l_Tile = (TileToBuy)l_Root.AddComponent(GameType(l_Holder));
+            JsonUtility.FromJsonOverwrite(values, l_Tile);
+            Fill(l_Root);
+            return l_Tile;
+        }
+
+        /// <summary>
+        /// The medals a gambit won at each difficulty.
+        /// </summary>
+        private static GambitMedalFeedback Medals(GameObject parent)
+        {
+            GameObject l_Object = Child(parent, "MedalFeedback");
+            GambitMedalFeedback l_Medals = l_Object.AddComponent<GambitMedalFeedback>();
+            SerializableDictionary<DIFFICULTY, Image> l_Map = new SerializableDictionary<DIFFICULTY, Image>();
+            foreach (DIFFICULTY l_Difficulty in Enum.GetValues(typeof(DIFFICULTY)))
+            {
+                if (l_Difficulty != DIFFICULTY.CUSTOM)
+                {
+                    l_Map[l_Difficulty] = Child(l_Object, "Medal_" + l_Difficulty).AddComponent<Image>();
+                }
+            }
+
+            SceneWiring.Set(l_Medals, "m_MedalMap", l_Map);
+            return l_Medals;
+        }
+
+        #endregion
+
+        #region Token games
+
+        /// <summary>
+        /// The gachapon: its lights, and the three choices the opened capsule shows.
+        /// </summary>
+        private static void BuildGachapon(SceneWiring scene)
+        {
+            CanvasGachapon l_Canvas = scene.Placed<CanvasGachapon>();
+            GameObject l_Root = l_Canvas.gameObject;
+            ChoiceApparition l_Apparition = scene.Add<ChoiceApparition>(l_Root);
+
+            ChoiceBehaviour[] l_Choices = new ChoiceBehaviour[GACHAPON_CHOICES];
+            Transform[] l_Pivots = new Transform[GACHAPON_CHOICES];
+            Image[] l_Lights = new Image[GACHAPON_CHOICES];
+            Image[] l_LightColors = new Image[GACHAPON_CHOICES];
+            for (int i = 0; i < GACHAPON_CHOICES; i++)
+            {
+                l_Choices[i] = Child(l_Root, "Choice_" + (i + 1)).AddComponent<ChoiceBehaviour>();
+                l_Pivots[i] = Child(l_Root, "Pivot_" + (i + 1)).transform;
+                l_Lights[i] = Child(l_Pivots[i].gameObject, "Light").AddComponent<Image>();
+                l_LightColors[i] = Child(l_Pivots[i].gameObject, "LightColor").AddComponent<Image>();
+                SceneWiring.Set(l_Choices[i], "m_MedalFeedback", Medals(l_Choices[i].gameObject));
+            }
+
+            SceneWiring.Set(l_Apparition, "m_Choices", l_Choices);
+            SceneWiring.Set(l_Apparition, "m_Pivots", l_Pivots);
+            SceneWiring.Set(l_Apparition, "m_Light", l_Lights);
+            SceneWiring.Set(l_Apparition, "m_LightColor", l_LightColors);
+            SceneWiring.Set(l_Canvas, "m_ChoiceApparition", l_Apparition);
+            SceneWiring.Set(l_Canvas, "m_BulbManagers", new[] { Bulbs(l_Root, "Bulbs") });
+            Fill(l_Root);
+        }
+
+        /// <summary>
+        /// The piece wheel: three wheels of the six pieces, its lights, and the reward that shows a choice a piece drawn.
+        /// The choices sit beside the reward, not in it: they are made, and selected, while the reward is still hidden.
+        /// </summary>
+        private static void BuildWheel(SceneWiring scene)
+        {
+            CanvasChessPieceWheel l_Canvas = scene.Placed<CanvasChessPieceWheel>();
+            GameObject l_Root = l_Canvas.gameObject;
+            int l_PieceCount = Enum.GetValues(typeof(PieceType)).Length - 1;
+
+            WheelSlotBehaviour[] l_Wheels = new WheelSlotBehaviour[Board.WHEEL_COUNT];
+            for (int i = 0; i < l_Wheels.Length; i++)
+            {
+                l_Wheels[i] = Child(l_Root, "Wheel_" + (i + 1)).AddComponent<WheelSlotBehaviour>();
+                WheelPieceFeedback[] l_Feedbacks = new WheelPieceFeedback[l_PieceCount];
+                for (int j = 0; j < l_Feedbacks.Length; j++)
+                {
+                    l_Feedbacks[j] = Child(l_Wheels[i].gameObject, "Piece_" + (j + 1)).AddComponent<WheelPieceFeedback>();
+                }
+
+                SceneWiring.Set(l_Wheels[i], "m_PieceFeedback", l_Feedbacks);
+                SceneWiring.Set(l_Wheels[i], "m_AllWheelsPieceFeedback", l_Feedbacks);
+            }
+
+            SceneWiring.Set(l_Canvas, "m_Wheels", l_Wheels);
+            SceneWiring.Set(l_Canvas, "m_BulbManager", Bulbs(l_Root, "Bulbs"));
+
+            GameObject l_Reward = Child(l_Root, "Reward");
+            ChessPieceRewardWheelBehaviour l_RewardWheel = l_Reward.AddComponent<ChessPieceRewardWheelBehaviour>();
+            SceneWiring.Set(l_RewardWheel, "m_NavigationLayer", l_Reward.AddComponent<NavigationLayer>());
+            SceneWiring.Set(l_RewardWheel, "m_Parent", Child(l_Root, "Choices").transform);
+            SceneWiring.Set(l_RewardWheel, "stock", Button(l_Reward, "ButtonStock").GetComponent<Selectable>());
+            SceneWiring.Set(l_RewardWheel, "skip", Button(l_Reward, "ButtonSkip").GetComponent<Selectable>());
+            SceneWiring.Set(l_RewardWheel, "m_ChoiceBehaviourChessPiece", PieceChoice());
+            SceneWiring.Set(l_Canvas, "m_ChessPieceRewardWheelBehaviour", l_RewardWheel);
+            Fill(l_Root);
+        }
+
+        /// <summary>
+        /// A piece the wheel offers: its take button, which hides once a piece is picked.
+        /// </summary>
+        private static ChoiceBehaviourChessPiece PieceChoice()
+        {
+            GameObject l_Root = new GameObject("PieceChoice", typeof(RectTransform));
+            l_Root.MarkAsPrefab();
+            ChoiceBehaviourChessPiece l_Choice = l_Root.AddComponent<ChoiceBehaviourChessPiece>();
+            GameObject l_Button = Button(l_Root, "ButtonTake");
+            l_Button.AddComponent<EventTrigger>();
+            SceneWiring.Set(l_Choice, "m_Button", l_Button.transform);
+            Fill(l_Root);
+            return l_Choice;
+        }
+
+        /// <summary>
+        /// The pachinko: a machine in the world (its token is a body that gravity pulls) that slides in from far away: a token
+        /// swings at its top until launched, falls through the pegs between the walls and lands in one of the compartments
+        /// at the bottom (two or three, each holding the tile it gives); then the canvas shows that tile to take. The machine
+        /// stays active out of sight, as the compartments are given their tiles before the canvas opens.
+        /// </summary>
+        private static void BuildPachinko(SceneWiring scene, SO_Tiles[] tiles)
+        {
+            CanvasPachinko l_Canvas = scene.Placed<CanvasPachinko>();
+            GameObject l_Root = l_Canvas.gameObject;
+            SceneWiring.Set(l_Canvas, "m_Tiles", tiles);
+
+            GameObject l_Scaler = scene.Root("PachinkoCanvas");
+            l_Scaler.transform.localScale = Vector3.one / PX;
+            GameObject l_Container = Child(l_Scaler, "PachinkoContainer");
+            l_Container.transform.localPosition = s_PachinkoHidden;
+            SceneWiring.Set(l_Canvas, "m_PachinkoContainer", l_Container.transform);
+            SceneWiring.Set(l_Canvas, "m_VisiblePlace", Place(l_Root, "VisiblePlace", s_PachinkoVisible));
+            SceneWiring.Set(l_Canvas, "m_HiddenPlace", Place(l_Root, "HiddenPlace", s_PachinkoHidden));
+
+            GameObject l_Board = Child(l_Container, "Board");
+            Wall(l_Board, "WallLeft", new Vector2(-2.75f, 0.5f), new Vector2(0.5f, 7f));
+            Wall(l_Board, "WallRight", new Vector2(2.75f, 0.5f), new Vector2(0.5f, 7f));
+            Wall(l_Board, "Floor", new Vector2(0f, -2.75f), new Vector2(6f, 0.5f));
+            for (int l_Row = 0; l_Row < 3; l_Row++)
+            {
+                float l_Side = l_Row % 2 == 0 ? 1.25f : 0.625f;
+                for (float x = -l_Side; x <= l_Side; x += 1.25f)
+                {
+                    GameObject l_Peg = Child(l_Board, "Peg");
+                    l_Peg.transform.localPosition = new Vector3(x, 1f - l_Row * 0.9f, 0f) * PX;
+                    l_Peg.AddComponent<CircleCollider2D>().radius = 0.08f * PX;
+                }
+            }
+
+            SceneWiring.Set(l_Canvas, "m_2_CellsCompartments", Compartments(l_Board, l_Canvas, 2, "m_2_Cells", "m_Separator_2"));
+            SceneWiring.Set(l_Canvas, "m_3_CellsCompartments", Compartments(l_Board, l_Canvas, 3, "m_3_Cells", "m_Separator_3"));
+
+            GameObject l_Machine = Child(l_Container, "Pachinko");
+            l_Machine.SetActive(false);
+            PachinkoBehaviour l_Pachinko = l_Machine.AddComponent<PachinkoBehaviour>();
+            SceneWiring.Set(l_Canvas, "m_Pachinko", l_Pachinko);
+            SceneWiring.Set(l_Pachinko, "m_PachinkoParent", l_Board.transform);
+            SceneWiring.Set(l_Pachinko, "m_PachinkoLeftPosition", Place(l_Container, "LeftPosition", new Vector3(-0.1f, 0f, 0f) * PX));
+            SceneWiring.Set(l_Pachinko, "m_PachinkoRightPosition", Place(l_Container, "RightPosition", new Vector3(0.1f, 0f, 0f) * PX));
+            SceneWiring.Set(l_Pachinko, "m_Left", Place(l_Machine, "Left", new Vector3(-1f, 1.4f, 0f) * PX));
+            SceneWiring.Set(l_Pachinko, "m_Right", Place(l_Machine, "Right", new Vector3(1f, 1.4f, 0f) * PX));
+            SceneWiring.Set(l_Pachinko, "m_Parent", Place(l_Machine, "Tokens", Vector3.zero));
+            SceneWiring.Set(l_Pachinko, "m_TokenPrefab", Token());
+            Fill(l_Container);
+
+            GameObject l_Reward = Child(l_Root, "Reward");
+            SceneWiring.Set(l_Canvas, "m_GroupReward", l_Reward.AddComponent<CanvasGroup>());
+            ChoiceBehaviourTile l_Choice = Child(l_Reward, "TileChoice").AddComponent<ChoiceBehaviourTile>();
+            SceneWiring.Set(l_Choice, "m_CanvasPachinko", l_Canvas);
+            SceneWiring.Set(l_Canvas, "m_ChoiceBehaviourTile", l_Choice);
+            SceneWiring.Set(l_Canvas, "m_BulbManager_Left", Bulbs(l_Root, "BulbsLeft"));
+            SceneWiring.Set(l_Canvas, "m_BulbManager_Right", Bulbs(l_Root, "BulbsRight"));
+            Fill(l_Root);
+        }
+
+        /// <summary>
+        /// The compartments at the bottom of the board, side by side between the walls, with the separators between them.
+        /// </summary>
+        private static PachinkoComparmentBehaviour[] Compartments(GameObject board, CanvasPachinko canvas, int count, string cellsField, string separatorField)
+        {
+            GameObject l_Cells = Child(board, count + "_Cells");
+            GameObject l_Separators = Child(board, "Separator_" + count);
+            SceneWiring.Set(canvas, cellsField, l_Cells);
+            SceneWiring.Set(canvas, separatorField, l_Separators);
+
+            float l_Width = 5f / count;
+            PachinkoComparmentBehaviour[] l_Compartments = new PachinkoComparmentBehaviour[count];
+            for (int i = 0; i < count; i++)
+            {
+                float l_X = -2.5f + l_Width * (i + 0.5f);
+                GameObject l_Cell = Child(l_Cells, "Compartment_" + (i + 1));
+                l_Cell.transform.localPosition = new Vector3(l_X, -2.2f, 0f) * PX;
+                BoxCollider2D l_Trigger = l_Cell.AddComponent<BoxCollider2D>();
+                l_Trigger.size = new Vector2(l_Width - 0.2f, 0.6f) * PX;
+                l_Trigger.isTrigger = true;
+                l_Compartments[i] = l_Cell.AddComponent<PachinkoComparmentBehaviour>();
+                SceneWiring.Set(l_Compartments[i], "m_TilePlace", Child(l_Cell, "TilePlace").transform);
+                SceneWiring.Set(l_Compartments[i], "m_Pachinko", canvas);
+                if (i > 0)
+                {
+                    Wall(l_Separators, "Separator_" + i, new Vector2(-2.5f + l_Width * i, -2f), new Vector2(0.1f, 1f));
+                }
+            }
+
+            return l_Compartments;
+        }
+
+        /// <summary>
+        /// The token: a ball that gravity pulls once launched.
+        /// </summary>
+        private static GameObject Token()
+        {
+            GameObject l_Token = new GameObject("Token");
+            l_Token.MarkAsPrefab();
+            l_Token.AddComponent<Rigidbody2D>();
+            l_Token.AddComponent<CircleCollider2D>().radius = 0.5f * PX;
+            return l_Token;
+        }
+
+        private static void Wall(GameObject parent, string name, Vector2 localPosition, Vector2 size)
+        {
+            GameObject l_Wall = Child(parent, name);
+            l_Wall.transform.localPosition = localPosition * PX;
+            l_Wall.AddComponent<BoxCollider2D>().size = size * PX;
+        }
+
+        /// <summary>
+        /// A special tile's asset, with the visual the reward shows (its halo and highlight) and the one a compartment holds
+        /// (its explanation).
+        /// </summary>
+        private static SO_Tiles Tile(string values)
+        {
+            SO_Tiles l_Tile = ScriptableObject.CreateInstance<SO_Tiles>();
+            JsonUtility.FromJsonOverwrite(values, l_Tile);
+            l_Tile.name = nameof(SO_Tiles) + "_" + l_Tile.TileType;
+
+            GameObject l_UI = new GameObject("Tile_UI_" + l_Tile.TileType, typeof(RectTransform));
+            l_UI.MarkAsPrefab();
+            l_UI.AddComponent<Image>();
+            TileUIReferences l_References = l_UI.AddComponent<TileUIReferences>();
+            SceneWiring.Set(l_References, "m_Halo", Child(l_UI, "Halo").transform);
+            SceneWiring.Set(l_References, "m_Highlight", Child(l_UI, "Highlight").AddComponent<Image>());
+            SceneWiring.Set(l_Tile, "m_Visual_UI", l_UI);
+
+            GameObject l_World = new GameObject("Tile_World_" + l_Tile.TileType);
+            l_World.MarkAsPrefab();
+            l_World.AddComponent<SpriteRenderer>();
+            TileInfos l_Infos = Child(l_World, "Infos").AddComponent<TileInfos>();
+            SceneWiring.Set(l_Infos, "m_HeaderString", l_Tile.TileName);
+            SceneWiring.Set(l_Infos, "m_DescriptionString", l_Tile.TileDescription);
+            Fill(l_World);
+            SceneWiring.Set(l_Tile, "m_Visual_World", l_World);
+            return l_Tile;
+        }
+
+        /// <summary>
+        /// A string of light bulbs that the lights run along.
+        /// </summary>
+        private static LightBulbManager Bulbs(GameObject parent, string name)
+        {
+            GameObject l_Object = Child(parent, name);
+            LightBulbManager l_Manager = l_Object.AddComponent<LightBulbManager>();
+            for (int i = 0; i < BULB_COUNT; i++)
+            {
+                l_Manager.LightBulbs.Add(Child(l_Object, "Bulb_" + (i + 1)).AddComponent<LightBulbBehaviour>());
+            }
+
+            return l_Manager;
+        }
+
+        #endregion
+
+        #region Money
+
+        /// <summary>
+        /// The coins that fly from what was sold or won to the coins text, from a pool of coin texts.
+        /// </summary>
+        private static void BuildMoney(SceneWiring scene)
+        {
+            MoneyAnimationManager l_Manager = scene.Placed<MoneyAnimationManager>();
+            GameObject l_Coin = new GameObject("Coin", typeof(RectTransform));
+            l_Coin.MarkAsPrefab();
+            l_Coin.AddComponent<TextMeshProUGUI>().text = "$";
+
+            ObjectPool l_Pool = scene.Child(l_Manager.gameObject, "MoneyPool").AddComponent<ObjectPool>();
+            SceneWiring.ApplyData(l_Pool, nameof(ObjectPool));
+            SceneWiring.Set(l_Pool, "m_PooledObject", l_Coin);
+            SceneWiring.Set(l_Manager, "m_MoneyPool", l_Pool);
+            SceneWiring.Set(l_Manager, "m_PlaceToReach", SceneWiring.Get<CountingText>(scene.Placed<ChessDataManager>(), "m_CoinText").transform);
+        }
+
+        #endregion
+
+        #region Screen
+
+        /// <summary>
+        /// The shop's locked offers, and the tile each compartment of the pachinko gives, left to right.
+        /// </summary>
+        public static void Describe(StringBuilder builder)
+        {
+            if (UnityEngine.Object.FindObjectOfType<ShopCanvas>() != null)
+            {
+                ChessDataManager l_Data = ChessDataManager.Instance;
+                builder.AppendLine("[shop] locked: gambits " + string.Join(",", l_Data.ShopLockedGambit.Select(g => string.IsNullOrEmpty(g) ? "-" : g))
+                    + "  pieces " + string.Join(",", l_Data.ShopLockedPiece.Select(p => string.IsNullOrEmpty(p) ? "-" : p)));
+            }
+
+            if (UnityEngine.Object.FindObjectOfType<CanvasPachinko>() != null)
+            {
+                builder.AppendLine("[pachinko] compartments: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<PachinkoComparmentBehaviour>()
+                    .Select(c => SceneWiring.Get<SO_Tiles>(c, "m_Infos"))
+                    .Select(t => t != null ? (string)LocalizationManager.Instance.GetTraduction()["tile"][t.TileName] : "-")));
+            }
+        }
+
+        /// <summary>
+        /// Where the place a player names ("gambit1".."gambit5") is, or null when it is no such name.
+        /// </summary>
+        public static Vector3? GambitPlace(string name)
+        {
+            GambitManager l_Manager = UnityEngine.Object.FindObjectOfType<GambitManager>();
+            int l_Index;
+            if (l_Manager == null || !name.StartsWith("gambit") || !int.TryParse(name.Substring(6), out l_Index)
+                || l_Index < 1 || l_Index > l_Manager.GambitPlaces.Length)
+            {
+                return null;
+            }
+
+            return l_Manager.GambitPlaces[l_Index - 1].transform.position;
+        }
+
+        #endregion
+
+        #region Parts
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject l_Object = new GameObject(name, typeof(RectTransform));
+            l_Object.transform.SetParent(parent.transform, false);
+            return l_Object;
+        }
+
+        private static Transform Place(GameObject parent, string name, Vector3 localPosition)
+        {
+            GameObject l_Object = Child(parent, name);
+            l_Object.transform.localPosition = localPosition;
+            return l_Object.transform;
+        }
+
+        private static GameObject Button(GameObject parent, string name)
+        {
+            GameObject l_Object = Child(parent, name);
+            l_Object.AddComponent<Image>();
+            l_Object.AddComponent<Button>();
+            return l_Object;
+        }
+
+        private static Type GameType(string name)
+        {
+            return s_GameAssembly.GetTypes().First(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
+        }
+
+        /// <summary>
+        /// Fills the references left empty in a built object, as its prefab holds them: a part of the object's own, the canvas
+        /// it sits in, else a new part (a blank one for art, texts and effects).
+        /// </summary>
+        private static void Fill(GameObject root)
+        {
+            HashSet<Component> l_Filled = new HashSet<Component>();
+            bool l_Added = true;
+            while (l_Added)
+            {
+                l_Added = false;
+                foreach (MonoBehaviour l_Component in root.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    if (l_Component.GetType().Assembly != s_GameAssembly || !l_Filled.Add(l_Component))
+                    {
+                        continue;
+                    }
+
+                    FillFields(l_Component);
+                    l_Added = true;
+                }
+            }
+        }
+
+        private static void FillFields(Component component)
+        {
+            for (Type l_Type = component.GetType(); l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
+            {
+                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (l_Field.IsInitOnly || l_Field.IsDefined(typeof(NonSerializedAttribute)) || !(l_Field.IsPublic || l_Field.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
+
+                    Type l_FieldType = l_Field.FieldType;
+                    if (typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType) && (l_Field.GetValue(component) as UnityEngine.Object) == null)
+                    {
+                        l_Field.SetValue(component, Part(component, l_Field.Name, l_FieldType));
+                    }
+                    else if (l_FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType.GetElementType())
+                             && l_FieldType.GetElementType().Assembly != s_GameAssembly && ((Array)l_Field.GetValue(component)).Length == 0)
+                    {
+                        Array l_Array = Array.CreateInstance(l_FieldType.GetElementType(), 1);
+                        l_Array.SetValue(SceneWiring.Blank(component, l_Field.Name, l_FieldType.GetElementType()), 0);
+                        l_Field.SetValue(component, l_Array);
+                    }
+                }
+            }
+        }
+
+        private static object Part(Component owner, string name, Type type)
+        {
+            if (type.Assembly != s_GameAssembly)
+            {
+                return SceneWiring.Blank(owner, name, type);
+            }
+
+            if (typeof(ScriptableObject).IsAssignableFrom(type) || s_RuntimeLinks.Any(t => t.IsAssignableFrom(type)))
+            {
+                return null;
+            }
+
+            Component l_Own = Array.Find(owner.GetComponentsInChildren<Component>(true), c => type.IsInstanceOfType(c));
+            if (l_Own != null)
+            {
+                return l_Own;
+            }
+
+            for (Transform l_Parent = owner.transform.parent; l_Parent != null; l_Parent = l_Parent.parent)
+            {
+                Component l_Canvas = l_Parent.gameObject.GetComponent(type);
+                if (l_Canvas != null)
+                {
+                    return l_Canvas;
+                }
+            }
+
+            if (type == typeof(FloatingTextSpawner))
+            {
+                return Board.TextSpawner(owner.transform);
+            }
+
+            if (type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type))
+            {
+                return null;
+            }
+
+            return Child(owner.gameObject, name).AddComponent(type);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using Sytavio.Core;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Sytavio.CHE.Host
+{
+    /// <summary>
+    /// The gambits around the run: the unlockers (one object each, with the gambit id of src/Data/GambitUnlockers.json),
+    /// the unlock notification and the end-of-run unlock canvas, the collection's pages, the run info and pause screens,
+    /// the buttons that open them during a run, and the info panel of each gambit.
+    /// </summary>
+    public static class Unlocks
+    {
+        #region Fields
+
+        public const int ICONS_PER_PAGE = 10;
+        public const int MEDAL_COUNT = 6;
+
+        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
+
+        /// <summary>
+        /// The unlockers that sit on the screen that shows them, and the object they sit on.
+        /// </summary>
+        private static readonly Dictionary<string, Func<SceneWiring, Component>> s_UnlockerParents = new Dictionary<string, Func<SceneWiring, Component>>
+        {
+            { "Witch_GambitUnlock", s => s.Placed<SettingsCanvas>() },
+            { "Druid_GambitUnlock", s => s.Placed<BossInfoScreen>() },
+            { "MerchantMask_GambitUnlock", s => s.Placed<ShopCanvas>() },
+        };
+
+        #endregion
+
+        #region Building
+
+        public static void Build(SceneWiring scene)
+        {
+            BuildCollection(scene);
+            BuildRunInfo(scene);
+            BuildPause(scene);
+            BuildHud(scene);
+            BuildNotifications(scene);
+            BuildUnlockers(scene);
+            BuildGambitInfos(scene);
+        }
+
+        /// <summary>
+        /// One object an unlocker, with the gambit id and the counts it reads.
+        /// </summary>
+        private static void BuildUnlockers(SceneWiring scene)
+        {
+            JsonObject l_Data = JsonNode.Parse(File.ReadAllText(Path.Combine(SceneWiring.DataFolder, "GambitUnlockers.json"))).AsObject();
+            GameObject l_Root = scene.Root("GambitUnlockers");
+            foreach (JsonNode l_Entry in l_Data["Unlockers"].AsArray())
+            {
+                string l_TypeName = (string)l_Entry["Type"];
+                GameObject l_Parent = l_Root;
+                if (s_UnlockerParents.TryGetValue(l_TypeName, out Func<SceneWiring, Component> l_Screen) && l_Screen(scene) != null)
+                {
+                    l_Parent = l_Screen(scene).gameObject;
+                }
+
+                Component l_Unlocker = scene.Add(scene.Child(l_Parent, l_TypeName), GameType(l_TypeName));
+                JsonUtility.FromJsonOverwrite(l_Entry.ToJsonString(), l_Unlocker);
+            }
+        }
+
+        /// <summary>
+        /// The notification that slides in when a gambit is unlocked, and the canvas that lists the run's unlocks at its end.
+        /// </summary>
+        private static void BuildNotifications(SceneWiring scene)
+        {
+            GameObject l_Canvas = Canvas(scene, "CNV_UnlockGambitNotification", true);
+            Canvas_UnlockGambitsNotification l_Notifications = scene.Add<Canvas_UnlockGambitsNotification>(l_Canvas);
+            SceneWiring.Set(l_Notifications, "m_NotificationParent", Child(l_Canvas, "Notifications").transform);
+
+            GameObject l_Prefab = new GameObject("Notification", typeof(RectTransform));
+            l_Prefab.MarkAsPrefab();
+            l_Prefab.AddComponent<CanvasGroup>();
+            SceneWiring.Set(l_Notifications, "m_Notification", scene.Add<UI_NotificationUnlockGambitBehaviour>(l_Prefab));
+
+            GameObject l_EndOfRun = Canvas(scene, "CNV_UnlockGambit", false);
+            scene.Add<Canvas_UnlockGambitEndOfRun>(l_EndOfRun);
+            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasUnlockGambit", l_EndOfRun);
+        }
+
+        /// <summary>
+        /// The collection: the gambits page (ten icons a slide, its hints and the info of the icon pointed at), the pieces,
+        /// tiles and enemy modifiers pages, the bosses page, and the strains page.
+        /// </summary>
+        private static void BuildCollection(SceneWiring scene)
+        {
+            CollectionCanvas l_Collection = scene.Placed<CollectionCanvas>();
+            GameObject[] l_Pages = Panel(scene, l_Collection);
+            NavigationLayer l_Layer = l_Collection.gameObject.AddComponent<NavigationLayer>();
+            SceneWiring.Set(l_Collection, "m_NavigationLayer", l_Layer);
+
+            GambitCollectionSlide l_Slide = scene.Add<GambitCollectionSlide>(l_Pages[0]);
+            GameObject l_Grid = Child(l_Pages[0], "Grid");
+            SceneWiring.Set(l_Slide, "m_Grid", l_Grid.AddComponent<GridLayoutGroup>());
+            scene.Add<GambitInfoCollection>(Child(l_Pages[0], "GambitInfo"));
+            scene.Add<GambitMedalHolder>(Child(l_Pages[0], "Medals"));
+
+            List<GambitLibraryIconBehaviour> l_Icons = new List<GambitLibraryIconBehaviour>();
+            for (int i = 0; i < ICONS_PER_PAGE; i++)
+            {
+                GambitLibraryIconBehaviour l_Icon = scene.Add<GambitLibraryIconBehaviour>(Child(l_Grid, "Icon_" + (i + 1)));
+                SceneWiring.Set(l_Icon, "m_MedalSprite", Enumerable.Range(0, MEDAL_COUNT).Select(m => Child(l_Icon.gameObject, "Medal_" + m).AddComponent<Image>()).ToArray());
+                l_Icons.Add(l_Icon);
+            }
+
+            SceneWiring.Set(l_Slide, "m_GambitIconBehaviour", l_Icons);
+            int l_SlideCount = scene.Placed<GambitLibrary>().GambitsInfo.Count / ICONS_PER_PAGE;
+            SceneWiring.Set(l_Slide, "m_Hints", Enumerable.Range(0, l_SlideCount).Select(i => scene.Add<HintCircleBehaviour>(Child(l_Pages[0], "Hint_" + (i + 1)))).ToList());
+
+            BossInfoScreen l_Bosses = scene.Add<BossInfoScreen>(l_Pages[4]);
+            Boss[] l_BossList = (Boss[])Enum.GetValues(typeof(Boss));
+            SceneWiring.Set(l_Bosses, "m_BossImages", l_BossList.Select(b => new Sprite { name = "Boss_" + b }).ToArray());
+            SceneWiring.Set(l_Bosses, "m_BossInfoButtons", l_BossList.Select(b =>
+            {
+                BossInfoButton l_Button = scene.Add<BossInfoButton>(Child(l_Pages[4], b.ToString()));
+                SceneWiring.Set(l_Button, "m_Boss", b);
+                ButtonSettings l_Look = l_Button.gameObject.AddComponent<ButtonSettings>();
+                SceneWiring.Set(l_Look, "m_Background", l_Button.gameObject.AddComponent<Image>());
+                SceneWiring.Set(l_Button, "m_SettingButton", l_Look);
+                return l_Button;
+            }).ToArray());
+
+            Repeat<RunInfoStrain>(scene, l_Pages[5], "StrainButton");
+            Repeat<RunInfoBonus>(scene, l_Pages[5], "StrainBonusButton");
+        }
+
+        /// <summary>
+        /// The run info: the run's own texts, one page each.
+        /// </summary>
+        private static void BuildRunInfo(SceneWiring scene)
+        {
+            RunInfoCanvas l_RunInfo = scene.Placed<RunInfoCanvas>();
+            GameObject[] l_Pages = Panel(scene, l_RunInfo);
+            string[] l_Texts = { "m_TXT_RunProgression", "m_TXT_RunPieces", "m_TXT_RunTiles", "m_TXT_RunEnemyModifier", "m_TXT_RunBosses", "m_TXT_RunStrains" };
+            for (int i = 0; i < l_Texts.Length; i++)
+            {
+                Text(l_RunInfo, l_Pages[i], l_Texts[i]);
+            }
+        }
+
+        /// <summary>
+        /// The pause screen, shown in the PAUSE state.
+        /// </summary>
+        private static void BuildPause(SceneWiring scene)
+        {
+            GameObject l_Canvas = Canvas(scene, "CNV_PAUSE", false);
+            PauseCanvas l_Pause = scene.Add<PauseCanvas>(l_Canvas);
+            Text(l_Pause, l_Canvas, "m_TXT_Header");
+            Text(l_Pause, l_Canvas, "m_TXT_MainMenu");
+            SceneWiring.Get<SerializableDictionary<State, GameObject>>(scene.Placed<InterfaceManager>(), "m_CanvasPerState")[State.PAUSE] = l_Canvas;
+        }
+
+        /// <summary>
+        /// The pause and run info buttons the player has at hand during a run, on each screen of the run; the interface
+        /// hides the game's ones when the run is lost.
+        /// </summary>
+        private static void BuildHud(SceneWiring scene)
+        {
+            List<Transform> l_InGame = new List<Transform>();
+            foreach (Component l_Screen in new Component[] { scene.Placed<CanvasPreparation>(), scene.Placed<CanvasInfoOnBoard>(), scene.Placed<ShopCanvas>() })
+            {
+                if (l_Screen == null)
+                {
+                    continue;
+                }
+
+                Transform l_Pause = HudButton(scene.Add<PauseButton>(Child(l_Screen.gameObject, "PauseButton")));
+                Transform l_RunInfo = HudButton(scene.Add<RunInfoButton>(Child(l_Screen.gameObject, "RunInfoButton")));
+                if (l_Screen is CanvasInfoOnBoard)
+                {
+                    l_InGame.Add(l_Pause);
+                    l_InGame.Add(l_RunInfo);
+                }
+            }
+
+            InterfaceManager l_Interface = scene.Placed<InterfaceManager>();
+            Transform[] l_Hidden = SceneWiring.Get<Transform[]>(l_Interface, "m_ButtonsHiddenOnLose") ?? new Transform[0];
+            SceneWiring.Set(l_Interface, "m_ButtonsHiddenOnLose", l_Hidden.Concat(l_InGame).ToArray());
+        }
+
+        private static Transform HudButton(MonoBehaviour button)
+        {
+            GameObject l_Visual = Child(button.gameObject, "Button");
+            SceneWiring.Set(button, "m_ButtonTransform", l_Visual.transform);
+            SceneWiring.Set(button, "m_ButtonImage", l_Visual.AddComponent<Image>());
+            ShadowButton l_Shadow = l_Visual.AddComponent<ShadowButton>();
+            SceneWiring.Set(l_Shadow, "m_Visual", l_Visual.transform);
+            SceneWiring.Set(l_Shadow, "m_Shadow", l_Visual.AddComponent<Shadow>());
+            SceneWiring.Set(button, "m_ShadowButton", l_Shadow);
+            return l_Visual.transform;
+        }
+
+        /// <summary>
+        /// The info panel each gambit holds, shown while the pointer is on it: its name, description, rarity and sell price
+        /// (and the counters some gambits keep).
+        /// </summary>
+        private static void BuildGambitInfos(SceneWiring scene)
+        {
+            GambitLibrary l_Library = scene.Placed<GambitLibrary>();
+            foreach (GambitBehaviour l_Gambit in l_Library.Gambits.Concat(new[] { l_Library.Lock_1, l_Library.Lock_2, l_Library.Lock_3 }))
+            {
+                GameObject l_Object = Child(l_Gambit.gameObject, "GambitInfo");
+                l_Object.AddComponent<Canvas>();
+                GambitInfo l_Info = (GambitInfo)l_Object.AddComponent(InfoType(l_Gambit.Info.ID));
+                GameObject l_Container = Child(l_Object, "Container");
+                l_Container.transform.localScale = Vector3.zero;
+                SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
+                SceneWiring.Set(l_Info, "m_Canvas", l_Object.GetComponent<Canvas>());
+                foreach (string l_Field in new[] { "m_TextTitle", "m_TextDescription", "m_TextRarity", "m_TextCost", "m_SellExplanation" })
+                {
+                    Text(l_Info, l_Container, l_Field);
+                }
+
+                SceneWiring.Set(l_Info, "m_SellContainer", Child(l_Container, "Sell").transform);
+                GambitMedalFeedback l_Medals = Child(l_Container, "Medals", false).AddComponent<GambitMedalFeedback>();
+                SceneWiring.Set(l_Info, "m_MedalFeedback", l_Medals);
+                Fill(l_Info);
+                Fill(l_Medals);
+                SerializableDictionary<DIFFICULTY, Image> l_MedalMap = SceneWiring.Get<SerializableDictionary<DIFFICULTY, Image>>(l_Medals, "m_MedalMap");
+                foreach (DIFFICULTY l_Difficulty in new[] { DIFFICULTY.PAWN, DIFFICULTY.ROOK, DIFFICULTY.KNIGHT, DIFFICULTY.BISHOP, DIFFICULTY.QUEEN, DIFFICULTY.KING })
+                {
+                    string l_Name = l_Difficulty.ToString();
+                    l_MedalMap[l_Difficulty] = SceneWiring.Get<Image>(l_Medals, "m_" + l_Name[0] + l_Name.Substring(1).ToLowerInvariant() + "Medal");
+                }
+            }
+        }
+
+        private static Type InfoType(string id)
+        {
+            switch (id)
+            {
+                case "dragon-egg": return typeof(GambitInfoDragonEgg);
+                case "copycat": return typeof(GambitInfoCopyCat);
+                case "eugenics": return typeof(GambitInfoEugenics);
+                case "collector": return typeof(GambitInfoCollector);
+                case "boss-tooth": return typeof(GambitInfoTooth);
+                default: return typeof(GambitInfo);
+            }
+        }
+
+        #endregion
+
+        #region Screen
+
+        /// <summary>
+        /// The collection's gambit icons on screen, and the held gambits, one a line: the place, the id, and the texts the
+        /// gambit shows on itself (its counters).
+        /// </summary>
+        public static void Describe(StringBuilder builder)
+        {
+            GambitLibraryIconBehaviour[] l_Icons = UnityEngine.Object.FindObjectsOfType<GambitLibraryIconBehaviour>();
+            if (l_Icons.Length > 0)
+            {
+                builder.AppendLine("[collection] gambits: id, locked, new, medal");
+                foreach (GambitLibraryIconBehaviour l_Icon in l_Icons.Where(i => SceneWiring.Get<Image>(i, "m_GambitIcon").enabled))
+                {
+                    builder.AppendLine("  " + l_Icon.name + ": " + SceneWiring.Get<SO_Gambit>(l_Icon, "m_Info").ID
+                        + (SceneWiring.Get<GameObject>(l_Icon, "m_Lock").activeSelf ? " locked" : "")
+                        + (SceneWiring.Get<GameObject>(l_Icon, "m_ExclamativePoint").activeSelf ? " new" : "")
+                        + (SceneWiring.Get<GameObject>(l_Icon, "m_Medal").activeSelf ? " medal" : ""));
+                }
+            }
+
+            GambitManager l_Manager = UnityEngine.Object.FindObjectOfType<GambitManager>();
+            if (l_Manager == null || l_Manager.GambitPlaces == null || !l_Manager.GambitPlaces.Any(p => p.IsOccupied))
+            {
+                return;
+            }
+
+            builder.AppendLine("[gambits]");
+            for (int i = 0; i < l_Manager.GambitPlaces.Length; i++)
+            {
+                GambitBehaviour l_Gambit = l_Manager.GambitPlaces[i].CurrentGambit;
+                if (l_Gambit != null)
+                {
+                    string l_Counters = string.Join(" ", l_Gambit.GetComponentsInChildren<TMP_Text>()
+                        .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text) && t.GetComponentInParent<BaseInfos>() == null)
+                        .Select(t => t.name + "=" + t.text));
+                    builder.AppendLine("  " + (i + 1) + ": " + l_Gambit.Info.ID + (l_Counters.Length > 0 ? "  " + l_Counters : ""));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A text of an info panel that is not shown (the pointer is not on its piece or gambit).
+        /// </summary>
+        public static bool IsHiddenInfo(TMP_Text text)
+        {
+            BaseInfos l_Info = text.GetComponentInParent<BaseInfos>();
+            return l_Info != null && !SceneWiring.Get<bool>(l_Info, "m_IsShowing");
+        }
+
+        #endregion
+
+        #region Parts
+
+        /// <summary>
+        /// The run info's look, which the collection shares: the background, the container that slides in, the tabs' texts,
+        /// the six pages and the strains' lock.
+        /// </summary>
+        private static GameObject[] Panel(SceneWiring scene, RunInfoCanvas canvas)
+        {
+            GameObject l_Canvas = canvas.gameObject;
+            SceneWiring.Set(canvas, "m_Background", Child(l_Canvas, "Background").AddComponent<CanvasGroup>());
+            GameObject l_Container = Child(l_Canvas, "Container");
+            SceneWiring.Set(canvas, "m_Container", l_Container.transform);
+            SceneWiring.Set(canvas, "m_DefaultPlace", Child(l_Canvas, "DefaultPlace").transform);
+            SceneWiring.Set(canvas, "m_PlaceToReach", Child(l_Canvas, "PlaceToReach").transform);
+
+            foreach (string l_Tab in new[] { "m_TXT_Header", "m_TXT_Progression", "m_TXT_Pieces", "m_TXT_Tiles", "m_TXT_EnemyModifier", "m_TXT_Bosses", "m_TXT_Strains", "m_TXT_GambitCount" })
+            {
+                Text(canvas, l_Container, l_Tab);
+            }
+
+            string[] l_Names = { "Progression", "Pieces", "Tiles", "EnemyModifier", "Bosses", "Strains" };
+            GameObject[] l_Pages = l_Names.Select(n => Child(l_Container, "Page_" + n, false)).ToArray();
+            SceneWiring.Set(canvas, "m_Pages", l_Pages);
+            SceneWiring.Set(canvas, "m_Lock", Child(l_Container, "StrainsLock"));
+            return l_Pages;
+        }
+
+        /// <summary>
+        /// One component each item of src/Data/dataName.json.
+        /// </summary>
+        private static void Repeat<T>(SceneWiring scene, GameObject parent, string dataName) where T : Component
+        {
+            foreach (string l_Item in Menus.Items(dataName))
+            {
+                JsonUtility.FromJsonOverwrite(l_Item, scene.Add<T>(Child(parent, typeof(T).Name)));
+            }
+        }
+
+        private static GameObject Canvas(SceneWiring scene, string name, bool active)
+        {
+            GameObject l_Canvas = scene.Root(name, active);
+            l_Canvas.AddComponent<Canvas>();
+            return l_Canvas;
+        }
+
+        private static GameObject Child(GameObject parent, string name, bool active = true)
+        {
+            GameObject l_Object = new GameObject(name, typeof(RectTransform));
+            l_Object.transform.SetParent(parent.transform, false);
+            l_Object.SetActive(active);
+            return l_Object;
+        }
+
+        private static void Text(MonoBehaviour owner, GameObject parent, string field)
+        {
+            SceneWiring.Set(owner, field, Child(parent, field).AddComponent<TextMeshProUGUI>());
+        }
+
+        /// <summary>
+        /// Fills the references a prefab's component leaves empty with blank parts of it.
+        /// </summary>
+        private static void Fill(Component component)
+        {
+            for (Type l_Type = component.GetType(); l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
+            {
+                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!l_Field.IsDefined(typeof(SerializeField), true) && !l_Field.IsPublic)
+                    {
+                        continue;
+                    }
+
+                    if (typeof(UnityEngine.Object).IsAssignableFrom(l_Field.FieldType) && (l_Field.GetValue(component) as UnityEngine.Object) == null)
+                    {
+                        l_Field.SetValue(component, SceneWiring.Blank(component, l_Field.Name, l_Field.FieldType));
+                    }
+                }
+            }
+        }
+
+        private static Type GameType(string name)
+        {
+            return s_GameAssembly.GetTypes().First(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
+        }
+
+        #endregion
+    }
+}
