@@ -89,7 +89,7 @@ namespace Sytavio.CHE.Host
             for (int i = 0; i < COLUMNS; i++)
             {
                 TileColor l_Color = i % 2 == 0 ? firstColor : (firstColor == TileColor.WHITE ? TileColor.BLACK : TileColor.WHITE);
-                TileBehaviour l_Tile = Tile(l_Row.transform, "TILE_" + i, new Vector3(i * SPACING, 0f, 0f), l_Color);
+                TileBehaviour l_Tile = Tile(l_Row.transform, "Tile_" + (l_Color == TileColor.WHITE ? "W_" : "B_") + (i / 2 + 1), new Vector3(i * SPACING, 0f, 0f), l_Color);
                 l_Raw.TileVisuals.Add(l_Tile.gameObject);
             }
 
@@ -115,6 +115,7 @@ namespace Sytavio.CHE.Host
             Transform l_Container = Child(l_Object.transform, "Container", Vector3.zero);
             SceneWiring.Set(l_Tile, "m_Container", l_Container);
             SceneWiring.Set(l_Tile, "m_TileVisual", l_Object.AddComponent<TileVisual>());
+            SceneWiring.Set(l_Tile.TileVisual, "m_ApparitionCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
             SceneWiring.Set(l_Tile, "m_WaveBehaviour", Child(l_Container, "Wave", Vector3.zero).gameObject.AddComponent<TileWaveBehaviour>());
             return l_Tile;
         }
@@ -224,6 +225,7 @@ namespace Sytavio.CHE.Host
             l_Object.AddComponent<PieceVisualEffect>();
             l_Object.AddComponent<PieceApparitionEffect>();
             l_Object.AddComponent<NoHeroStrainBehaviour>();
+            l_Object.AddComponent<OutlineOnPiece>();
 
             l_Piece.PieceColor = color;
             l_Piece.PieceHierarchy = (PieceHierarchy)Enum.Parse(typeof(PieceHierarchy), type.ToString());

@@ -59,7 +59,9 @@ namespace Sytavio.CHE.Host
             Menus.Build(l_Scene);
             Shop.Build(l_Scene);
             Play.Build(l_Scene);
+            Tutorial.Build(l_Scene);
             Unlocks.Build(l_Scene);
+            Twitch.Build(l_Scene);
             Wire(l_Scene);
 
             l_Scene.Load();

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text;
 using Sytavio.Core;
 using Sytavio.Module.Pooling;
 using Sytavio.TextHelpers;
@@ -39,9 +41,15 @@ namespace Sytavio.CHE.Host
         private static void BuildInGame(SceneWiring scene)
         {
             GameObject l_Canvas = scene.Placed<CanvasInfoOnBoard>().gameObject;
-            scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
+            TurnIndicator l_Indicator = scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
+            SceneWiring.Set(l_Indicator, "m_FloatingTextSpawner", Board.TextSpawner(l_Indicator.transform));
 
-            WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Canvas, "BTN_Wait"));
+            // The wait button sits on a canvas of its own that stays up: the first games' tutorial hides it while the board is set up.
+            GameObject l_Hud = scene.Root("CNV_Hud");
+            l_Hud.AddComponent<Canvas>();
+            WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Hud, "BTN_Wait"));
+            l_Wait.gameObject.AddComponent<Image>();
+            l_Wait.gameObject.AddComponent<Button>();
             SceneWiring.Set(l_Wait, "m_Text", Text(scene, l_Wait.gameObject, "TXT_WaitCount"));
             SceneWiring.Set(l_Wait, "m_InfinityIcon", scene.Child(l_Wait.gameObject, "Infinity", false));
             GameObject l_Price = scene.Child(l_Wait.gameObject, "WaitPrice", false);
@@ -86,7 +94,10 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Retry = scene.Root("CNV_Retry");
             l_Retry.AddComponent<Canvas>();
-            scene.Add<CanvasRetry>(l_Retry);
+            CanvasRetry l_CanvasRetry = scene.Add<CanvasRetry>(l_Retry);
+            GameObject l_Thumb = scene.Child(l_Retry, "Thumb");
+            l_Thumb.transform.localScale = Vector3.zero;
+            SceneWiring.Set(l_CanvasRetry, "m_Thumb", l_Thumb.transform);
             SceneWiring.Set(l_Interface, "m_CanvasRetry", l_Retry);
 
             GameObject l_CallToAction = scene.Root("CNV_CallToAction", false);
@@ -132,6 +143,31 @@ namespace Sytavio.CHE.Host
         private static TMP_Text Text(SceneWiring scene, GameObject parent, string name)
         {
             return scene.Child(parent, name).AddComponent<TextMeshProUGUI>();
+        }
+
+        #endregion
+
+        #region Screen
+
+        /// <summary>
+        /// The pieces the promotion offers, in the order "press ButtonPromotion#N.OnClick" picks them.
+        /// </summary>
+        public static void Describe(StringBuilder builder)
+        {
+            ButtonPromotion[] l_Buttons = Object.FindObjectsOfType<ButtonPromotion>().Where(b => b.isActiveAndEnabled).ToArray();
+            if (l_Buttons.Length == 0)
+            {
+                return;
+            }
+
+            builder.Append("[promotion]");
+            for (int i = 0; i < l_Buttons.Length; i++)
+            {
+                builder.Append("  #" + (i + 1) + " " + SceneWiring.Get<PieceType>(l_Buttons[i], "m_PieceType")
+                    + " " + SceneWiring.Get<TMP_Text>(l_Buttons[i], "m_CostText").text);
+            }
+
+            builder.AppendLine();
         }
 
         #endregion

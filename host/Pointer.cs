@@ -108,10 +108,14 @@ namespace Sytavio.CHE.Host
             return null;
         }
 
-        public static void Key(KeyCode key)
+        /// <summary>
+        /// A key pressed, and held for a while when seconds is given (holding R restarts the run).
+        /// </summary>
+        public static void Key(KeyCode key, float seconds = 0f)
         {
             Input.SetKey(key, true);
             EngineLoop.Tick();
+            EngineLoop.Run(seconds);
             Input.SetKey(key, false);
             EngineLoop.Tick();
         }

@@ -32,6 +32,9 @@ namespace Sytavio.CHE.Host
             }
 
             Board.Describe(l_Builder);
+            Play.Describe(l_Builder);
+            Tutorial.Describe(l_Builder);
+            Twitch.Describe(l_Builder);
             Shop.Describe(l_Builder);
             Unlocks.Describe(l_Builder);
             Menus.Describe(l_Builder);

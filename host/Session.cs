@@ -33,6 +33,7 @@ namespace Sytavio.CHE.Host
             EngineLoop.Reset();
             DG.Tweening.DOTween.Clear();
             EngineLoop.RunInitializers(s_GameAssembly);
+            Twitch.Start();
             SceneManager.SceneBuilder = Scenes.Build;
             SceneManager.LoadScene(0);
             EngineLoop.Tick();
@@ -71,8 +72,10 @@ namespace Sytavio.CHE.Host
                     case "type":
                         return Pointer.Type(string.Join(" ", l_Words.Skip(1)));
                     case "key":
-                        Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), l_Words[1], true));
+                        Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), l_Words[1], true), l_Words.Length > 2 ? float.Parse(l_Words[2], CultureInfo.InvariantCulture) : 0f);
                         return null;
+                    case "twitch":
+                        return Twitch.Command(l_Words);
                     case "gamepad":
                         Rewired.ReInput.SimulateGamepad(l_Words[1] == "on");
                         EngineLoop.Tick();

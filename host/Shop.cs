@@ -4,10 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Sytavio.Core;
-using Sytavio.Module.Pooling;
 using Sytavio.TextHelpers;
 using Sytavio.Widgets;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -30,7 +28,7 @@ namespace Sytavio.CHE.Host
         /// <summary>
         /// The pachinko is laid out in canvas units, a hundred to a world unit, as its shakes and punches count them.
         /// </summary>
-        public const float PX = 100f;
+        private const float PX = 100f;
 
         /// <summary>
         /// Where the pachinko machine shows and hides (world units): far from the board and the other colliders its token could hit.
@@ -211,7 +209,7 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// The piece wheel: three wheels of the six pieces, its lights, and the reward that shows a choice a piece drawn.
+        /// The piece wheel: three wheels of the six pieces, its lights, and the reward that offers each piece drawn.
         /// The choices sit beside the reward, not in it: they are made, and selected, while the reward is still hidden.
         /// </summary>
         private static void BuildWheel(SceneWiring scene)
@@ -368,6 +366,9 @@ namespace Sytavio.CHE.Host
             return l_Token;
         }
 
+        /// <summary>
+        /// A solid box of the board (a wall, the floor, a separator), placed and sized in world units.
+        /// </summary>
         private static void Wall(GameObject parent, string name, Vector2 localPosition, Vector2 size)
         {
             GameObject l_Wall = Child(parent, name);
@@ -424,20 +425,12 @@ namespace Sytavio.CHE.Host
         #region Money
 
         /// <summary>
-        /// The coins that fly from what was sold or won to the coins text, from a pool of coin texts.
+        /// The coins that fly from what was sold or won go to the coins text (the pool they come from is the win's, in Play).
         /// </summary>
         private static void BuildMoney(SceneWiring scene)
         {
-            MoneyAnimationManager l_Manager = scene.Placed<MoneyAnimationManager>();
-            GameObject l_Coin = new GameObject("Coin", typeof(RectTransform));
-            l_Coin.MarkAsPrefab();
-            l_Coin.AddComponent<TextMeshProUGUI>().text = "$";
-
-            ObjectPool l_Pool = scene.Child(l_Manager.gameObject, "MoneyPool").AddComponent<ObjectPool>();
-            SceneWiring.ApplyData(l_Pool, nameof(ObjectPool));
-            SceneWiring.Set(l_Pool, "m_PooledObject", l_Coin);
-            SceneWiring.Set(l_Manager, "m_MoneyPool", l_Pool);
-            SceneWiring.Set(l_Manager, "m_PlaceToReach", SceneWiring.Get<CountingText>(scene.Placed<ChessDataManager>(), "m_CoinText").transform);
+            SceneWiring.Set(scene.Placed<MoneyAnimationManager>(), "m_PlaceToReach",
+                SceneWiring.Get<CountingText>(scene.Placed<ChessDataManager>(), "m_CoinText").transform);
         }
 
         #endregion

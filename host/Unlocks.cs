@@ -49,6 +49,7 @@ namespace Sytavio.CHE.Host
             BuildNotifications(scene);
             BuildUnlockers(scene);
             BuildGambitInfos(scene);
+            BuildGambitMoves(scene);
         }
 
         /// <summary>
@@ -164,34 +165,22 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// The pause and run info buttons the player has at hand during a run, on each screen of the run; the interface
-        /// hides the game's ones when the run is lost.
+        /// The pause and run info buttons the player has at hand while arranging the board and in the shop (the in-game
+        /// canvas holds its own).
         /// </summary>
         private static void BuildHud(SceneWiring scene)
         {
-            List<Transform> l_InGame = new List<Transform>();
-            foreach (Component l_Screen in new Component[] { scene.Placed<CanvasPreparation>(), scene.Placed<CanvasInfoOnBoard>(), scene.Placed<ShopCanvas>() })
+            foreach (Component l_Screen in new Component[] { scene.Placed<CanvasPreparation>(), scene.Placed<ShopCanvas>() })
             {
-                if (l_Screen == null)
+                if (l_Screen != null)
                 {
-                    continue;
-                }
-
-                Transform l_Pause = HudButton(scene.Add<PauseButton>(Child(l_Screen.gameObject, "PauseButton")));
-                Transform l_RunInfo = HudButton(scene.Add<RunInfoButton>(Child(l_Screen.gameObject, "RunInfoButton")));
-                if (l_Screen is CanvasInfoOnBoard)
-                {
-                    l_InGame.Add(l_Pause);
-                    l_InGame.Add(l_RunInfo);
+                    HudButton(scene.Add<PauseButton>(Child(l_Screen.gameObject, "BTN_Pause")));
+                    HudButton(scene.Add<RunInfoButton>(Child(l_Screen.gameObject, "BTN_RunInfo")));
                 }
             }
-
-            InterfaceManager l_Interface = scene.Placed<InterfaceManager>();
-            Transform[] l_Hidden = SceneWiring.Get<Transform[]>(l_Interface, "m_ButtonsHiddenOnLose") ?? new Transform[0];
-            SceneWiring.Set(l_Interface, "m_ButtonsHiddenOnLose", l_Hidden.Concat(l_InGame).ToArray());
         }
 
-        private static Transform HudButton(MonoBehaviour button)
+        private static void HudButton(MonoBehaviour button)
         {
             GameObject l_Visual = Child(button.gameObject, "Button");
             SceneWiring.Set(button, "m_ButtonTransform", l_Visual.transform);
@@ -200,7 +189,6 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Shadow, "m_Visual", l_Visual.transform);
             SceneWiring.Set(l_Shadow, "m_Shadow", l_Visual.AddComponent<Shadow>());
             SceneWiring.Set(button, "m_ShadowButton", l_Shadow);
-            return l_Visual.transform;
         }
 
         /// <summary>
@@ -236,6 +224,82 @@ namespace Sytavio.CHE.Host
                     l_MedalMap[l_Difficulty] = SceneWiring.Get<Image>(l_Medals, "m_" + l_Name[0] + l_Name.Substring(1).ToLowerInvariant() + "Medal");
                 }
             }
+        }
+
+        /// <summary>
+        /// The places the player's pieces also reach under a gambit, cast from the piece as its own moves are: a rook's step
+        /// in any direction (Baron), a knight's lines (Empress), a bishop's straight step (King Dragon) and lines (Pegasus with
+        /// Empress), a promoted king's jumps (Pegasus), a pawn's jumps (Brave Knight), step (Baron, counted as a rook) and
+        /// queen's lines (Hidden Queen, and Goddess, which reads them as one list).
+        /// </summary>
+        private static void BuildGambitMoves(SceneWiring scene)
+        {
+            SerializableDictionary<PieceType, BasePieceBehaviour> l_Pieces = SceneWiring.Get<SerializableDictionary<PieceType, BasePieceBehaviour>>(scene.Placed<Library>(), "m_PiecePerType_W");
+            Moves(l_Pieces[PieceType.ROOK], "m_BaronTilesAvailable", s_AllAround, 1);
+            Lines(l_Pieces[PieceType.KNIGHT], "m_EmpressPlaces_", s_Lines);
+            Moves(l_Pieces[PieceType.BISHOP], "m_DragonKing", s_Lines, 1);
+            Lines(l_Pieces[PieceType.BISHOP], "m_Pegasus_", s_Lines);
+            for (int i = 0; i < 4; i++)
+            {
+                Moves(l_Pieces[PieceType.KING], "m_PegasusPlaces_" + (i + 1), new[] { s_KnightJumps[2 * i], s_KnightJumps[2 * i + 1] }, 1);
+            }
+
+            BasePieceBehaviour l_Pawn = l_Pieces[PieceType.PAWN];
+            Moves(l_Pawn, "m_BraveKnightPlaces", s_KnightJumps, 1);
+            Moves(l_Pawn, "m_BaronPlaces", s_AllAround, 1);
+            Moves(l_Pawn, "m_GoddessPlaces", s_AllAround, Board.COLUMNS - 1);
+            Lines(l_Pawn, "m_HiddenQueen_", s_AllAround);
+        }
+
+        private static readonly Vector2Int[] s_AllAround =
+        {
+            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
+            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
+        };
+
+        private static readonly Vector2Int[] s_KnightJumps =
+        {
+            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
+            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
+        };
+
+        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
+
+        /// <summary>
+        /// One line of places a direction, in the fields named prefix1, prefix2...
+        /// </summary>
+        private static void Lines(BasePieceBehaviour piece, string prefix, Vector2Int[] directions)
+        {
+            for (int i = 0; i < directions.Length; i++)
+            {
+                Moves(piece, prefix + (i + 1), new[] { directions[i] }, Board.COLUMNS - 1);
+            }
+        }
+
+        /// <summary>
+        /// The places along each direction, 1 to reach steps away, nearest first; left as they are if the piece has them.
+        /// </summary>
+        private static void Moves(BasePieceBehaviour piece, string field, Vector2Int[] directions, int reach)
+        {
+            if (SceneWiring.Get<Transform[]>(piece, field)?.Length > 0)
+            {
+                return;
+            }
+
+            GameObject l_Parent = Child(piece.gameObject, field);
+            List<Transform> l_Places = new List<Transform>();
+            foreach (Vector2Int l_Direction in directions)
+            {
+                for (int l_Step = 1; l_Step <= reach; l_Step++)
+                {
+                    GameObject l_Place = new GameObject(field + "_" + l_Places.Count);
+                    l_Place.transform.SetParent(l_Parent.transform, false);
+                    l_Place.transform.localPosition = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * Board.SPACING;
+                    l_Places.Add(l_Place.transform);
+                }
+            }
+
+            SceneWiring.Set(piece, field, l_Places.ToArray());
         }
 
         private static Type InfoType(string id)

@@ -11,6 +11,67 @@ namespace Sytavio.CHE.Tests
 {
     public class GambitTests
     {
+        private const string SAVE = "{\"TutorialDone_Playtest\": true}";
+
+        /// <summary>
+        /// The game started on a save whose tutorial is done, a run started on seed 12345 (king b1, rook c2, bishop d1
+        /// against pawns a4 and d4) and its board ready for placement.
+        /// </summary>
+        private static Game Placement(string save = SAVE)
+        {
+            Game l_Game = new Game();
+            File.WriteAllText(l_Game.SavePath, save);
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "type 12345", "press StartRunCanvas.NewRun", "wait 4", "press CanvasPieceSelector.StopWheels", "wait 14");
+            Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
+            return l_Game;
+        }
+
+        /// <summary>
+        /// A gambit put in the first free place, as the shop does when it is bought.
+        /// </summary>
+        private static GambitBehaviour Give(Game game, string id)
+        {
+            GambitLibrary l_Library = GambitLibrary.Instance;
+            GambitPlaceBehaviour l_Place = GambitManager.Instance.GetGambitPlace();
+            GambitBehaviour l_Gambit = Object.Instantiate(l_Library.Gambits[l_Library.GambitsInfo.IndexOf(l_Library.GetGambitPerId(id))], l_Place.GambitParent);
+            l_Place.CurrentGambit = l_Gambit;
+            game.Run("wait 1");
+            return l_Gambit;
+        }
+
+        private static TileBehaviour Square(string name) => Host.Board.Square(name);
+
+        private static int Coins => ChessDataManager.Instance.Coins;
+
+        private static int Stocked(PieceType type) => StockManager.Instance.Pieces.Count(p => p != null && p.GetPieceType(true) == type);
+
+        [Fact]
+        public void HeldGambitsChangeTheRulesAndShowListsThem_ASoldOneStopsAndPaysItsPrice()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "baron");
+            Give(l_Game, "church");
+            Assert.Contains("[gambits]\n  1: baron\n  2: church", l_Game.Run("show").Replace("\r", ""));
+
+            // Church pays 2 coins a bishop when the game starts; Baron lets the rook step diagonally.
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3");
+            Assert.Equal(2, Coins);
+            l_Game.Run("drag c2 d3", "wait 5");
+            Assert.Equal(PieceType.ROOK, Square("d3").Piece.GetPieceType(true));
+
+            GambitBehaviour l_Baron = GambitManager.Instance.GambitPlaces[0].CurrentGambit;
+            int l_Price = SellManager.Instance.GetSellPriceGambit(l_Baron.Info);
+            l_Baron.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(2 + l_Price, Coins);
+            Assert.False(GambitManager.Instance.BaronActivated);
+            Assert.DoesNotContain("baron", l_Game.Run("show"));
+            l_Game.Run("drag d3 c4", "wait 5");
+            Assert.Null(Square("c4").Piece);
+            Assert.Equal(PieceType.ROOK, Square("d3").Piece.GetPieceType(true));
+        }
+
         [Fact]
         public void Sweep()
         {
@@ -66,16 +127,15 @@ namespace Sytavio.CHE.Tests
                     l_Game.Run("drag d4 d3", "wait 5");
                     l_Stage = "wait";
                     l_Game.Run("press WaitManager.Wait", "wait 5");
+                    l_Stage = "win";
+                    l_Game.Run("drag b1 a2", "wait 8", "press WinCanvas.ButtonClick", "wait 5");
+                    l_Stage = "shop";
+                    l_Game.Run("press ShopCanvas.Reroll", "wait 2", "press GambitToBuy.OnClick", "wait 2", "press PieceToBuyButton.OnClick", "wait 2", "press ShopCanvas.Next", "wait 8");
+                    l_Stage = "game2";
+                    l_Game.Run("press CanvasPreparation.Ready", "wait 3", "press WaitManager.Wait", "wait 5");
                     l_Stage = "sell";
                     if (l_Held != null)
                     {
-                        Sytavio.Module.Pooling.ObjectPool l_Pool = new UnityEngine.GameObject("Pool").AddComponent<Sytavio.Module.Pooling.ObjectPool>();
-                        Host.SceneWiring.Set(MoneyAnimationManager.Instance, "m_MoneyPool", l_Pool);
-                        UnityEngine.GameObject l_Coin = new UnityEngine.GameObject("Coin", typeof(UnityEngine.RectTransform));
-                        l_Coin.MarkAsPrefab();
-                        l_Coin.AddComponent<TMPro.TextMeshProUGUI>();
-                        l_Pool.SetPoolData(l_Coin, 20);
-                        l_Game.Run("wait 0.1");
                         l_Held.Sell();
                     }
 

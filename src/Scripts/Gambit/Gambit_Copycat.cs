@@ -27,7 +27,7 @@ namespace Sytavio.CHE
             {
                 foreach (BishopPieceBehaviour piece in FindObjectsOfType<BishopPieceBehaviour>())
                 {
-                    if (piece.PieceColor != PieceColor.BLACK) continue;
+                    if (piece.PieceColor != PieceColor.WHITE) continue;
                     
                     TileBehaviour tile = null;
 

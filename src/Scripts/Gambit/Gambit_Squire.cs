@@ -41,7 +41,7 @@ namespace Sytavio.CHE
 
             foreach (TileBehaviour t in piece.GetNeighbourTiles())
             {
-                if (t.Piece != null && t.Piece.GetPieceType() == PieceType.NONE) 
+                if (t.Piece != null && t.Piece.GetPieceType() == PieceType.PAWN) 
                 {
                     m_Piece = piece;
                     StartCoroutine(CO_Trigger(0.3f));

@@ -25,7 +25,7 @@ namespace UnityEngine
                 return fields;
             }
             List<FieldInfo> result = new List<FieldInfo>();
-            for (Type t = type; t != null && !IsSystemType(t) && (t.Assembly != s_EngineAssembly || t.IsValueType); t = t.BaseType)
+            for (Type t = type; t != null && !IsSystemType(t) && (t.Assembly != s_EngineAssembly || t.IsValueType || t == typeof(AnimationCurve)); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(k_Flags))
                 {

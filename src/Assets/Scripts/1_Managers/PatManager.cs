@@ -1,3 +1,4 @@
+using System.Collections;
 using Sytavio.Core;
 using UnityEngine;
 
@@ -6,6 +7,8 @@ namespace Sytavio.CHE
     public class PatManager : SingletonMonoBehaviour<PatManager>
     {
         [SerializeField] private int m_PatCounter = 0;
+        [SerializeField] private int m_PatCountToEndRun = 3;
+        [SerializeField] private float m_ResetPatDelay = 2f;
         public int PatCounter { get => m_PatCounter; }
 
         public System.Action OnResetPat;
@@ -13,12 +16,37 @@ namespace Sytavio.CHE
         private void Start()
         {
             GameManager.Instance.onStateChanged += Behave;
+            TurnManager.Instance.OnPat += ResetPat;
         }
 
         private void OnDestroy()
         {
             if (GameManager.Instance)
                 GameManager.Instance.onStateChanged -= Behave;
+            if (TurnManager.Instance)
+                TurnManager.Instance.OnPat -= ResetPat;
+        }
+
+        /// <summary>
+        /// No legal move left: once the pat is seen, the wave is played again from its snapshot, or the run ends on the last pat.
+        /// </summary>
+        private void ResetPat()
+        {
+            StartCoroutine(CO_ResetPat(m_ResetPatDelay));
+        }
+
+        private IEnumerator CO_ResetPat(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+
+            if (m_PatCounter >= m_PatCountToEndRun)
+            {
+                GameManager.Instance.Lose();
+            }
+            else
+            {
+                OnResetPat?.Invoke();
+            }
         }
 
         private void Behave(State state)

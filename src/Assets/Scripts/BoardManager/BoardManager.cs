@@ -611,7 +611,7 @@ namespace Sytavio.CHE
 					{
 						if (int.TryParse(part.Split(':')[1], out int stasis))
 						{
-							newPiece.EnemyAbilityModifier.ClockBossPower();
+							newPiece.EnemyAbilityModifier.ClockBossPower(true);
 							newPiece.EnemyAbilityModifier.CurrentClockCounter = stasis;
 						}
 					}

@@ -53,7 +53,7 @@ namespace Sytavio.CHE
             List<BasePieceBehaviour> initialListOfPieces = new List<BasePieceBehaviour>();
             foreach (BasePieceBehaviour item in FindObjectsOfType<BasePieceBehaviour>())
             {
-                if (item.PieceColor == PieceColor.BLACK && !item.InStock && item != m_Piece)
+                if (item.PieceColor == PieceColor.WHITE && !item.InStock && item != m_Piece)
                 {
                     initialListOfPieces.Add(item);
                 }

@@ -49,7 +49,7 @@ namespace Sytavio.CHE
 
             foreach (var piece in GameObject.FindObjectsOfType<BasePieceBehaviour>())
             {
-                if (piece.PieceColor != PieceColor.BLACK && !piece.InStock)
+                if (piece.PieceColor == PieceColor.BLACK && !piece.InStock)
                 {
                     enemyPieces.Add(piece);
                 }

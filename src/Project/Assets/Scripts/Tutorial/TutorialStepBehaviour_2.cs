@@ -142,7 +142,7 @@ namespace Sytavio.CHE
             Index++;
             if(Index == 1)
             {
-                m_TutorialTile = GameObject.Find("LINE_3 => Tile_W_1").GetComponent<TileBehaviour>();
+                m_TutorialTile = GameObject.Find("LINE_3/Tile_W_1").GetComponent<TileBehaviour>();
                 m_TutorialTile.Tutorialize();
             }
             else if(Index == 2)
