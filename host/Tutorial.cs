@@ -1,5 +1,6 @@
 using System.Text;
 using Febucci.UI;
+using Sytavio.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -50,9 +51,9 @@ namespace Sytavio.CHE.Host
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
             GameObject l_Go = Button(l_Preparation.gameObject, "BTN_GO");
-            l_Go.AddComponent<EventTrigger>();
             ButtonLaunchGameBehaviour l_Launch = l_Go.AddComponent<ButtonLaunchGameBehaviour>();
             SceneWiring.Set(l_Launch, "m_ButtonVisual", l_Go.GetComponent<Image>());
+            SceneWiring.Set(l_Launch, "m_EventTrigger", l_Go.AddComponent<EventTrigger>());
             Board.Fill(l_Go);
             SceneWiring.Set(l_Preparation, "m_ButtonLaunchBehaviour", l_Launch);
             tutorial.GoButton = l_Go.transform;
@@ -70,9 +71,9 @@ namespace Sytavio.CHE.Host
             ShopCanvas l_Shop = scene.Placed<ShopCanvas>();
             ShopnavigationUtility l_Navigation = SceneWiring.Get<ShopnavigationUtility>(l_Shop, "m_Navigation");
 
-            tutorial.OutlineToken = Outline(SceneWiring.Get<Transform>(l_Shop, "m_TokenContainer").gameObject);
-            tutorial.OutlineUpgrade = Outline(SceneWiring.Get<Selectable>(l_Navigation, "upgrade").gameObject);
-            tutorial.OutlineQuitShop = Outline(l_Shop.ButtonNext.gameObject);
+            tutorial.OutlineToken = AddOutline(SceneWiring.Get<Transform>(l_Shop, "m_TokenContainer").gameObject);
+            tutorial.OutlineUpgrade = AddOutline(SceneWiring.Get<Selectable>(l_Navigation, "upgrade").gameObject);
+            tutorial.OutlineQuitShop = AddOutline(l_Shop.ButtonNext.gameObject);
             tutorial.RerollButton = SceneWiring.Get<Selectable>(l_Navigation, "reroll").gameObject;
         }
 
@@ -141,17 +142,20 @@ namespace Sytavio.CHE.Host
                 }
             }
 
+            string l_Go = GameManager.Instance.CurrentState == State.BOARD_PLACEMENT
+                ? "   GO: " + (TutorialManager.Instance.GoButton.GetComponentInChildren<Selectable>().interactable ? "up" : "hidden")
+                : "";
             builder.AppendLine("[tutorial] " + l_Step.GetType().Name + "   next button: " + (l_Next.localScale.x > 0.5f ? "up" : "hidden")
-                + "   squares:" + (l_Squares.Length > 0 ? l_Squares.ToString() : " -"));
+                + "   squares:" + (l_Squares.Length > 0 ? l_Squares.ToString() : " -") + l_Go);
         }
 
         #endregion
 
         #region Parts
 
-        private static Outline Outline(GameObject target)
+        private static Outline AddOutline(GameObject target)
         {
-            Outline l_Outline = target.GetComponent<Outline>() ?? target.AddComponent<Outline>();
+            Outline l_Outline = target.AddComponent<Outline>();
             l_Outline.enabled = false;
             return l_Outline;
         }

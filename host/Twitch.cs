@@ -125,6 +125,7 @@ namespace Sytavio.CHE.Host
             switch (words[1])
             {
                 case "authorize":
+                    s_Server.Deny = false;
                     string l_Code = s_Server.LastUserCode;
                     return l_Code != null && s_Server.Authorize(l_Code) ? "authorised " + l_Code : "no code to authorise";
                 case "deny":

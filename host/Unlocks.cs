@@ -230,7 +230,7 @@ namespace Sytavio.CHE.Host
         /// The places the player's pieces also reach under a gambit, cast from the piece as its own moves are: a rook's step
         /// in any direction (Baron), a knight's lines (Empress), a bishop's straight step (King Dragon) and lines (Pegasus with
         /// Empress), a promoted king's jumps (Pegasus), a pawn's jumps (Brave Knight), step (Baron, counted as a rook) and
-        /// queen's lines (Hidden Queen, and Goddess, which reads them as one list).
+        /// queen's lines (Hidden Queen, and Goddess, which reads them as one list); and the column of each tile (Spy).
         /// </summary>
         private static void BuildGambitMoves(SceneWiring scene)
         {
@@ -242,6 +242,16 @@ namespace Sytavio.CHE.Host
             for (int i = 0; i < 4; i++)
             {
                 Moves(l_Pieces[PieceType.KING], "m_PegasusPlaces_" + (i + 1), new[] { s_KnightJumps[2 * i], s_KnightJumps[2 * i + 1] }, 1);
+            }
+
+            // The column of each tile of the rows, which Spy reads.
+            foreach (string l_Row in new[] { "m_Raw_1", "m_Raw_2" })
+            {
+                List<GameObject> l_Tiles = SceneWiring.Get<RawBehaviour>(scene.Placed<BoardManager>(), l_Row).TileVisuals;
+                for (int i = 0; i < l_Tiles.Count; i++)
+                {
+                    SceneWiring.Set(l_Tiles[i].GetComponent<TileBehaviour>(), "m_WidthIndex", i);
+                }
             }
 
             BasePieceBehaviour l_Pawn = l_Pieces[PieceType.PAWN];

@@ -11,7 +11,7 @@ namespace Sytavio.CHE.Tests
 {
     public class GambitTests
     {
-        private const string SAVE = "{\"TutorialDone_Playtest\": true}";
+        private const string SAVE = "{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true}";
 
         /// <summary>
         /// The game started on a save whose tutorial is done, a run started on seed 12345 (king b1, rook c2, bishop d1
@@ -44,6 +44,14 @@ namespace Sytavio.CHE.Tests
 
         private static int Coins => ChessDataManager.Instance.Coins;
 
+        private static string Enemies() => string.Join(" ", PieceManager.Instance.GetBlackPieces().Select(p => p.GetPieceType(true) + "@" + p.CurrentTile.name + p.CurrentTile.transform.parent.GetSiblingIndex()).OrderBy(p => p));
+
+        private static IEnumerable<TileBehaviour> Column(int column)
+        {
+            TileBehaviour[,] l_Board = BoardManager.Instance.Board;
+            return Enumerable.Range(0, l_Board.GetLength(0)).Select(r => l_Board[r, column]).Where(t => t != null && t.gameObject.activeInHierarchy);
+        }
+
         private static int Stocked(PieceType type) => StockManager.Instance.Pieces.Count(p => p != null && p.GetPieceType(true) == type);
 
         [Fact]
@@ -70,6 +78,174 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("drag d3 c4", "wait 5");
             Assert.Null(Square("c4").Piece);
             Assert.Equal(PieceType.ROOK, Square("d3").Piece.GetPieceType(true));
+        }
+
+        [Fact]
+        public void PlayerCaptures_ARookCapturingALonePieceMakesTheEnemySkipItsTurn()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "catapult");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5", "drag c4 d4", "wait 5");
+            Assert.True(Square("a3").Piece != null, l_Game.Run("show"));
+
+            // Without the catapult, the pawn answers a3-a2.
+            l_Game.Run("drag d4 d3", "wait 5");
+            Assert.Equal(PieceType.ROOK, Square("d3").Piece.GetPieceType(true));
+            Assert.Equal(PieceColor.BLACK, Square("a3").Piece.PieceColor);
+            Assert.Null(Square("a2").Piece);
+        }
+
+        [Fact]
+        public void EnemyActions_TheEnemyCapturingYourKingGivesAPawnAndTurnsAPieceGolden_GoldenIdolGildsAnotherOfYours()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "fallen-crown");
+            Give(l_Game, "greed");
+            Give(l_Game, "golden-idol");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5", "drag c4 d4", "wait 5", "drag d4 d3", "wait 5");
+            Assert.Equal(0, Stocked(PieceType.PAWN));
+
+            // The pawn on a2 takes the king on b1.
+            l_Game.Run("drag d3 a3", "wait 5");
+            Assert.Equal(PieceColor.BLACK, Square("b1").Piece.PieceColor);
+            Assert.Equal(1, Stocked(PieceType.PAWN));
+            BasePieceBehaviour[] l_Mine = PieceManager.Instance.GetWhitePieces().Where(p => !p.InStock).ToArray();
+            Assert.Equal(l_Mine.Length, l_Mine.Count(p => p.Modifier.IsGolden));
+            Assert.DoesNotContain(PieceManager.Instance.GetBlackPieces(), p => p.Modifier.IsGolden);
+        }
+
+        [Fact]
+        public void StateChanges_EachGameStartsWithAPawnInTheStock()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "peon");
+            Assert.Equal(0, Stocked(PieceType.PAWN));
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3");
+            Assert.Equal(1, Stocked(PieceType.PAWN));
+
+            // Pausing and coming back is no new game.
+            l_Game.Run("press PauseButton.ClickOnPauseButton", "wait 1", "press PauseCanvas.Resume", "wait 2");
+            Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
+            Assert.Equal(1, Stocked(PieceType.PAWN));
+        }
+
+        [Fact]
+        public void Waits_EachWaitPaysACoinPerKing_AndEveryChanceDoublesForTheEnemysNextTurn()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "zocman-tax");
+            Give(l_Game, "patience");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "press WaitManager.Wait", "wait 0.5");
+            Assert.Equal(1, Coins);
+            Assert.True(DataManager.Instance.Data.Patience_Used);
+            l_Game.Run("wait 5", "press WaitManager.Wait", "wait 5");
+            Assert.Equal(2, Coins);
+        }
+
+        [Fact]
+        public void Selling_ARookSoldGivesAKing_ABishopSoldBlessesATile()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "balance");
+            Give(l_Game, "candle");
+            Square("c2").Piece.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(1, Stocked(PieceType.KING));
+            Assert.Equal(0, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
+
+            Square("d1").Piece.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(1, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
+            Assert.Equal(1, Stocked(PieceType.KING));
+        }
+
+        [Fact]
+        public void Promotion_ALandedPawnIsPromoted_ThePromotionGivesAKingAndTheEnemySkipsItsTurn()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "peon");
+            Give(l_Game, "skydiver");
+            Give(l_Game, "throne");
+            Give(l_Game, "crown");
+
+            // Three pieces at most on the board: the bishop waits in the stock, the peon's pawn comes next to it.
+            l_Game.Run("drag d1 stock1", "wait 1", "press CanvasPreparation.Ready", "wait 3", "drag stock2 a2", "wait 2");
+            Assert.Equal(State.PROMOTION, GameManager.Instance.CurrentState);
+            string l_Enemies = Enemies();
+
+            l_Game.Run("press ButtonPromotion.OnClick", "wait 5");
+            Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
+            Assert.True(Square("a2").Piece.Modifier.IsPromoted);
+            Assert.Equal(1, Stocked(PieceType.KING));
+            Assert.Equal(l_Enemies, Enemies());
+        }
+
+        [Fact]
+        public void Economy_MerchantMaskRaisesEverySellPriceWhileHeld()
+        {
+            using Game l_Game = Placement();
+            BasePieceBehaviour l_Rook = Square("c2").Piece;
+            int l_Price = SellManager.Instance.GetSellPrice(l_Rook);
+            GambitBehaviour l_Mask = Give(l_Game, "merchant-mask");
+            Assert.Equal(l_Price + 2, SellManager.Instance.GetSellPrice(l_Rook));
+
+            l_Mask.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(l_Price, SellManager.Instance.GetSellPrice(l_Rook));
+        }
+
+        [Fact]
+        public void Tiles_ALandedPieceTurnsATileOfItsColumnIntoAHunterTile()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "spy");
+            l_Game.Run("drag d1 stock1", "wait 1", "press CanvasPreparation.Ready", "wait 3");
+            Assert.Equal(0, Column(0).Count(t => t.IsHunter));
+            l_Game.Run("drag stock1 a2", "wait 3");
+            Assert.Equal(PieceType.BISHOP, Square("a2").Piece.GetPieceType(true));
+            Assert.Equal(1, Column(0).Count(t => t.IsHunter));
+            Assert.Equal(1, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsHunter));
+        }
+
+        [Fact]
+        public void Crumble_ABishopComesWhenTheBoardStartsToCrumble()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "scepter");
+            CrumbleManager.Instance.TurnToWait = 2;
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5");
+            Assert.False(CrumbleManager.Instance.CrumbleMode);
+            Assert.Equal(0, Stocked(PieceType.BISHOP));
+
+            l_Game.Run("drag c4 d4", "wait 5");
+            Assert.True(CrumbleManager.Instance.CrumbleMode);
+            Assert.Equal(1, Stocked(PieceType.BISHOP));
+            l_Game.Run("press WaitManager.Wait", "wait 5");
+            Assert.Equal(1, Stocked(PieceType.BISHOP));
+        }
+
+        [Fact]
+        public void CountersSurviveASave_TheContinuedRunHoldsTheGambitAndCountsOn()
+        {
+            string l_Path;
+            using (Game l_First = Placement())
+            {
+                Give(l_First, "hourglass");
+                l_First.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5", "drag c4 d4", "wait 5");
+                Assert.Equal(2, ChessDataManager.Instance.HourglassCount);
+                Assert.Contains("1: hourglass  m_TextCounter=2", l_First.Run("show"));
+                l_Path = l_First.DataPath;
+                File.Copy(l_First.SavePath, l_Path + ".save.json", true);
+            }
+
+            using Game l_Game = new Game();
+            File.Copy(l_Path + ".save.json", l_Game.SavePath, true);
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 10");
+            Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
+            Assert.Contains("1: hourglass  m_TextCounter=2", l_Game.Run("show"));
+            l_Game.Run("drag d4 d3", "wait 5");
+            Assert.Equal(3, ChessDataManager.Instance.HourglassCount);
         }
 
         [Fact]

@@ -7,13 +7,23 @@ using Xunit;
 
 namespace Sytavio.CHE.Tests
 {
-    public class PlayTests
+    public class PlayTests : IDisposable
     {
         #region Helpers
 
         private const string SAVE = "{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"SecondShopDone\": true}";
 
         private static string s_SavedRun;
+
+        /// <summary>
+        /// The engine's random numbers as the other tests left them: given back once a test is done.
+        /// </summary>
+        private readonly UnityEngine.Random.State m_Random = UnityEngine.Random.state;
+
+        public void Dispose()
+        {
+            UnityEngine.Random.state = m_Random;
+        }
 
         /// <summary>
         /// The game started on a save, the engine's random numbers from their start (the enemy's choices repeat).
@@ -202,6 +212,7 @@ namespace Sytavio.CHE.Tests
 
             Assert.Equal(State.LOSE, GameManager.Instance.CurrentState);
             Assert.Equal(PieceColor.BLACK, Piece("b2").PieceColor);
+            Assert.Equal(UnityEngine.Vector3.zero, UnityEngine.Object.FindObjectOfType<WaitButton>().transform.localScale);
             Data l_Saved = SavedData(l_Game);
             Assert.False(l_Saved.RunInProgress);
             Assert.Equal(1, l_Saved.LoseCounter);
@@ -275,6 +286,96 @@ namespace Sytavio.CHE.Tests
             Assert.Equal(12, l_Saved.Coins);
             Assert.Equal(2, l_Saved.CurrentWave);
             Assert.Equal("G", l_Saved.TilesOnBoard[2 * 8 + 2]);
+        }
+
+        [Fact]
+        public void WaitingSkipsTheTurnAndCountsDown_CostlyWaitIsPaid_AfterItsTurnsTheBoardCrumblesAndFalls()
+        {
+            using Game l_Game = Continue(d =>
+            {
+                d.ActiveStrains[(int)Strain.COSTLY_WAIT] = true;
+                d.Coins = 3;
+                d.CrumbleIndex = 9;
+            }, "K_W@a1", "K_B@e5");
+
+            l_Game.Run("press WaitButton.OnClick", "wait 3");
+            Assert.Equal(1, ChessDataManager.Instance.Coins);
+            Assert.Equal(2, WaitManager.Instance.CurrentWait);
+            Assert.Null(Square("e5").Piece);
+            Assert.Contains("TXT_WaitCount: 2/3", l_Game.Run("show"));
+            Assert.True(CrumbleManager.Instance.CrumbleMode);
+            TileBehaviour[] l_Shaking = BoardManager.Instance.Board.Cast<TileBehaviour>().Where(t => t.IsShaking).ToArray();
+            Assert.Equal(2, l_Shaking.Length);
+
+            // Not enough coins for the next wait: the turn stays the player's.
+            l_Game.Run("press WaitButton.OnClick", "wait 3");
+            Assert.Equal(2, WaitManager.Instance.CurrentWait);
+            Assert.True(TurnManager.Instance.CanPlay);
+
+            string l_To = new[] { "a2", "b1", "b2" }.First(t => !Square(t).IsShaking);
+            l_Game.Run("drag a1 " + l_To, "wait 4");
+            Assert.All(l_Shaking, t => Assert.True(t.HasFell));
+            Assert.Equal(4, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t.IsShaking || t.HasFell));
+            Assert.Equal(11, SavedData(l_Game).CrumbleIndex);
+        }
+
+        [Fact]
+        public void APieceLandingOnASpecialTileGetsItsPower_AStockPieceLandsOnALandingRow()
+        {
+            // The enemy pawn e5 can't move: the white rook goes from tile to tile.
+            using Game l_Game = Continue(d =>
+            {
+                Tile(d, "b1", "S");
+                Tile(d, "b3", "X");
+                Tile(d, "a3", "P");
+                Tile(d, "a2", "G");
+                Tile(d, "c2", "B");
+            }, "R_W_BLESS:0_PROTECT:0@b2", "K_W@e4", "P_B@e5");
+
+            l_Game.Run("drag b2 b1");
+            PieceModifier l_Rook = Piece("b1").Modifier;
+            Assert.False(l_Rook.IsBenediction || l_Rook.IsProtected);
+
+            l_Game.Run("wait 3", "drag b1 b3", "wait 1");
+            Assert.Equal(PieceType.ROOK, StockManager.Instance.Pieces[0].GetPieceType(true));
+            Assert.True(StockManager.Instance.Pieces[0].Modifier.IsPhantom);
+
+            l_Game.Run("wait 2", "drag b3 a3");
+            Assert.True(l_Rook.IsProtected);
+            l_Game.Run("wait 3", "drag a3 a2");
+            Assert.True(l_Rook.IsGolden);
+            l_Game.Run("wait 3", "drag a2 c2");
+            Assert.True(l_Rook.IsBenediction && l_Rook.IsGolden);
+            Assert.Same(l_Rook, Piece("c2").Modifier);
+
+            // The phantom copy lands from the stock on a landing row only, and that is the player's move.
+            BasePieceBehaviour l_Copy = StockManager.Instance.Pieces[0];
+            l_Game.Run("wait 3", "drag stock1 c3", "wait 1");
+            Assert.True(l_Copy.InStock);
+            l_Game.Run("drag stock1 d1");
+            Assert.Same(l_Copy, Piece("d1"));
+            Assert.False(l_Copy.InStock);
+            Assert.Contains(l_Copy, PieceManager.Instance.GetWhitePieces());
+            Assert.False(TurnManager.Instance.CanPlay);
+        }
+
+        [Fact]
+        public void WinningTheLastWaveShowsTheResultAndEndsTheRun_HoldingRRestartsARunQuickly()
+        {
+            using (Game l_Game = Continue(d => d.CurrentWave = 24, "R_W@a1", "K_W@e1", "P_B@a5"))
+            {
+                l_Game.Run("drag a1 a5", "wait 5");
+                Assert.Equal(State.RESULT, GameManager.Instance.CurrentState);
+                Data l_Saved = SavedData(l_Game);
+                Assert.False(l_Saved.RunInProgress);
+                Assert.Equal(1, l_Saved.WinCounter);
+            }
+
+            using Game l_Restart = NewGame();
+            l_Restart.Run("key R 2.1", "wait 1");
+            Assert.Equal(State.PIECE_SELECTION, GameManager.Instance.CurrentState);
+            Assert.NotEqual(12345u, DataManager.Instance.Data.Seed);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<BasePieceBehaviour>());
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Sytavio.CHE.Tests
         {
             for (int i = 0; i < times; i++)
             {
-                game.Run("press " + step + ".Next", "wait 2.5");
+                game.Run("press " + step + ".Next", "wait 2.1");
             }
         }
 
@@ -54,6 +54,7 @@ namespace Sytavio.CHE.Tests
             Assert.Equal((PieceType.PAWN, PieceColor.BLACK), (Square("b5").Piece.GetPieceType(true), Square("d5").Piece.PieceColor));
             Assert.False(GoShown);
             Next(l_Game, "TutorialStepBehaviour", 4);
+            l_Game.Run("wait 0.5");
             Assert.True(GoShown);
             l_Game.Run("press CanvasPreparation.Ready", "wait 2");
             Next(l_Game, "TutorialStepBehaviour", 2);
@@ -84,7 +85,7 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("press WinCanvas.ButtonClick", "wait 6");
             Assert.Equal("thunder_name", Offer(0).GambitName);
             Next(l_Game, "TutorialShopBehaviour", 1);
-            l_Game.Run("press GambitToBuy#1.OnClick", "wait 2.5");
+            l_Game.Run("press GambitToBuy#1.OnClick", "wait 2.1");
             Assert.Equal("thunder_name", DataManager.Instance.Data.CurrentGambits[0]);
             Next(l_Game, "TutorialShopBehaviour", 8);
             l_Game.Run("press ShopCanvas.Next", "wait 10");
@@ -138,11 +139,12 @@ namespace Sytavio.CHE.Tests
 
             Next(l_Game, "TutorialStockToBoard", 2);
             Assert.True(SelectionManager.Instance.CanMove);
-            Assert.True(DataManager.Instance.Data.TutorialStockToBoard_Seen);
             Assert.False(TutorialManager.Instance.CanvasTutorial.activeSelf);
 
+            // Seen: saved with the run on the next turn, and not shown again.
             l_Game.Run("drag e2 e3", "wait 4");
             Assert.Null(Object.FindObjectOfType<TutorialStockToBoard>());
+            Assert.True(SavedData(l_Game).TutorialStockToBoard_Seen);
         }
     }
 }
