@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Sytavio.Core;
+using Sytavio.SaveSystem;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -246,6 +247,36 @@ namespace Sytavio.CHE.Tests
             Assert.Contains("1: hourglass  m_TextCounter=2", l_Game.Run("show"));
             l_Game.Run("drag d4 d3", "wait 5");
             Assert.Equal(3, ChessDataManager.Instance.HourglassCount);
+        }
+
+        [Fact]
+        public void AnUnlockReachedIsSavedAndNotified_TheEndOfTheRunShowsItUntilClosed()
+        {
+            using Game l_Game = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"Enigma_Unlock\": 99}");
+            Assert.False(GambitUnlockManager.Instance.IsUnlocked("shadow"));
+            Assert.Single(Object.FindObjectsOfType<Enigma_Unlock>());
+
+            // Only the king on the board: it steps onto dark b2 (its 100th black tile), then onto b3 where the pawn on a4
+            // takes it and the run is lost.
+            l_Game.Run("drag c2 stock1", "wait 1", "drag d1 stock2", "wait 1", "press CanvasPreparation.Ready", "wait 3");
+            l_Game.Run("drag b1 b2", "wait 1");
+            Assert.True(GambitUnlockManager.Instance.IsUnlocked("shadow"));
+            Assert.Empty(Object.FindObjectsOfType<Enigma_Unlock>());
+            Data l_Saved = Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath));
+            Assert.Contains("shadow", l_Saved.GambitUnlocked);
+            Assert.Equal(new[] { "shadow" }, l_Saved.CurrentGambitUnlocked);
+            string l_Screen = l_Game.Run("show");
+            Assert.Contains("[CNV_UnlockGambitNotification]", l_Screen);
+            Assert.Contains("m_HintGambitName: Shadow", l_Screen);
+            Assert.Contains("m_HintUnlockMethod: Move onto", l_Screen);
+
+            l_Game.Run("wait 4", "drag b2 b3", "wait 12");
+            Assert.Equal(State.LOSE, GameManager.Instance.CurrentState);
+            Assert.DoesNotContain("[CNV_UnlockGambitNotification]", l_Game.Run("show"));
+            Assert.Contains("m_GambitName: Shadow", l_Game.Run("show"));
+            l_Game.Run("press Canvas_UnlockGambitEndOfRun.Close", "wait 1");
+            Assert.DoesNotContain("m_GambitName: Shadow", l_Game.Run("show"));
+            Assert.Empty(Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath)).CurrentGambitUnlocked);
         }
 
         [Fact]

@@ -215,7 +215,8 @@ namespace Sytavio.CHE
             m_TXT_Name.alpha = 0.0f;
             m_TXT_Name.gameObject.SetActive(true);
             m_TXT_Name.DOFade(1.0f, m_NameFadeDuration).SetDelay(delay);
-            m_TXT_Name.DOFade(0.0f, m_NameFadeDuration).SetDelay(delay + m_NameFadeDuration + m_NameDuration);
+            m_TXT_Name.DOFade(0.0f, m_NameFadeDuration).SetDelay(delay + m_NameFadeDuration + m_NameDuration)
+                .OnComplete(() => m_TXT_Name.gameObject.SetActive(false));
         }
 
         #endregion
