@@ -11,7 +11,7 @@ namespace Sytavio.CHE.Host
         public static int Main(string[] args)
         {
             Session l_Session = new Session();
-            l_Session.Start();
+            l_Session.Start(System.Environment.TickCount);
 
             string l_Line;
             while (!l_Session.HasQuit && (l_Line = Console.ReadLine()) != null)

@@ -26,11 +26,13 @@ namespace Sytavio.CHE.Host
         #region Start
 
         /// <summary>
-        /// Loads scene 0, as the player starts the game.
+        /// Loads scene 0, as the player starts the game. Unity seeds its random numbers anew at each start:
+        /// the start passes a seed of its own, tests a fixed one.
         /// </summary>
-        public void Start()
+        public void Start(int randomSeed = 0)
         {
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(randomSeed);
             DG.Tweening.DOTween.Clear();
             EngineLoop.RunInitializers(s_GameAssembly);
             Twitch.Start();

@@ -338,13 +338,15 @@ namespace Sytavio.CHE.Host
             GambitLibraryIconBehaviour[] l_Icons = UnityEngine.Object.FindObjectsOfType<GambitLibraryIconBehaviour>();
             if (l_Icons.Length > 0)
             {
-                builder.AppendLine("[collection] gambits: id, locked, new, medal");
+                builder.AppendLine("[collection] gambits: id, locked, new, medals");
                 foreach (GambitLibraryIconBehaviour l_Icon in l_Icons.Where(i => SceneWiring.Get<Image>(i, "m_GambitIcon").enabled))
                 {
-                    builder.AppendLine("  " + l_Icon.name + ": " + SceneWiring.Get<SO_Gambit>(l_Icon, "m_Info").ID
+                    string l_Id = SceneWiring.Get<SO_Gambit>(l_Icon, "m_Info").ID;
+                    GambitMedal l_Medals = GambitMedalManager.Instance.GetMedals(l_Id);
+                    builder.AppendLine("  " + l_Icon.name + ": " + l_Id
                         + (SceneWiring.Get<GameObject>(l_Icon, "m_Lock").activeSelf ? " locked" : "")
                         + (SceneWiring.Get<GameObject>(l_Icon, "m_ExclamativePoint").activeSelf ? " new" : "")
-                        + (SceneWiring.Get<GameObject>(l_Icon, "m_Medal").activeSelf ? " medal" : ""));
+                        + (l_Medals != GambitMedal.NONE ? " medals " + l_Medals : ""));
                 }
             }
 

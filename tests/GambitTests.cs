@@ -16,10 +16,12 @@ namespace Sytavio.CHE.Tests
 
         /// <summary>
         /// The game started on a save whose tutorial is done, a run started on seed 12345 (king b1, rook c2, bishop d1
-        /// against pawns a4 and d4) and its board ready for placement.
+        /// against pawns a4 and d4) and its board ready for placement. The enemy picks its moves with the engine's random
+        /// numbers: they start from the same state each time.
         /// </summary>
         private static Game Placement(string save = SAVE)
         {
+            UnityEngine.Random.InitState(0);
             Game l_Game = new Game();
             File.WriteAllText(l_Game.SavePath, save);
             l_Game.Boot();
@@ -46,6 +48,38 @@ namespace Sytavio.CHE.Tests
         private static int Coins => ChessDataManager.Instance.Coins;
 
         private static string Enemies() => string.Join(" ", PieceManager.Instance.GetBlackPieces().Select(p => p.GetPieceType(true) + "@" + p.CurrentTile.name + p.CurrentTile.transform.parent.GetSiblingIndex()).OrderBy(p => p));
+
+        /// <summary>
+        /// The lone king walks where an enemy pawn takes it (or waits where one already can), until the run is lost.
+        /// </summary>
+        private static void LoseTheKing(Game game)
+        {
+            for (int i = 0; i < 4 && GameManager.Instance.CurrentState != State.LOSE; i++)
+            {
+                string l_King = Name(PieceManager.Instance.GetWhitePieces().Single().CurrentTile);
+                HashSet<string> l_Taken = new HashSet<string>(PieceManager.Instance.GetBlackPieces().Where(p => p.GetPieceType(true) == PieceType.PAWN)
+                    .SelectMany(p => new[] { -1, 1 }.Select(d => "" + (char)(Name(p.CurrentTile)[0] + d) + (Name(p.CurrentTile)[1] - '1'))));
+                string l_Step = l_Taken.Contains(l_King) ? null : l_Taken.FirstOrDefault(t => Math.Abs(t[0] - l_King[0]) <= 1 && Math.Abs(t[1] - l_King[1]) <= 1 && Square(t) != null && Square(t).Piece == null);
+                game.Run(l_Step == null ? "press WaitManager.Wait" : "drag " + l_King + " " + l_Step, "wait 12");
+            }
+        }
+
+        private static string Name(TileBehaviour tile)
+        {
+            TileBehaviour[,] l_Board = BoardManager.Instance.Board;
+            for (int r = 0; r < l_Board.GetLength(0); r++)
+            {
+                for (int c = 0; c < l_Board.GetLength(1); c++)
+                {
+                    if (l_Board[r, c] == tile)
+                    {
+                        return "" + (char)('a' + c) + (l_Board.GetLength(0) - r);
+                    }
+                }
+            }
+
+            return null;
+        }
 
         private static IEnumerable<TileBehaviour> Column(int column)
         {
@@ -256,8 +290,7 @@ namespace Sytavio.CHE.Tests
             Assert.False(GambitUnlockManager.Instance.IsUnlocked("shadow"));
             Assert.Single(Object.FindObjectsOfType<Enigma_Unlock>());
 
-            // Only the king on the board: it steps onto dark b2 (its 100th black tile), then onto b3 where the pawn on a4
-            // takes it and the run is lost.
+            // Only the king on the board: it steps onto dark b2 (its 100th black tile), then where a pawn takes it.
             l_Game.Run("drag c2 stock1", "wait 1", "drag d1 stock2", "wait 1", "press CanvasPreparation.Ready", "wait 3");
             l_Game.Run("drag b1 b2", "wait 1");
             Assert.True(GambitUnlockManager.Instance.IsUnlocked("shadow"));
@@ -270,13 +303,72 @@ namespace Sytavio.CHE.Tests
             Assert.Contains("m_HintGambitName: Shadow", l_Screen);
             Assert.Contains("m_HintUnlockMethod: Move onto", l_Screen);
 
-            l_Game.Run("wait 4", "drag b2 b3", "wait 12");
+            l_Game.Run("wait 4");
+            LoseTheKing(l_Game);
             Assert.Equal(State.LOSE, GameManager.Instance.CurrentState);
             Assert.DoesNotContain("[CNV_UnlockGambitNotification]", l_Game.Run("show"));
             Assert.Contains("m_GambitName: Shadow", l_Game.Run("show"));
             l_Game.Run("press Canvas_UnlockGambitEndOfRun.Close", "wait 1");
             Assert.DoesNotContain("m_GambitName: Shadow", l_Game.Run("show"));
             Assert.Empty(Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath)).CurrentGambitUnlocked);
+        }
+
+        [Fact]
+        public void AWonRunGivesTheHeldGambitsAMedalOfItsDifficulty_TheCollectionShowsThemAndWhatIsLocked()
+        {
+            using Game l_Game = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"CurrentDifficulty\": 1}");
+            Give(l_Game, "addiction");
+            Give(l_Game, "afk");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3");
+
+            // The call the enemy's turn makes when the last game of the run is won.
+            GameManager.Instance.Result();
+            l_Game.Run("wait 3");
+            Assert.True(GambitMedalManager.Instance.HasGambitMedal("addiction", DIFFICULTY.ROOK));
+            Assert.True(GambitMedalManager.Instance.HasGambitMedal("afk", DIFFICULTY.ROOK));
+            Assert.False(GambitMedalManager.Instance.HasGambitMedal("addiction", DIFFICULTY.PAWN));
+            Assert.False(GambitMedalManager.Instance.HasGambitMedal("alchemist", DIFFICULTY.ROOK));
+            Assert.Contains(Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath)).GambitMedals, m => m.GambitID == "afk" && m.Medals == GambitMedal.ROOK);
+
+            l_Game.Run("press SuccessCanvas.NextButton", "wait 2", "press CanvasMenu.Collection", "wait 2");
+            string l_Screen = l_Game.Run("show");
+            Assert.Contains("Icon_1: addiction medals ROOK", l_Screen);
+            Assert.Contains("Icon_2: afk locked medals ROOK", l_Screen);
+            Assert.Contains("Icon_3: alchemist\n", l_Screen.Replace("\r", ""));
+
+            l_Game.Run("press GambitLibraryIconBehaviour@Icon_2.Show", "wait 1");
+            Assert.Contains("m_TextTitle: Locked gambit", l_Game.Run("show"));
+            l_Game.Run("press GambitCollectionSlide.IncreaseIndex", "wait 1");
+            Assert.Contains("Icon_1: balance", l_Game.Run("show"));
+            l_Game.Run("press CollectionCanvas.Close", "wait 2");
+            Assert.Equal(State.MENU, GameManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void RunInfoListsTheRunAndGoesBack_PauseGoesBackToTheGameOrToTheMenuWithoutTheRunsGambits()
+        {
+            using Game l_Game = Placement();
+            Give(l_Game, "ghost");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "press RunInfoButton.ClockOnRunInfo", "wait 1");
+            Assert.Equal(State.RUN_INFO, GameManager.Instance.CurrentState);
+            Assert.Contains("m_TXT_RunProgression: Round 1/5 / Game 1/5 / Difficulty Pawn / Gambits 1/5 / Seed 12345", l_Game.Run("show"));
+            l_Game.Run("press RunInfoCanvas.SelectTab 1", "wait 1");
+            Assert.Contains("m_TXT_RunPieces: On the board 3/3 / In stock 0/7", l_Game.Run("show"));
+            l_Game.Run("press RunInfoCanvas.Close", "wait 2");
+            Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
+
+            l_Game.Run("key Escape", "wait 1");
+            Assert.Equal(State.PAUSE, GameManager.Instance.CurrentState);
+            Assert.Contains("m_TXT_MainMenu: Main menu", l_Game.Run("show"));
+            l_Game.Run("press PauseCanvas.Resume", "wait 1");
+            Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
+            Assert.True(GambitManager.Instance.GhostActivated);
+
+            l_Game.Run("press PauseButton.ClickOnPauseButton", "wait 1", "press PauseCanvas.MainMenu", "wait 2");
+            Assert.Equal(State.MENU, GameManager.Instance.CurrentState);
+            Assert.DoesNotContain(GambitManager.Instance.GambitPlaces, p => p.IsOccupied);
+            Assert.False(GambitManager.Instance.GhostActivated);
+            Assert.Empty(Object.FindObjectsOfType<BasePieceBehaviour>());
         }
 
         [Fact]
