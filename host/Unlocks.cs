@@ -36,6 +36,20 @@ namespace Sytavio.CHE.Host
             { "MerchantMask_GambitUnlock", s => s.Placed<ShopCanvas>() },
         };
 
+        private static readonly Vector2Int[] s_AllAround =
+        {
+            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
+            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
+        };
+
+        private static readonly Vector2Int[] s_KnightJumps =
+        {
+            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
+            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
+        };
+
+        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
+
         #endregion
 
         #region Building
@@ -48,7 +62,7 @@ namespace Sytavio.CHE.Host
             BuildHud(scene);
             BuildNotifications(scene);
             BuildUnlockers(scene);
-            BuildGambitInfos(scene);
+            BuildInfoPanels(scene);
             BuildGambitMoves(scene);
         }
 
@@ -88,7 +102,13 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Notifications, "m_Notification", scene.Add<UI_NotificationUnlockGambitBehaviour>(l_Prefab));
 
             GameObject l_EndOfRun = Canvas(scene, "CNV_UnlockGambit", false);
-            scene.Add<Canvas_UnlockGambitEndOfRun>(l_EndOfRun);
+            Canvas_UnlockGambitEndOfRun l_Unlocks = scene.Add<Canvas_UnlockGambitEndOfRun>(l_EndOfRun);
+            GameObject l_Hint = new GameObject("Hint", typeof(RectTransform));
+            l_Hint.MarkAsPrefab();
+            HintCircleBehaviour l_HintCircle = l_Hint.AddComponent<HintCircleBehaviour>();
+            SceneWiring.Set(l_HintCircle, "m_Image", l_Hint.AddComponent<Image>());
+            SceneWiring.Set(l_HintCircle, "m_RectTransform", l_Hint.transform);
+            SceneWiring.Set(l_Unlocks, "m_HintBehaviour", l_HintCircle);
             SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasUnlockGambit", l_EndOfRun);
         }
 
@@ -99,7 +119,7 @@ namespace Sytavio.CHE.Host
         private static void BuildCollection(SceneWiring scene)
         {
             CollectionCanvas l_Collection = scene.Placed<CollectionCanvas>();
-            GameObject[] l_Pages = Panel(scene, l_Collection);
+            GameObject[] l_Pages = Panel(l_Collection);
             NavigationLayer l_Layer = l_Collection.gameObject.AddComponent<NavigationLayer>();
             SceneWiring.Set(l_Collection, "m_NavigationLayer", l_Layer);
 
@@ -144,7 +164,7 @@ namespace Sytavio.CHE.Host
         private static void BuildRunInfo(SceneWiring scene)
         {
             RunInfoCanvas l_RunInfo = scene.Placed<RunInfoCanvas>();
-            GameObject[] l_Pages = Panel(scene, l_RunInfo);
+            GameObject[] l_Pages = Panel(l_RunInfo);
             string[] l_Texts = { "m_TXT_RunProgression", "m_TXT_RunPieces", "m_TXT_RunTiles", "m_TXT_RunEnemyModifier", "m_TXT_RunBosses", "m_TXT_RunStrains" };
             for (int i = 0; i < l_Texts.Length; i++)
             {
@@ -193,10 +213,23 @@ namespace Sytavio.CHE.Host
 
         /// <summary>
         /// The info panel each gambit holds, shown while the pointer is on it: its name, description, rarity and sell price
-        /// (and the counters some gambits keep).
+        /// (and the counters some gambits keep); and the one each of the player's pieces holds: its sell price.
         /// </summary>
-        private static void BuildGambitInfos(SceneWiring scene)
+        private static void BuildInfoPanels(SceneWiring scene)
         {
+            foreach (BasePieceBehaviour l_Piece in SceneWiring.Get<SerializableDictionary<PieceType, BasePieceBehaviour>>(scene.Placed<Library>(), "m_PiecePerType_W").Values)
+            {
+                GameObject l_Object = Child(l_Piece.gameObject, "PieceInfo");
+                l_Object.AddComponent<Canvas>();
+                PieceInfo l_Info = l_Object.AddComponent<PieceInfo>();
+                GameObject l_Container = Child(l_Object, "Container");
+                l_Container.transform.localScale = Vector3.zero;
+                SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
+                Text(l_Info, l_Container, "m_TextCost");
+                Text(l_Info, l_Container, "m_SellExplanation");
+                Fill(l_Info);
+            }
+
             GambitLibrary l_Library = scene.Placed<GambitLibrary>();
             foreach (GambitBehaviour l_Gambit in l_Library.Gambits.Concat(new[] { l_Library.Lock_1, l_Library.Lock_2, l_Library.Lock_3 }))
             {
@@ -260,20 +293,6 @@ namespace Sytavio.CHE.Host
             Moves(l_Pawn, "m_GoddessPlaces", s_AllAround, Board.COLUMNS - 1);
             Lines(l_Pawn, "m_HiddenQueen_", s_AllAround);
         }
-
-        private static readonly Vector2Int[] s_AllAround =
-        {
-            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
-            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
-        };
-
-        private static readonly Vector2Int[] s_KnightJumps =
-        {
-            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
-            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
-        };
-
-        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
 
         /// <summary>
         /// One line of places a direction, in the fields named prefix1, prefix2...
@@ -387,7 +406,7 @@ namespace Sytavio.CHE.Host
         /// The run info's look, which the collection shares: the background, the container that slides in, the tabs' texts,
         /// the six pages and the strains' lock.
         /// </summary>
-        private static GameObject[] Panel(SceneWiring scene, RunInfoCanvas canvas)
+        private static GameObject[] Panel(RunInfoCanvas canvas)
         {
             GameObject l_Canvas = canvas.gameObject;
             SceneWiring.Set(canvas, "m_Background", Child(l_Canvas, "Background").AddComponent<CanvasGroup>());

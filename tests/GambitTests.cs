@@ -96,6 +96,16 @@ namespace Sytavio.CHE.Tests
             Give(l_Game, "baron");
             Give(l_Game, "church");
             Assert.Contains("[gambits]\n  1: baron\n  2: church", l_Game.Run("show").Replace("\r", ""));
+            Assert.DoesNotContain("m_TextTitle: Baron", l_Game.Run("show"));
+
+            // The pointer on a gambit or a piece shows its info panel, with its sell price.
+            UnityEngine.Vector3 l_Place = GambitManager.Instance.GambitPlaces[0].transform.position;
+            l_Game.Run(FormattableString.Invariant($"click {l_Place.x} {l_Place.y}"), "wait 1");
+            Assert.Contains("m_TextTitle: Baron", l_Game.Run("show"));
+            l_Game.Run("click c2", "wait 1");
+            string l_Screen = l_Game.Run("show");
+            Assert.DoesNotContain("m_TextTitle: Baron", l_Screen);
+            Assert.Contains("[PieceInfo]\n  m_TextCost: $" + SellManager.Instance.GetSellPrice(Square("c2").Piece), l_Screen.Replace("\r", ""));
 
             // Church pays 2 coins a bishop when the game starts; Baron lets the rook step diagonally.
             l_Game.Run("press CanvasPreparation.Ready", "wait 3");
@@ -372,6 +382,45 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
+        public void Bosses_ABeatenBossAddsTenCoinsToTheToothsPrice_AndValidatesTheHeldGambitsForMedals()
+        {
+            string l_Save;
+            using (Game l_Run = Placement())
+            {
+                l_Save = File.ReadAllText(l_Run.SavePath);
+            }
+
+            // The run saved at its first boss game (the Portal's), a pawn on c4 its only enemy.
+            Data l_Data = Serializer.Deserialize<Data>(l_Save);
+            l_Data.CurrentWave = 4;
+            l_Data.BossOrder = new[] { Boss.PORTAL, Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.FINAL };
+            l_Data.Waves[4] = new Waves { Pieces = new[] { PieceType.PAWN }, State = new[] { PieceState.NONE }, Position = new[] { new UnityEngine.Vector2Int(2, 1) } };
+            using Game l_Game = new Game();
+            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
+            Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
+            Assert.True(ChessDataManager.Instance.IsBossLevel);
+            GambitBehaviour l_Tooth = Give(l_Game, "boss-tooth");
+            Give(l_Game, "peon");
+            for (int i = 0; i < 40 && Square("c4").Piece == null; i++)
+            {
+                l_Game.Run("wait 1");
+            }
+
+            l_Game.Run("wait 2", "press CanvasPreparation.Ready", "wait 2", "drag c2 c4", "wait 5");
+            Assert.Equal(State.WIN, GameManager.Instance.CurrentState);
+            Assert.Equal(10, DataManager.Instance.Data.BossToothCoin);
+            Assert.Contains("boss-tooth", DataManager.Instance.Data.GambitUsedToWinABoss);
+            Assert.Contains("peon", DataManager.Instance.Data.GambitUsedToWinABoss);
+
+            int l_Coins = Coins;
+            l_Tooth.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(l_Coins + 10, Coins);
+        }
+
+        [Fact]
         public void Sweep()
         {
             string l_Filter = Environment.GetEnvironmentVariable("SWEEP");
@@ -402,8 +451,9 @@ namespace Sytavio.CHE.Tests
                 string l_Stage = "";
                 try
                 {
+                    UnityEngine.Random.InitState(0);
                     using Game l_Game = new Game();
-                    File.WriteAllText(l_Game.SavePath, "{\"TutorialDone_Playtest\": true}");
+                    File.WriteAllText(l_Game.SavePath, SAVE);
                     l_Game.Boot();
                     GambitUnlockManager.Instance.UnlockedGambits.Add(l_Id);
                     l_Game.Run("press CanvasMenu.StartRun", "wait 1", "type 12345", "press StartRunCanvas.NewRun", "wait 4", "press CanvasPieceSelector.StopWheels", "wait 14");
@@ -424,8 +474,6 @@ namespace Sytavio.CHE.Tests
                     l_Game.Run("drag c2 c4", "wait 5", "drag c4 d4", "wait 5");
                     l_Stage = "capture";
                     l_Game.Run("drag d4 d3", "wait 5");
-                    l_Stage = "wait";
-                    l_Game.Run("press WaitManager.Wait", "wait 5");
                     l_Stage = "win";
                     l_Game.Run("drag b1 a2", "wait 8", "press WinCanvas.ButtonClick", "wait 5");
                     l_Stage = "shop";

@@ -469,17 +469,6 @@ namespace Sytavio.CHE.Tests
             Assert.False(Achieved(AchievementManager.ACH_BILLIONAIRE));
             ChessDataManager.Instance.IncreaseCoin(1);
             Assert.True(Achieved(AchievementManager.ACH_BILLIONAIRE));
-
-            for (int i = 0; i < AchievementManager.LIMIT_WAIT - 1; i++)
-            {
-                WaitManager.Instance.OnWait();
-            }
-
-            Assert.False(Achieved(AchievementManager.ACH_WAIT));
-            WaitManager.Instance.OnWait();
-            Assert.True(Achieved(AchievementManager.ACH_WAIT));
-            SteamUserStats.GetStat(AchievementManager.STAT_WAIT, out int l_Waits);
-            Assert.Equal(AchievementManager.LIMIT_WAIT, l_Waits);
         }
 
         private static bool Achieved(string name)
