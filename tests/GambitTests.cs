@@ -16,12 +16,10 @@ namespace Sytavio.CHE.Tests
 
         /// <summary>
         /// The game started on a save whose tutorial is done, a run started on seed 12345 (king b1, rook c2, bishop d1
-        /// against pawns a4 and d4) and its board ready for placement. The enemy picks its moves with the engine's random
-        /// numbers: they start from the same state each time.
+        /// against pawns a4 and d4) and its board ready for placement.
         /// </summary>
         private static Game Placement(string save = SAVE)
         {
-            UnityEngine.Random.InitState(0);
             Game l_Game = new Game();
             File.WriteAllText(l_Game.SavePath, save);
             l_Game.Boot();
@@ -47,7 +45,7 @@ namespace Sytavio.CHE.Tests
 
         private static int Coins => ChessDataManager.Instance.Coins;
 
-        private static string Enemies() => string.Join(" ", PieceManager.Instance.GetBlackPieces().Select(p => p.GetPieceType(true) + "@" + p.CurrentTile.name + p.CurrentTile.transform.parent.GetSiblingIndex()).OrderBy(p => p));
+        private static string Enemies() => string.Join(" ", PieceManager.Instance.GetBlackPieces().Select(p => p.GetPieceType(true) + "@" + Name(p.CurrentTile)).OrderBy(p => p));
 
         /// <summary>
         /// The lone king walks where an enemy pawn takes it (or waits where one already can), until the run is lost.
@@ -160,18 +158,21 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void StateChanges_EachGameStartsWithAPawnInTheStock()
+        public void StateChanges_EachGameStartsWithAPawnInTheStock_AndAnEnemyTurnedPhantomWhoseCopyJoinsIt()
         {
             using Game l_Game = Placement();
             Give(l_Game, "peon");
+            Give(l_Game, "soul");
             Assert.Equal(0, Stocked(PieceType.PAWN));
             l_Game.Run("press CanvasPreparation.Ready", "wait 3");
-            Assert.Equal(1, Stocked(PieceType.PAWN));
+            Assert.Equal(2, Stocked(PieceType.PAWN));
+            Assert.Single(PieceManager.Instance.GetBlackPieces().Where(p => p.Modifier.IsPhantom));
+            Assert.DoesNotContain(PieceManager.Instance.GetWhitePieces(), p => p.Modifier.IsPhantom && !p.InStock);
 
             // Pausing and coming back is no new game.
             l_Game.Run("press PauseButton.ClickOnPauseButton", "wait 1", "press PauseCanvas.Resume", "wait 2");
             Assert.Equal(State.INGAME, GameManager.Instance.CurrentState);
-            Assert.Equal(1, Stocked(PieceType.PAWN));
+            Assert.Equal(2, Stocked(PieceType.PAWN));
         }
 
         [Fact]
@@ -188,20 +189,20 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void Selling_ARookSoldGivesAKing_ABishopSoldBlessesATile()
+        public void Selling_ARookSoldGivesAKing_TheCopycatSoldTurnsYourBishops()
         {
             using Game l_Game = Placement();
             Give(l_Game, "balance");
-            Give(l_Game, "candle");
+            GambitBehaviour l_Copycat = Give(l_Game, "copycat");
             Square("c2").Piece.Sell();
             l_Game.Run("wait 1");
             Assert.Equal(1, Stocked(PieceType.KING));
-            Assert.Equal(0, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
 
-            Square("d1").Piece.Sell();
+            l_Copycat.Sell();
             l_Game.Run("wait 1");
-            Assert.Equal(1, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
-            Assert.Equal(1, Stocked(PieceType.KING));
+            Assert.Equal(GambitManager.Instance.CopyCatPieceType, Square("d1").Piece.GetPieceType(true));
+            Assert.Equal(PieceColor.WHITE, Square("d1").Piece.PieceColor);
+            Assert.Empty(PieceManager.Instance.GetWhitePieces().Where(p => p.GetPieceType(true) == PieceType.BISHOP));
         }
 
         [Fact]
@@ -240,16 +241,22 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void Tiles_ALandedPieceTurnsATileOfItsColumnIntoAHunterTile()
+        public void Tiles_ALandedPieceTurnsATileOfItsColumnIntoAHunterTile_ABishopSoldBlessesATile()
         {
             using Game l_Game = Placement();
             Give(l_Game, "spy");
+            Give(l_Game, "candle");
             l_Game.Run("drag d1 stock1", "wait 1", "press CanvasPreparation.Ready", "wait 3");
             Assert.Equal(0, Column(0).Count(t => t.IsHunter));
             l_Game.Run("drag stock1 a2", "wait 3");
             Assert.Equal(PieceType.BISHOP, Square("a2").Piece.GetPieceType(true));
             Assert.Equal(1, Column(0).Count(t => t.IsHunter));
             Assert.Equal(1, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsHunter));
+
+            Assert.Equal(0, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
+            Square("a2").Piece.Sell();
+            l_Game.Run("wait 1");
+            Assert.Equal(1, BoardManager.Instance.Board.Cast<TileBehaviour>().Count(t => t != null && t.IsBenediction));
         }
 
         [Fact]
@@ -451,7 +458,6 @@ namespace Sytavio.CHE.Tests
                 string l_Stage = "";
                 try
                 {
-                    UnityEngine.Random.InitState(0);
                     using Game l_Game = new Game();
                     File.WriteAllText(l_Game.SavePath, SAVE);
                     l_Game.Boot();
