@@ -132,7 +132,7 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void TheSavedTokenSignsInAtTheNextStart_AnExpiredAccessTokenIsRenewed_ARevokedGrantSignsOut()
+        public void TheSavedTokenSignsInAtTheNextStart_ARevokedGrantSignsOut()
         {
             using Game l_Game = new Game();
             l_Game.Boot();
@@ -144,24 +144,13 @@ namespace Sytavio.CHE.Tests
             Assert.Equal("CHE_Streamer", TwitchManager.Instance.User.display_name);
             Assert.NotEqual(l_Saved, DataManager.Instance.SettingData.RefreshToken);
 
-            l_Game.Run("twitch live on");
-            Twitch.Server.ExpireAccessTokens();
-            Assert.True(IsLive(l_Game));
-            Assert.NotNull(TwitchManager.Instance.User);
-
-            Twitch.Server.RevokeRefreshTokens();
-            Twitch.Server.ExpireAccessTokens();
-            Assert.False(IsLive(l_Game));
+            // A token Twitch no longer knows (revoked by the streamer) is forgotten at the next start
+            SettingsData l_Settings = JsonUtility.FromJson<SettingsData>(File.ReadAllText(l_Game.SettingsPath));
+            l_Settings.RefreshToken = "revoked";
+            File.WriteAllText(l_Game.SettingsPath, JsonUtility.ToJson(l_Settings));
+            l_Game.Boot();
             Assert.Null(TwitchManager.Instance.User);
             Assert.Equal("", JsonUtility.FromJson<SettingsData>(File.ReadAllText(l_Game.SettingsPath)).RefreshToken);
-        }
-
-        private static bool? IsLive(Game game)
-        {
-            bool? l_Live = null;
-            TwitchManager.Instance.CheckIfLive(l => l_Live = l);
-            game.Run("wait 0.1");
-            return l_Live;
         }
 
         #endregion

@@ -9,13 +9,11 @@ namespace TwitchStandIn
         public string BroadcasterId;
         public string Title;
         public string Status = "ACTIVE";
-        public int Duration;
         public List<StandInPollChoice> Choices = new List<StandInPollChoice>();
     }
 
     public class StandInPollChoice
     {
-        public string Id;
         public string Title;
         public int Votes;
     }

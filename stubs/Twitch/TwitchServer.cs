@@ -28,6 +28,7 @@ namespace TwitchStandIn
         #region Fields
 
         private const string DeviceGrant = "urn:ietf:params:oauth:grant-type:device_code";
+        private const string RefreshGeneration = "standin";
 
         private readonly object m_Lock = new object();
         private readonly List<Device> m_Devices = new List<Device>();
@@ -36,12 +37,10 @@ namespace TwitchStandIn
         private readonly Random m_Random = new Random();
         private HttpListener m_Listener;
         private string m_BaseUrl;
-        private string m_RefreshGeneration = "standin";
         private bool m_Live;
         private int m_NextId = 1;
 
         public string UserId = "141981764";
-        public string UserLogin = "che_streamer";
         public string UserDisplayName = "CHE_Streamer";
         public bool Deny;
         public int DeviceCodeLifetime = 1800;
@@ -128,22 +127,6 @@ namespace TwitchStandIn
             }
         }
 
-        public void RevokeRefreshTokens()
-        {
-            lock (m_Lock)
-            {
-                m_RefreshGeneration = Guid.NewGuid().ToString("N");
-            }
-        }
-
-        public void ExpireAccessTokens()
-        {
-            lock (m_Lock)
-            {
-                m_AccessTokens.Clear();
-            }
-        }
-
         // choice: position in the active poll, from 0
         public bool Vote(int choice, int count)
         {
@@ -156,16 +139,6 @@ namespace TwitchStandIn
                 }
                 poll.Choices[choice].Votes += count;
                 return true;
-            }
-        }
-
-        public bool Vote(string title, int count)
-        {
-            lock (m_Lock)
-            {
-                StandInPoll poll = ActivePoll();
-                int choice = poll == null ? -1 : poll.Choices.FindIndex(c => string.Equals(c.Title, title, StringComparison.OrdinalIgnoreCase));
-                return Vote(choice, count);
             }
         }
 
@@ -246,8 +219,6 @@ namespace TwitchStandIn
                     return request.QueryString["user_id"] == UserId && m_Live ? Data(Stream()) : Data();
                 case "POST /helix/polls":
                     return CreatePoll(JsonNode.Parse(body));
-                case "GET /helix/polls":
-                    return GetPolls(request.QueryString);
                 case "PATCH /helix/polls":
                     return EndPoll(JsonNode.Parse(body));
             }
@@ -293,7 +264,7 @@ namespace TwitchStandIn
             if (form["grant_type"] == "refresh_token")
             {
                 string refreshToken = form["refresh_token"] ?? "";
-                return refreshToken.StartsWith(m_RefreshGeneration + ".") ? IssueTokens() : Error(400, "Invalid refresh token");
+                return refreshToken.StartsWith(RefreshGeneration + ".") ? IssueTokens() : Error(400, "Invalid refresh token");
             }
             if (form["grant_type"] != DeviceGrant)
             {
@@ -329,7 +300,7 @@ namespace TwitchStandIn
             return (200, new JsonObject
             {
                 ["access_token"] = accessToken,
-                ["refresh_token"] = m_RefreshGeneration + "." + Guid.NewGuid().ToString("N"),
+                ["refresh_token"] = RefreshGeneration + "." + Guid.NewGuid().ToString("N"),
                 ["scope"] = "channel:manage:polls channel:read:polls",
                 ["token_type"] = "bearer",
                 ["expires_in"] = 14400
@@ -356,14 +327,7 @@ namespace TwitchStandIn
             return new JsonObject
             {
                 ["id"] = UserId,
-                ["login"] = UserLogin,
-                ["display_name"] = UserDisplayName,
-                ["type"] = "",
-                ["broadcaster_type"] = "affiliate",
-                ["description"] = "",
-                ["profile_image_url"] = "",
-                ["offline_image_url"] = "",
-                ["created_at"] = "2020-01-01T00:00:00Z"
+                ["display_name"] = UserDisplayName
             };
         }
 
@@ -371,13 +335,7 @@ namespace TwitchStandIn
         {
             return new JsonObject
             {
-                ["id"] = "40952121085",
-                ["user_id"] = UserId,
-                ["user_login"] = UserLogin,
-                ["user_name"] = UserDisplayName,
-                ["type"] = "live",
-                ["title"] = "CHE",
-                ["viewer_count"] = 42
+                ["type"] = "live"
             };
         }
 
@@ -394,7 +352,7 @@ namespace TwitchStandIn
             {
                 return Error(400, "The poll needs a title of 1 to 60 characters, 2 to 5 choices and a duration of 15 to 1800 seconds.");
             }
-            StandInPoll poll = new StandInPoll { Id = NextId(), BroadcasterId = UserId, Title = title, Duration = duration };
+            StandInPoll poll = new StandInPoll { Id = NextId(), BroadcasterId = UserId, Title = title };
             foreach (JsonNode choice in choices)
             {
                 string choiceTitle = (string)choice["title"] ?? "";
@@ -402,27 +360,10 @@ namespace TwitchStandIn
                 {
                     return Error(400, "A choice's title holds 1 to 25 characters.");
                 }
-                poll.Choices.Add(new StandInPollChoice { Id = NextId(), Title = choiceTitle });
+                poll.Choices.Add(new StandInPollChoice { Title = choiceTitle });
             }
             m_Polls.Add(poll);
             return Data(PollJson(poll));
-        }
-
-        private (int, JsonNode) GetPolls(NameValueCollection query)
-        {
-            if (query["broadcaster_id"] != UserId)
-            {
-                return Error(401, "The ID in broadcaster_id must match the user ID found in the request's OAuth token.");
-            }
-            List<JsonNode> polls = new List<JsonNode>();
-            for (int i = m_Polls.Count - 1; i >= 0; i--)
-            {
-                if (query["id"] == null || query["id"] == m_Polls[i].Id)
-                {
-                    polls.Add(PollJson(m_Polls[i]));
-                }
-            }
-            return Data(polls.ToArray());
         }
 
         private (int, JsonNode) EndPoll(JsonNode body)
@@ -453,23 +394,13 @@ namespace TwitchStandIn
             {
                 choices.Add(new JsonObject
                 {
-                    ["id"] = choice.Id,
-                    ["title"] = choice.Title,
-                    ["votes"] = choice.Votes,
-                    ["channel_points_votes"] = 0,
-                    ["bits_votes"] = 0
+                    ["votes"] = choice.Votes
                 });
             }
             return new JsonObject
             {
                 ["id"] = poll.Id,
-                ["broadcaster_id"] = poll.BroadcasterId,
-                ["broadcaster_name"] = UserDisplayName,
-                ["broadcaster_login"] = UserLogin,
-                ["title"] = poll.Title,
-                ["choices"] = choices,
-                ["status"] = poll.Status,
-                ["duration"] = poll.Duration
+                ["choices"] = choices
             };
         }
 

@@ -38,14 +38,7 @@ namespace Sytavio.CHE
     public class TwitchUser
     {
         public string id;
-        public string login;
         public string display_name;
-        public string type;
-        public string broadcaster_type;
-        public string description;
-        public string profile_image_url;
-        public string offline_image_url;
-        public string created_at;
     }
 
     [System.Serializable]
@@ -57,13 +50,6 @@ namespace Sytavio.CHE
     [System.Serializable]
     public class TwitchStream
     {
-        public string id;
-        public string user_id;
-        public string user_login;
-        public string user_name;
-        public string type;
-        public string title;
-        public int viewer_count;
     }
 
     [System.Serializable]
@@ -75,21 +61,14 @@ namespace Sytavio.CHE
     [System.Serializable]
     public class TwitchPollChoice
     {
-        public string id;
-        public string title;
         public int votes;
-        public int channel_points_votes;
     }
 
     [System.Serializable]
     public class TwitchPoll
     {
         public string id;
-        public string broadcaster_id;
-        public string title;
         public TwitchPollChoice[] choices;
-        public string status;
-        public int duration;
     }
 
     [System.Serializable]
@@ -124,7 +103,6 @@ namespace Sytavio.CHE
     [System.Serializable]
     public class TwitchError
     {
-        public int status;
         public string message;
     }
 
@@ -156,8 +134,7 @@ namespace Sytavio.CHE
 
         #region Properties
 
-        public TwitchUser User { get => m_User; set => m_User = value; }
-        public string CurrentPollId => m_CurrentPollId;
+        public TwitchUser User => m_User;
 
         #endregion
 
@@ -261,11 +238,7 @@ namespace Sytavio.CHE
                         continue;
                     }
                     string error = ReadError(request);
-                    if (error == "slow_down")
-                    {
-                        interval += 5f;
-                    }
-                    else if (error != "authorization_pending")
+                    if (error != "authorization_pending")
                     {
                         // refused, expired or unreachable
                         Debug.LogWarning("Twitch sign-in stopped: " + error);
@@ -303,10 +276,8 @@ namespace Sytavio.CHE
                 }
                 else if (request.result == UnityWebRequest.Result.ProtocolError)
                 {
-                    // Twitch refused the saved token (revoked or expired): sign out
+                    // Twitch refused the saved token (revoked or expired): forget it
                     Debug.LogWarning("Twitch refresh token refused: " + ReadError(request));
-                    m_AccessToken = null;
-                    m_User = null;
                     DataManager.Instance.SettingData.RefreshToken = "";
                     Sytavio.SaveSystem.Settings.Store();
                 }
@@ -420,44 +391,20 @@ namespace Sytavio.CHE
             {
                 return;
             }
-            string pollId = m_CurrentPollId;
-            m_CurrentPollId = null;
-            StartCoroutine(CO_ClosePoll(pollId));
-        }
-
-        private IEnumerator CO_ClosePoll(string pollId)
-        {
             TwitchEndPollRequest body = new TwitchEndPollRequest();
             body.broadcaster_id = m_User.id;
-            body.id = pollId;
+            body.id = m_CurrentPollId;
             body.status = "TERMINATED";
-            TwitchPoll poll = null;
-            yield return CO_SendApi("PATCH", "/polls", JsonUtility.ToJson(body), request =>
+            m_CurrentPollId = null;
+            StartCoroutine(CO_SendApi("PATCH", "/polls", JsonUtility.ToJson(body), request =>
             {
-                if (request.result == UnityWebRequest.Result.Success)
+                if (request.result != UnityWebRequest.Result.Success)
                 {
-                    poll = JsonUtility.FromJson<TwitchPollsResponse>(request.downloadHandler.text).data[0];
+                    Debug.LogWarning("Twitch poll not closed: " + ReadError(request));
+                    return;
                 }
-            });
-            if (poll == null)
-            {
-                // Already ended by its duration: read it as it stands
-                string query = "/polls?broadcaster_id=" + Uri.EscapeDataString(m_User.id) + "&id=" + Uri.EscapeDataString(pollId);
-                yield return CO_SendApi("GET", query, null, request =>
-                {
-                    if (request.result == UnityWebRequest.Result.Success)
-                    {
-                        TwitchPollsResponse polls = JsonUtility.FromJson<TwitchPollsResponse>(request.downloadHandler.text);
-                        poll = polls.data.Length > 0 ? polls.data[0] : null;
-                    }
-                });
-            }
-            if (poll == null)
-            {
-                Debug.LogWarning("Twitch poll " + pollId + " could not be read");
-                yield break;
-            }
-            ApplyVotes(poll);
+                ApplyVotes(JsonUtility.FromJson<TwitchPollsResponse>(request.downloadHandler.text).data[0]);
+            }));
         }
 
         // ChaosModeManager reads the share of the votes (in percent) per piece number and the winning number
@@ -503,39 +450,19 @@ namespace Sytavio.CHE
 
         private IEnumerator CO_SendApi(string method, string path, string json, Action<UnityWebRequest> onDone)
         {
-            UnityWebRequest request = CreateApiRequest(method, path, json);
-            yield return request.SendWebRequest();
-            string refreshToken = DataManager.Instance.SettingData.RefreshToken;
-            if (request.responseCode == 401 && !string.IsNullOrEmpty(refreshToken))
+            using (UnityWebRequest request = new UnityWebRequest(m_ApiBaseUrl + path, method))
             {
-                // The access token ran out: refresh it and send again once
-                request.Dispose();
-                yield return CO_RefreshToken(refreshToken);
-                request = CreateApiRequest(method, path, json);
+                request.downloadHandler = new DownloadHandlerBuffer();
+                if (json != null)
+                {
+                    request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(json));
+                    request.SetRequestHeader("Content-Type", "application/json");
+                }
+                request.SetRequestHeader("Authorization", "Bearer " + m_AccessToken);
+                request.SetRequestHeader("Client-Id", m_ClientId);
                 yield return request.SendWebRequest();
-            }
-            try
-            {
                 onDone?.Invoke(request);
             }
-            finally
-            {
-                request.Dispose();
-            }
-        }
-
-        private UnityWebRequest CreateApiRequest(string method, string path, string json)
-        {
-            UnityWebRequest request = new UnityWebRequest(m_ApiBaseUrl + path, method);
-            request.downloadHandler = new DownloadHandlerBuffer();
-            if (json != null)
-            {
-                request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(json));
-                request.SetRequestHeader("Content-Type", "application/json");
-            }
-            request.SetRequestHeader("Authorization", "Bearer " + m_AccessToken);
-            request.SetRequestHeader("Client-Id", m_ClientId);
-            return request;
         }
 
         private static string ReadError(UnityWebRequest request)
