@@ -92,7 +92,6 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("press ShopCanvas.Reroll", "wait 1");
             Assert.Equal((l_Before - 1, 1, 1), (Coins, l_Rerolls, DataManager.Instance.Data.ShopReroll));
             Assert.Empty(GambitOffers.Intersect(l_Offers));
-            Assert.Equal(2, ShopCanvas.Instance.GetRerollPrice());
             Assert.Contains("m_TextRerollPrice: $2", l_Game.Run("show"));
             Assert.Equal(GambitOffers.Select(g => g.ID), SavedData(l_Game).Gambits.Select(i => GambitLibrary.Instance.GambitsInfo[i].ID));
 

@@ -85,8 +85,6 @@ namespace Sytavio.CHE
         #region Properties
 
         public List<GambitToBuy> GambitToBuyInstances => m_GambitToBuyInstances;
-        public List<PieceToBuyButton> PieceToBuyInstances => m_PieceToBuyInstances;
-        public List<TokenToBuy> TokenToBuyInstances => m_TokenToBuyInstances;
         public Transform ButtonNext => m_ButtonNext;
 
         #endregion
@@ -445,12 +443,12 @@ namespace Sytavio.CHE
 
         #region Reroll
 
-        public bool IsRerollFree()
+        private bool IsRerollFree()
         {
             return GambitManager.Instance.DiceGambit && !ChessDataManager.Instance.DiceGambit_Used;
         }
 
-        public int GetRerollPrice()
+        private int GetRerollPrice()
         {
             if (IsRerollFree())
             {
@@ -505,7 +503,7 @@ namespace Sytavio.CHE
 
         #region Upgrade
 
-        public int GetUpgradePrice()
+        private int GetUpgradePrice()
         {
             int upgradeCount = ChessDataManager.Instance.MaxPieceOnBoard - ChessDataManager.Instance.MaxPieceOnBoardAtStart;
             return SellManager.Instance.GetPrice(m_UpgradePrice + m_UpgradePriceIncrease * upgradeCount);
