@@ -263,7 +263,7 @@ namespace Sytavio.CHE.Tests
         {
             using Game l_Game = Placement();
             Give(l_Game, "scepter");
-            CrumbleManager.Instance.TurnToWait = 2;
+            Host.SceneWiring.Set(CrumbleManager.Instance, "m_TurnToWait", 2);
             l_Game.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5");
             Assert.False(CrumbleManager.Instance.CrumbleMode);
             Assert.Equal(0, Stocked(PieceType.BISHOP));

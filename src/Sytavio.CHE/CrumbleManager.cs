@@ -40,7 +40,7 @@ namespace Sytavio.CHE
         public bool CrumbleMode { get => m_CrumbleMode; set => m_CrumbleMode = value; }
         public bool CrumblerInGame { get => m_CrumblerInGame; set => m_CrumblerInGame = value; }
         public int TurnCounter { get => m_TurnCounter; set => m_TurnCounter = value; }
-        public int TurnToWait { get => m_TurnToWait; set => m_TurnToWait = value; }
+        public int TurnToWait => m_TurnToWait;
 
         #endregion
 

@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,23 +13,6 @@ namespace Sytavio.Core
         [SerializeField] private float m_CoverDuration = 0.25f;
         [SerializeField] private float m_UncoverDuration = 0.5f;
         [SerializeField] private float m_DefaultHoldDuration = 0.5f;
-
-        private bool m_IsTransitioning;
-        private bool m_IsCovered;
-
-        #endregion
-
-        #region Events
-
-        public Action OnCovered;
-        public Action OnUncovered;
-
-        #endregion
-
-        #region Properties
-
-        public bool IsTransitioning => m_IsTransitioning;
-        public bool IsCovered => m_IsCovered;
 
         #endregion
 
@@ -57,25 +39,15 @@ namespace Sytavio.Core
         {
             m_Cover.DOKill();
 
-            m_IsTransitioning = true;
             m_Cover.raycastTarget = true;
 
-            m_Cover.DOFade(1f, m_CoverDuration).SetEase(Ease.OutSine).OnComplete(Covered);
+            m_Cover.DOFade(1f, m_CoverDuration).SetEase(Ease.OutSine);
             m_Cover.DOFade(0f, m_UncoverDuration).SetEase(Ease.InSine).SetDelay(m_CoverDuration + holdDuration).OnComplete(Uncovered);
-        }
-
-        private void Covered()
-        {
-            m_IsCovered = true;
-            OnCovered?.Invoke();
         }
 
         private void Uncovered()
         {
-            m_IsCovered = false;
-            m_IsTransitioning = false;
             m_Cover.raycastTarget = false;
-            OnUncovered?.Invoke();
         }
 
         private void SetAlpha(float alpha)
