@@ -62,17 +62,17 @@ namespace Sytavio.Core
 
         private void Behave(State state)
         {
-            foreach (KeyValuePair<State, GameObject> l_Canvas in m_CanvasPerState)
+            foreach (KeyValuePair<State, GameObject> canvas in m_CanvasPerState)
             {
-                l_Canvas.Value.SetActive(l_Canvas.Key == state);
+                canvas.Value.SetActive(canvas.Key == state);
             }
 
             if (state == State.INGAME)
             {
-                foreach (Transform l_Button in m_ButtonsHiddenOnLose)
+                foreach (Transform button in m_ButtonsHiddenOnLose)
                 {
-                    l_Button.DOKill();
-                    l_Button.localScale = Vector3.one;
+                    button.DOKill();
+                    button.localScale = Vector3.one;
                 }
             }
         }
@@ -153,10 +153,10 @@ namespace Sytavio.Core
 
         public void HideButtonsOnLose()
         {
-            foreach (Transform l_Button in m_ButtonsHiddenOnLose)
+            foreach (Transform button in m_ButtonsHiddenOnLose)
             {
-                l_Button.DOKill();
-                l_Button.DOScale(Vector3.zero, 0.2f);
+                button.DOKill();
+                button.DOScale(Vector3.zero, 0.2f);
             }
         }
 
