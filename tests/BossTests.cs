@@ -43,6 +43,7 @@ namespace Sytavio.CHE.Tests
             Data l_Data = Serializer.Deserialize<Data>(s_RunSave.Value);
             l_Data.CurrentWave = wave;
             l_Data.BossOrder = new[] { boss, Boss.GEISHA, Boss.MASK, Boss.PORTAL, Boss.CLOCK, Boss.FINAL };
+            l_Data.ActiveStrains[(int)Strain.FINAL_BOSS] = boss == Boss.FINAL;
             for (int i = wave; i < (wave / 5 + 1) * 5; i++)
             {
                 l_Data.Waves[i] = new Waves
@@ -254,5 +255,15 @@ namespace Sytavio.CHE.Tests
         }
 
         #endregion
+
+        [Fact]
+        public void Final_BeatenInTheRunsLastGame_DiesAndRaisesItsAchievement()
+        {
+            using Game l_Game = BossRound(Boss.FINAL, "p c4");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 2", "drag c2 c4", "wait 6");
+            Assert.Equal(State.RESULT, GameManager.Instance.CurrentState);
+            Steamworks.SteamUserStats.GetAchievement(AchievementManager.ACH_KASPAROV, out bool l_Achieved);
+            Assert.True(l_Achieved);
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace Sytavio.CHE
 
         protected void Behave(State state)
         {
-            if (state == State.WIN)
+            if (state == State.WIN || state == State.RESULT)
             {
                 m_State = BossState.DIE;
                 ComputeAnimation(m_State);
