@@ -138,7 +138,7 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Slide, "m_GambitIconBehaviour", l_Icons);
-            int l_SlideCount = scene.Placed<GambitLibrary>().GambitsInfo.Count / ICONS_PER_PAGE;
+            int l_SlideCount = (scene.Placed<GambitLibrary>().GambitsInfo.Count + ICONS_PER_PAGE - 1) / ICONS_PER_PAGE;
             SceneWiring.Set(l_Slide, "m_Hints", Enumerable.Range(0, l_SlideCount).Select(i => scene.Add<HintCircleBehaviour>(Child(l_Pages[0], "Hint_" + (i + 1)))).ToList());
 
             BossInfoScreen l_Bosses = scene.Add<BossInfoScreen>(l_Pages[4]);

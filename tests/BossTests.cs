@@ -259,6 +259,7 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void Final_BeatenInTheRunsLastGame_DiesAndRaisesItsAchievement()
         {
+            Steamworks.SteamUserStats.ResetAllStats(true);
             using Game l_Game = BossRound(Boss.FINAL, "p c4");
             l_Game.Run("press CanvasPreparation.Ready", "wait 2", "drag c2 c4", "wait 6");
             Assert.Equal(State.RESULT, GameManager.Instance.CurrentState);

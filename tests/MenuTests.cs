@@ -478,5 +478,24 @@ namespace Sytavio.CHE.Tests
         }
 
         #endregion
+
+        #region Collection
+
+        [Fact]
+        public void TheGambitPagesReachTheLastGambitsAndWrapAround()
+        {
+            using Game l_Game = new Game();
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.Collection", "wait 2", "press GambitCollectionSlide.DecreaseIndex", "wait 1");
+            string l_Screen = l_Game.Run("show");
+            Assert.Contains("Icon_1: whitelighter", l_Screen);
+            Assert.Contains("Icon_8: zocman-tax", l_Screen);
+            Assert.DoesNotContain("Icon_9:", l_Screen);
+
+            l_Game.Run("press GambitCollectionSlide.IncreaseIndex", "wait 1");
+            Assert.Contains("Icon_1: addiction", l_Game.Run("show"));
+        }
+
+        #endregion
     }
 }

@@ -115,7 +115,7 @@ namespace Sytavio.CHE
         public void IncreaseIndex()
         {
             m_Index++;
-            if (m_Index >= m_GambitOrderer.Count / 10)
+            if (m_Index >= (m_GambitOrderer.Count + 9) / 10)
             {
                 m_Index = 0;
             }
@@ -128,7 +128,7 @@ namespace Sytavio.CHE
             m_Index--;
             if (m_Index < 0)
             {
-                m_Index = (m_GambitOrderer.Count / 10) - 1;
+                m_Index = ((m_GambitOrderer.Count + 9) / 10) - 1;
             }
             UpdateUI();
             AudioManager.Play(AudioEvents.UI_ButtonCollection, false, Random.Range(0.9f, 1.1f));
