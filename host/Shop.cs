@@ -378,7 +378,7 @@ namespace Sytavio.CHE.Host
 
         /// <summary>
         /// A special tile's asset, with the visual the reward shows (its halo and highlight) and the one a compartment holds
-        /// (its explanation).
+        /// (its explanation, folded until pointed at).
         /// </summary>
         private static SO_Tiles Tile(string values)
         {
@@ -401,6 +401,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Infos, "m_HeaderString", l_Tile.TileName);
             SceneWiring.Set(l_Infos, "m_DescriptionString", l_Tile.TileDescription);
             Fill(l_World);
+            SceneWiring.Get<Transform>(l_Infos, "m_Container").localScale = Vector3.zero;
             SceneWiring.Set(l_Tile, "m_Visual_World", l_World);
             return l_Tile;
         }

@@ -114,7 +114,8 @@ namespace Sytavio.CHE.Host
 
         /// <summary>
         /// The collection: the gambits page (ten icons a slide, its hints and the info of the icon pointed at), the pieces,
-        /// tiles and enemy modifiers pages, the bosses page, and the strains page.
+        /// tiles and enemy modifiers pages (an entry each item of src/Data/CollectionPiece.json, ...Tile, ...EnemyModifier), the
+        /// bosses page, and the strains page.
         /// </summary>
         private static void BuildCollection(SceneWiring scene)
         {
@@ -140,6 +141,10 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Slide, "m_GambitIconBehaviour", l_Icons);
             int l_SlideCount = (scene.Placed<GambitLibrary>().GambitsInfo.Count + ICONS_PER_PAGE - 1) / ICONS_PER_PAGE;
             SceneWiring.Set(l_Slide, "m_Hints", Enumerable.Range(0, l_SlideCount).Select(i => scene.Add<HintCircleBehaviour>(Child(l_Pages[0], "Hint_" + (i + 1)))).ToList());
+
+            Repeat<MoreInfos>(scene, l_Pages[1], "CollectionPiece");
+            Repeat<TileInfos>(scene, l_Pages[2], "CollectionTile");
+            Repeat<MoreInfos>(scene, l_Pages[3], "CollectionEnemyModifier");
 
             BossInfoScreen l_Bosses = scene.Add<BossInfoScreen>(l_Pages[4]);
             Boss[] l_BossList = (Boss[])Enum.GetValues(typeof(Boss));
@@ -390,12 +395,13 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// A text of an info panel that is not shown (the pointer is not on its piece or gambit).
+        /// A text of an info panel that is not shown (the pointer is not on its piece or gambit) and folded away; those of the
+        /// collection's pages stay open.
         /// </summary>
         public static bool IsHiddenInfo(TMP_Text text)
         {
             BaseInfos l_Info = text.GetComponentInParent<BaseInfos>();
-            return l_Info != null && !SceneWiring.Get<bool>(l_Info, "m_IsShowing");
+            return l_Info != null && !SceneWiring.Get<bool>(l_Info, "m_IsShowing") && SceneWiring.Get<Transform>(l_Info, "m_Container").localScale.x == 0f;
         }
 
         #endregion
