@@ -310,21 +310,33 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// The gamepad on the board: the preparation canvas's layer lands on the board, where the gamepad's cursor moves.
+        /// The gamepad on the board: the preparation canvas's layer and the in-game canvas's land on the board, where the
+        /// gamepad's cursor moves; down from it lie the GO and wait buttons.
         /// </summary>
         private static void BuildBoardFocus(SceneWiring scene)
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
-            NavigationFocusSelectable l_Board = new GameObject("Board", typeof(RectTransform)).AddComponent<NavigationFocusSelectable>();
-            l_Board.transform.SetParent(l_Preparation.transform, false);
-            SceneWiring.Set(l_Board, "_gameplayArea", GameplayArea.Board);
+            NavigationFocusSelectable l_Board = BoardSelectable(l_Preparation.gameObject);
             SceneWiring.Set(l_Preparation, "m_BoardSelectable", l_Board);
             SceneWiring.Set(l_Preparation, "m_NavigationLayer", Layer(l_Preparation.gameObject, l_Board));
+            GameObject l_InGame = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            Layer(l_InGame, BoardSelectable(l_InGame));
 
             GamePadSelectionManager l_Selection = scene.Placed<GamePadSelectionManager>();
             GameObject l_Cursor = scene.Child(l_Selection.gameObject, "Cursor");
             l_Cursor.AddComponent<SpriteRenderer>();
             l_Selection._testPointer = l_Cursor.transform;
+        }
+
+        /// <summary>
+        /// The board as a selectable of the canvas, in its middle: selected, it hands the board to the gamepad's cursor.
+        /// </summary>
+        private static NavigationFocusSelectable BoardSelectable(GameObject canvas)
+        {
+            NavigationFocusSelectable l_Board = new GameObject("Board", typeof(RectTransform)).AddComponent<NavigationFocusSelectable>();
+            l_Board.transform.SetParent(canvas.transform, false);
+            SceneWiring.Set(l_Board, "_gameplayArea", GameplayArea.Board);
+            return l_Board;
         }
 
         /// <summary>

@@ -45,9 +45,11 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Indicator, "m_FloatingTextSpawner", Board.TextSpawner(l_Indicator.transform));
 
             // The wait button sits on a canvas of its own that stays up: the first games' tutorial hides it while the board is set up.
+            // It stands below the board and right of the GO button: down from the board, the gamepad reaches GO, then in game the wait.
             GameObject l_Hud = scene.Root("CNV_Hud");
             l_Hud.AddComponent<Canvas>();
             WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Hud, "BTN_Wait"));
+            l_Wait.transform.localPosition = new Vector3(700f, -450f, 0f);
             l_Wait.gameObject.AddComponent<Image>();
             l_Wait.gameObject.AddComponent<Button>();
             SceneWiring.Set(l_Wait, "m_Text", Text(scene, l_Wait.gameObject, "TXT_WaitCount"));

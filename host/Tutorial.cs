@@ -22,6 +22,11 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static readonly Vector3 s_PromotionPlace = new Vector3(-600f, 0f, 0f);
 
+        /// <summary>
+        /// Where the GO button stands, below the board (canvas units): down from the board, the gamepad reaches it.
+        /// </summary>
+        private static readonly Vector3 s_GoPlace = new Vector3(0f, -450f, 0f);
+
         #endregion
 
         #region Building
@@ -51,6 +56,7 @@ namespace Sytavio.CHE.Host
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
             GameObject l_Go = Button(l_Preparation.gameObject, "BTN_GO");
+            l_Go.transform.localPosition = s_GoPlace;
             ButtonLaunchGameBehaviour l_Launch = l_Go.AddComponent<ButtonLaunchGameBehaviour>();
             SceneWiring.Set(l_Launch, "m_ButtonVisual", l_Go.GetComponent<Image>());
             SceneWiring.Set(l_Launch, "m_EventTrigger", l_Go.AddComponent<EventTrigger>());

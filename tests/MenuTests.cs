@@ -365,6 +365,34 @@ namespace Sytavio.CHE.Tests
             Assert.Null(SelectionManager.Instance.CurrentPiece);
         }
 
+        [Fact]
+        public void DownFromTheBoardTheGamepadReachesGoThenInGameTheWait()
+        {
+            using Game l_Game = new Game();
+            l_Game.Boot();
+            DataManager.Instance.Data.TutorialDone_Playtest = true;
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 6", "press CanvasPieceSelector.StopWheels", "wait 6");
+
+            using Gamepad l_Gamepad = new Gamepad(l_Game);
+            for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
+            {
+                l_Game.Run("button 7 -1", "wait 0.5");
+            }
+
+            Assert.Equal("BTN_GO", EventSystem.current.currentSelectedGameObject.name);
+            l_Game.Run("button 7 1", "wait 0.5");
+            Assert.True(GamePadSelectionManager.Instance.HasFocus);
+
+            l_Game.Run("press CanvasPreparation.Ready", "wait 2");
+            Assert.True(GamePadSelectionManager.Instance.HasFocus);
+            for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
+            {
+                l_Game.Run("button 7 -1", "wait 0.5");
+            }
+
+            Assert.Equal("BTN_Wait", EventSystem.current.currentSelectedGameObject.name);
+        }
+
         /// <summary>
         /// A gamepad plugged in and pressed once, so that it takes over; pulled out and the mouse clicked when done, as the
         /// input stand-in and the control scheme outlive the game.
