@@ -372,7 +372,10 @@ namespace Sytavio.CHE.Tests
             }
 
             using Game l_Restart = NewGame();
+            int l_Restarts = 0;
+            InterfaceManager.Instance.OnQuickRestart += () => l_Restarts++;
             l_Restart.Run("key R 2.1", "wait 1");
+            Assert.Equal(1, l_Restarts);
             Assert.Equal(State.PIECE_SELECTION, GameManager.Instance.CurrentState);
             Assert.NotEqual(12345u, DataManager.Instance.Data.Seed);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<BasePieceBehaviour>());

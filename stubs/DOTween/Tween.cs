@@ -22,7 +22,6 @@ namespace DG.Tweening
         internal bool m_IsIndependentUpdate;
         internal bool m_Active = true;
         internal bool m_Playing = true;
-        internal int m_CreatedFrame;
         internal Sequence m_Sequence;
         internal float m_SequencedPosition;
         internal bool m_StartupDone;

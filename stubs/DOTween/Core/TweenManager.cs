@@ -17,7 +17,6 @@ namespace DG.Tweening.Core
                 EngineLoop.OnFrame += Update;
                 s_Registered = true;
             }
-            tween.m_CreatedFrame = Time.frameCount;
             s_Tweens.Add(tween);
             return tween;
         }
@@ -120,7 +119,6 @@ namespace DG.Tweening.Core
 
         private static void Update()
         {
-            int frame = Time.frameCount;
             float deltaTime = Time.deltaTime;
             float unscaledDeltaTime = Time.unscaledDeltaTime;
             List<Tween> tweens = s_Tweens;
@@ -128,7 +126,7 @@ namespace DG.Tweening.Core
             for (int i = 0; i < count; i++)
             {
                 Tween tween = tweens[i];
-                if (!tween.m_Active || !tween.m_Playing || tween.m_Sequence != null || tween.m_CreatedFrame == frame)
+                if (!tween.m_Active || !tween.m_Playing || tween.m_Sequence != null)
                 {
                     continue;
                 }
