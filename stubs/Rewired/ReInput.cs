@@ -50,7 +50,7 @@ namespace Rewired
 
             public Mouse Mouse => m_Mouse;
 
-            public int joystickCount => 1;
+            public int joystickCount => InputState.GamepadSimulated ? 1 : 0;
 
             public Joystick GetJoystick(int index)
             {
