@@ -112,14 +112,6 @@ namespace TwitchStandIn
             }
         }
 
-        public void AuthorizeAll()
-        {
-            lock (m_Lock)
-            {
-                m_Devices.ForEach(d => d.Authorized = true);
-            }
-        }
-
         public void SetLive(bool live)
         {
             lock (m_Lock)

@@ -31,51 +31,20 @@ namespace DG.Tweening.Core
                     return -0.5f * (MathF.Cos(MathF.PI * t) - 1f);
                 case Ease.InQuad:
                     return t * t;
-                case Ease.Unset:
                 case Ease.OutQuad:
                     return -t * (t - 2f);
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : -2f * t * t + 4f * t - 1f;
                 case Ease.InCubic:
                     return t * t * t;
                 case Ease.OutCubic:
                     return 1f + Pow(t - 1f, 3);
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f + 4f * Pow(t - 1f, 3);
-                case Ease.InQuart:
-                    return Pow(t, 4);
-                case Ease.OutQuart:
-                    return 1f - Pow(t - 1f, 4);
                 case Ease.InOutQuart:
                     return t < 0.5f ? 8f * Pow(t, 4) : 1f - 8f * Pow(t - 1f, 4);
-                case Ease.InQuint:
-                    return Pow(t, 5);
-                case Ease.OutQuint:
-                    return 1f + Pow(t - 1f, 5);
-                case Ease.InOutQuint:
-                    return t < 0.5f ? 16f * Pow(t, 5) : 1f + 16f * Pow(t - 1f, 5);
                 case Ease.InExpo:
                     return t <= 0f ? 0f : MathF.Pow(2f, 10f * (t - 1f));
                 case Ease.OutExpo:
                     return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
-                case Ease.InOutExpo:
-                    if (t <= 0f || t >= 1f)
-                    {
-                        return t <= 0f ? 0f : 1f;
-                    }
-                    return t < 0.5f ? 0.5f * MathF.Pow(2f, 20f * t - 10f) : 1f - 0.5f * MathF.Pow(2f, -20f * t + 10f);
-                case Ease.InCirc:
-                    return 1f - MathF.Sqrt(1f - t * t);
-                case Ease.OutCirc:
-                    return MathF.Sqrt(1f - (t - 1f) * (t - 1f));
-                case Ease.InOutCirc:
-                    return t < 0.5f ? 0.5f * (1f - MathF.Sqrt(1f - 4f * t * t)) : 0.5f * (MathF.Sqrt(1f - Pow(2f * t - 2f, 2)) + 1f);
-                case Ease.InElastic:
-                    return 1f - Elastic(1f - t, overshoot, 0.3f);
                 case Ease.OutElastic:
                     return Elastic(t, overshoot, 0.3f);
-                case Ease.InOutElastic:
-                    return t < 0.5f ? 0.5f * (1f - Elastic(1f - 2f * t, overshoot, 0.45f)) : 0.5f * (1f + Elastic(2f * t - 1f, overshoot, 0.45f));
                 case Ease.InBack:
                     return t * t * ((overshoot + 1f) * t - overshoot);
                 case Ease.OutBack:
@@ -88,20 +57,10 @@ namespace DG.Tweening.Core
                     }
                     float u = 2f * t - 2f;
                     return 0.5f * (u * u * ((s + 1f) * u + s) + 2f);
-                case Ease.InBounce:
-                    return 1f - Bounce(1f - t);
-                case Ease.OutBounce:
-                    return Bounce(t);
-                case Ease.InOutBounce:
-                    return t < 0.5f ? 0.5f * (1f - Bounce(1f - 2f * t)) : 0.5f * Bounce(2f * t - 1f) + 0.5f;
-                case Ease.Flash:
-                    return Flash(t, overshoot);
                 case Ease.InFlash:
                     return Flash(t * t, overshoot);
                 case Ease.OutFlash:
                     return Flash(1f - (1f - t) * (1f - t), overshoot);
-                case Ease.InOutFlash:
-                    return Flash(t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t), overshoot);
             }
             return t;
         }
@@ -133,26 +92,6 @@ namespace DG.Tweening.Core
                 shift = period / TwoPi * MathF.Asin(1f / amplitude);
             }
             return amplitude * MathF.Pow(2f, -10f * t) * MathF.Sin((t - shift) * TwoPi / period) + 1f;
-        }
-
-        private static float Bounce(float t)
-        {
-            if (t < 1f / 2.75f)
-            {
-                return 7.5625f * t * t;
-            }
-            if (t < 2f / 2.75f)
-            {
-                t -= 1.5f / 2.75f;
-                return 7.5625f * t * t + 0.75f;
-            }
-            if (t < 2.5f / 2.75f)
-            {
-                t -= 2.25f / 2.75f;
-                return 7.5625f * t * t + 0.9375f;
-            }
-            t -= 2.625f / 2.75f;
-            return 7.5625f * t * t + 0.984375f;
         }
 
         private static float Flash(float t, float flashes)

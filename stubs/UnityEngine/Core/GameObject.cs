@@ -12,7 +12,6 @@ namespace UnityEngine
         private bool m_ActiveSelf = true;
         internal bool m_LiveActive;
         internal bool m_IsPrefab;
-        internal bool m_DontDestroyOnLoad;
 
         public GameObject() : this("New Game Object")
         {

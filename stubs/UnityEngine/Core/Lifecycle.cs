@@ -432,7 +432,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_GameObjects.ToArray())
             {
-                if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_IsPrefab && !go.m_DontDestroyOnLoad)
+                if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_IsPrefab)
                 {
                     DestroyGameObject(go);
                 }

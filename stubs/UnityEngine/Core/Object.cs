@@ -118,15 +118,6 @@ namespace UnityEngine
             Lifecycle.QueueDestroy(obj, Time.time + t);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-            }
-        }
-
         internal virtual void OnDestroyedNow()
         {
             m_Destroyed = true;
