@@ -43,7 +43,7 @@ public class ShockWaveManager : SingletonMonoBehaviour<ShockWaveManager> {
 				var distance = Mathf.Abs(tile.transform.position.x - position.x) + Mathf.Abs(tile.transform.position.y - position.y);
 				var delay = distance * PropagationDelay + shockDelay;
 				var attenuatedIntensity = intensity * Mathf.Pow(decay, distance);
-				if (attenuatedIntensity < 0.05f) {
+				if (attenuatedIntensity < 0.05f || !tile.gameObject.activeInHierarchy) {
 					continue;
 				}
 				DOVirtual.DelayedCall(delay, () =>
