@@ -41,6 +41,7 @@ namespace Sytavio.CHE
         private void Start()
         {
             GameManager.Instance.onStateChanged += Behave;
+            Behave(GameManager.Instance.CurrentState);
         }
 
         private void Behave(State state)
