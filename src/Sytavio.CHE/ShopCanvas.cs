@@ -143,6 +143,10 @@ namespace Sytavio.CHE
                 RestoreShop();
                 StartCoroutine(CO_ResumeTokenGame(DataManager.Instance.Data.CurrentRunState, RESUME_TOKEN_GAME_DELAY));
             }
+            else if (previousState == State.TILE_PLACEMENT)
+            {
+                SaveManager.Instance.HandleShopSave();
+            }
             else if (m_ItemContainer.childCount == 0)
             {
                 FillShop();
