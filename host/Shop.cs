@@ -54,6 +54,7 @@ namespace Sytavio.CHE.Host
         {
             SO_Tiles[] l_Tiles = Menus.Items(nameof(SO_Tiles)).Select(Tile).ToArray();
             BuildShop(scene);
+            BuildTileConfirmation(scene);
             BuildGachapon(scene);
             BuildWheel(scene);
             BuildPachinko(scene, l_Tiles);
@@ -95,6 +96,18 @@ namespace Sytavio.CHE.Host
             TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
             SceneWiring.Set(l_Tutorial, "m_ShopGambitParent", l_Items.transform);
             SceneWiring.Set(l_Tutorial, "m_QuitShopButton", l_Next.transform);
+        }
+
+        /// <summary>
+        /// The question the interface opens in tile placement when the square clicked already holds a special tile, with its yes
+        /// and no, hidden until then.
+        /// </summary>
+        private static void BuildTileConfirmation(SceneWiring scene)
+        {
+            GameObject l_Root = scene.Root("CNV_TileConfirmation", false);
+            l_Root.AddComponent<Canvas>();
+            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasTileConfirmation", scene.Add<CanvasTileConfirmation>(l_Root));
+            Fill(l_Root);
         }
 
         /// <summary>

@@ -239,5 +239,29 @@ namespace Sytavio.CHE.Tests
                 : l_Square.IsHunter ? TileType.HUNTER : l_Square.IsPhantom ? TileType.PHANTOM : TileType.NULL);
             Assert.Equal(new[] { true, true, true, false }, DataManager.Instance.Data.ShopTokenToBuy);
         }
+
+        [Fact]
+        public void ATileClickedOnASpecialTileAsksFirst_NoLetsThePlayerChooseAgain_AndYesReplacesIt()
+        {
+            using Game l_Game = ShopAfterWin();
+            l_Game.Run("rightclick b1 1", "wait 1", "press ModifyingPieceTileToBuy.OnClick", "wait 1", "click c3", "wait 4");
+            Assert.True(Square("c3").IsGolden);
+            string l_Question = "m_TXT_Question: " + LocalizationManager.Instance.GetTraduction()["shop"]["replace-tile"];
+
+            // A hunter tile on the golden one: asked, and nothing changes on no.
+            l_Game.Run("press TileToBuy#4.OnClick", "wait 1", "click c3", "wait 1");
+            Assert.Contains(l_Question, l_Game.Run("show"));
+            l_Game.Run("press CanvasTileConfirmation.No", "wait 4");
+            Assert.DoesNotContain(l_Question, l_Game.Run("show"));
+            Assert.Equal(State.TILE_PLACEMENT, GameManager.Instance.CurrentState);
+            Assert.True(Square("c3").IsGolden);
+
+            // The square chosen again: asked again, replaced on yes, then the shop.
+            l_Game.Run("click c3", "wait 1");
+            Assert.Contains(l_Question, l_Game.Run("show"));
+            l_Game.Run("press CanvasTileConfirmation.Yes", "wait 4");
+            Assert.True(Square("c3").IsHunter);
+            Assert.Equal((State.SHOP, 0), (GameManager.Instance.CurrentState, Coins));
+        }
     }
 }

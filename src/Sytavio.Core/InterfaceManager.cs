@@ -27,6 +27,7 @@ namespace Sytavio.Core
         [SerializeField] private GameObject m_CanvasRetry;
         [SerializeField] private GameObject m_CanvasCallToAction;
         [SerializeField] private GameObject m_CanvasUnlockGambit;
+        [SerializeField] private CanvasTileConfirmation m_CanvasTileConfirmation;
         [SerializeField] private Transform[] m_ButtonsHiddenOnLose;
 
         #endregion
@@ -49,6 +50,7 @@ namespace Sytavio.Core
         private void Start()
         {
             GameManager.Instance.onStateChanged += Behave;
+            SelectionManager.Instance.OnAskForConfirmation += m_CanvasTileConfirmation.Open;
             Behave(GameManager.Instance.CurrentState);
         }
 
@@ -57,6 +59,10 @@ namespace Sytavio.Core
             if (GameManager.Instance)
             {
                 GameManager.Instance.onStateChanged -= Behave;
+            }
+            if (SelectionManager.Instance)
+            {
+                SelectionManager.Instance.OnAskForConfirmation -= m_CanvasTileConfirmation.Open;
             }
         }
 

@@ -1323,6 +1323,16 @@ namespace Sytavio.CHE
             ShowCursor(hit);
         }
 
+        /// <summary>
+        /// Replaces a tile already modified, once the player confirmed it.
+        /// </summary>
+        public void ReplaceTile(TileBehaviour tile)
+        {
+            TileManager.Instance.ChangeTile(tile);
+            OnPlaceTile?.Invoke();
+            StartCoroutine(CO_Shop(3f));
+        }
+
         private IEnumerator CO_Shop(float delay)
         {
             yield return new WaitForSeconds(delay);
