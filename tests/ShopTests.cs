@@ -263,5 +263,33 @@ namespace Sytavio.CHE.Tests
             Assert.True(Square("c3").IsHunter);
             Assert.Equal((State.SHOP, 0), (GameManager.Instance.CurrentState, Coins));
         }
+
+        [Fact]
+        public void ATilePlacedFromTheShopOrThePachinkoIsSaved_ContinueKeepsItWithTheCoinsSpent_AndDoesNotReopenThePachinko()
+        {
+            using Game l_Game = ShopAfterWin();
+            l_Game.Run("rightclick b1 1", "wait 1", "rightclick d1 1", "wait 1");
+            Assert.Equal(8, Coins);
+
+            l_Game.Run("press ModifyingPieceTileToBuy.OnClick", "wait 1", "click c3", "wait 4");
+            Assert.Equal((State.SHOP, 4), (SavedData(l_Game).CurrentRunState, SavedData(l_Game).Coins));
+
+            l_Game.Run("press TokenToBuy@TokenToBuy_TILE(Clone).OnClick", "wait 2", "press CanvasPachinko.PressLaunch", "wait 5");
+            PachinkoComparmentBehaviour l_Caught = Object.FindObjectsOfType<PachinkoComparmentBehaviour>()
+                .Single(c => Host.SceneWiring.Get<ParticleSystem>(c, "m_PS_Win").isPlaying);
+            TileType l_Tile = Host.SceneWiring.Get<SO_Tiles>(l_Caught, "m_Infos").TileType;
+            l_Game.Run("press ChoiceBehaviourTile.OnClick", "wait 1", "click e3", "wait 4");
+            Assert.Equal((State.SHOP, 0), (GameManager.Instance.CurrentState, Coins));
+
+            // Quit and Continue: the shop, not the pachinko again; both tiles on the board, the coins spent.
+            using Game l_Continued = new Game(l_Game.DataPath);
+            l_Continued.Boot();
+            l_Continued.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 8");
+            Assert.Equal((State.SHOP, 0), (GameManager.Instance.CurrentState, Coins));
+            Assert.True(Square("c3").IsGolden);
+            TileBehaviour l_Square = Square("e3");
+            Assert.Equal(l_Tile, l_Square.IsGolden ? TileType.GOLD : l_Square.IsBenediction ? TileType.BENEDICTION : l_Square.IsProtection ? TileType.SHIELD
+                : l_Square.IsHunter ? TileType.HUNTER : l_Square.IsPhantom ? TileType.PHANTOM : TileType.NULL);
+        }
     }
 }
