@@ -321,7 +321,8 @@ namespace Sytavio.CHE.Host
 
         /// <summary>
         /// The parts of the run's screens that the code counts on: the coins text, the start run canvas's seed field,
-        /// pat dots and floating texts, the piece selector's three wheels and its light bulbs.
+        /// continue button, pat dots and floating texts, the piece selector's three wheels and its light bulbs, the placement
+        /// screen's boss info.
         /// </summary>
         private static void BuildScreens(SceneWiring scene)
         {
@@ -338,6 +339,14 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_StartRun, "m_PatDot", l_PatDots);
+
+            // The continue button, greyed out and covered by "no run in progress" while there is none.
+            Button l_Continue = scene.Child(l_StartRun.gameObject, "BTN_Continue").AddComponent<Button>();
+            l_Continue.onClick.AddListener(l_StartRun.Continue);
+            SceneWiring.Set(l_StartRun, "ContinueSelectable", l_Continue);
+            GameObject l_NoRun = scene.Child(l_Continue.gameObject, "NoRunInProgress");
+            SceneWiring.Set(l_StartRun, "m_HideContinueButton", l_NoRun);
+            SceneWiring.Set(l_StartRun, "m_NoRunInProgress", scene.Child(l_NoRun, "m_NoRunInProgress").AddComponent<TextMeshProUGUI>());
 
             GameObject l_SeedField = scene.Child(scene.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
             TMP_InputField l_Input = l_SeedField.AddComponent<TMP_InputField>();

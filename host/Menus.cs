@@ -481,7 +481,7 @@ namespace Sytavio.CHE.Host
         {
             foreach (string l_Handler in handlers)
             {
-                Button(parent, "BTN_" + l_Handler, () => owner.GetType().GetMethod(l_Handler).Invoke(owner, null));
+                Button(parent, "BTN_" + l_Handler, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), owner, l_Handler));
             }
         }
 

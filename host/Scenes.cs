@@ -47,6 +47,7 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Choice = l_Scene.Root("CNV_Choice", false);
             l_Choice.AddComponent<Canvas>();
+            l_Scene.Child(l_Choice, "BTN_Play").AddComponent<Button>().onClick.AddListener(l_Manager.LoadGameScene);
 
             SceneWiring.Set(l_Manager, "m_CNV_Choice", l_Choice);
             SceneWiring.Set(l_Manager, "m_CNV_Tutorial", l_Tutorial);

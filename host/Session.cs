@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Sytavio.CHE.Host
 {
@@ -103,7 +106,8 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// What a UI button wired in the scene does: calls the handler on the live object, only while it is active.
+        /// What a UI button wired in the scene does: calls the handler on the live object, only while the element pressed (the
+        /// button whose click calls it, else the object itself) is active and interactable.
         /// </summary>
         public string Press(string handler, string[] args)
         {
@@ -131,17 +135,62 @@ namespace Sytavio.CHE.Host
             }
 
             MethodInfo l_Method = l_Type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == l_MethodName && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == l_MethodName && m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (l_Method == null)
             {
                 return "no such handler: " + handler;
             }
 
+            string l_Refusal = Refusal(l_Target, l_MethodName);
+            if (l_Refusal != null)
+            {
+                return l_Refusal + ": " + handler;
+            }
+
             object[] l_Args = l_Method.GetParameters()
-                .Select((p, i) => Convert(args[i], p.ParameterType))
+                .Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue)
                 .ToArray();
             l_Method.Invoke(l_Target, l_Args);
             EngineLoop.Tick();
+            return null;
+        }
+
+        /// <summary>
+        /// Why the player can't press the element that calls this handler, or null: it is hidden, its Selectable is not
+        /// interactable, its EventTrigger is off, or a CanvasGroup above it is not interactable.
+        /// </summary>
+        private static string Refusal(MonoBehaviour target, string method)
+        {
+            Button[] l_Buttons = UnityEngine.Object.FindObjectsOfType<Button>(true)
+                .Where(b => SceneWiring.Get<List<Delegate>>(b.onClick, "m_Listeners").Any(d => d.Target == (object)target && d.Method.Name == method))
+                .ToArray();
+            GameObject l_Element = l_Buttons.Length > 0 ? (l_Buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy) ?? l_Buttons[0]).gameObject : target.gameObject;
+            if (!l_Element.activeInHierarchy)
+            {
+                return "not on screen";
+            }
+
+            Selectable l_Selectable = l_Element.GetComponent<Selectable>();
+            EventTrigger l_Trigger = l_Element.GetComponent<EventTrigger>();
+            if ((l_Selectable != null && !l_Selectable.IsInteractable()) || (l_Trigger != null && !l_Trigger.enabled))
+            {
+                return "not interactable";
+            }
+
+            for (Transform l_Parent = l_Element.transform; l_Parent != null; l_Parent = l_Parent.parent)
+            {
+                CanvasGroup[] l_Groups = l_Parent.GetComponents<CanvasGroup>().Where(g => g.enabled).ToArray();
+                if (l_Groups.Any(g => !g.interactable))
+                {
+                    return "not interactable";
+                }
+
+                if (l_Groups.Any(g => g.ignoreParentGroups))
+                {
+                    break;
+                }
+            }
+
             return null;
         }
 

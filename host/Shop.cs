@@ -71,6 +71,7 @@ namespace Sytavio.CHE.Host
             GameObject l_Container = scene.Child(l_Root, "Container");
             GameObject l_Items = scene.Child(l_Container, "Items");
             GameObject l_Next = Button(l_Container, "ButtonNext");
+            l_Next.GetComponent<Button>().onClick.AddListener(l_Shop.Next);
 
             SceneWiring.Set(l_Shop, "m_Container", l_Container.transform);
             SceneWiring.Set(l_Shop, "m_VisiblePlace", scene.Child(l_Root, "VisiblePlace").transform);

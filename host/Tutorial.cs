@@ -51,6 +51,7 @@ namespace Sytavio.CHE.Host
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
             GameObject l_Go = Button(l_Preparation.gameObject, "BTN_GO");
+            l_Go.GetComponent<Button>().onClick.AddListener(l_Preparation.Ready);
             ButtonLaunchGameBehaviour l_Launch = l_Go.AddComponent<ButtonLaunchGameBehaviour>();
             SceneWiring.Set(l_Launch, "m_ButtonVisual", l_Go.GetComponent<Image>());
             SceneWiring.Set(l_Launch, "m_EventTrigger", l_Go.AddComponent<EventTrigger>());

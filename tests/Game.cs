@@ -23,13 +23,14 @@ namespace Sytavio.CHE.Tests
         public string SettingsPath => Path.Combine(DataPath, "settings.json");
 
         /// <summary>
-        /// Starts the game and goes through the first scene into the game scene's main menu.
+        /// Starts the game and goes through the first scene (its slides, then the choice's button) into the game scene's main menu.
         /// </summary>
         public Game Boot()
         {
             Session = new Session();
             Session.Start();
-            Run("press InterfaceManagerTutorial.LoadGameScene", "wait 5");
+            Run("press CanvasTutorialPlaceholder.Next", "press CanvasTutorialPlaceholder.Next", "press CanvasTutorialPlaceholder.Next",
+                "press InterfaceManagerTutorial.LoadGameScene", "wait 5");
             return this;
         }
 

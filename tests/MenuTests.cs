@@ -40,7 +40,9 @@ namespace Sytavio.CHE.Tests
 
             l_Game.Run("press SettingsCanvas.ShowAudioSettings", "press SettingsCanvas.OnSoundValueChanged 0.25");
             Assert.Equal(new[] { 0.5f, 0.5f, 1f, 0.5f }, new[] { "Gameplay", "Graphics", "Audio", "Twitch" }.Select(t => Named<Image>("TAB_" + t).color.a));
-            l_Game.Run(                "press SettingsCanvas.ShowGameplaySettings", "press SettingsCanvas.RightArrow_Controls", "press SettingsCanvas.CheckHoldToSell",
+            l_Game.Run("press SettingsCanvas.ShowGameplaySettings");
+            Assert.Contains("m_HoldToSell", l_Game.Run("show"));
+            l_Game.Run("press SettingsCanvas.RightArrow_Controls", "press SettingsCanvas.CheckHoldToSell",
                 "press SettingsCanvas.ShowTwitchSettings", "press SettingsCanvas.CheckTwitchExtension");
             Assert.Contains("m_TwitchConnectionStatus: Not connected", l_Game.Run("show"));
 
@@ -134,6 +136,7 @@ namespace Sytavio.CHE.Tests
                 new[] { "PAWN", "ROOK", "KNIGHT", "BISHOP", "QUEEN", "KING" }.Select(d => SceneWiring.Get<CanvasGroup>(Named<DifficultyContainerBehaviour>(d), "m_lockedCanvasGroup").interactable));
             Assert.Contains("m_StrainTitle: Costly Wait", l_Game.Run("show"));
 
+            Assert.StartsWith("not interactable", l_Game.Run("press DifficultyContainerBehaviour@BISHOP.Click"));
             l_Game.Run("press DifficultyContainerBehaviour@KNIGHT.Click");
             Assert.Equal((DIFFICULTY.KNIGHT, 9), (DataManager.Instance.Data.CurrentDifficulty, DataManager.Instance.Data.CurrentStrain));
             Assert.Equal(new[] { 0, 3, 4, 5, 6, 7, 11, 12 }, Indexes(StrainManager.Instance.TemporaryStrain));

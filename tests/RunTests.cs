@@ -96,7 +96,7 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void APieceDroppedWhereItCannotLandGoesBack_AndPiecesSwapOrMoveWithinTheStock()
+        public void APieceDroppedWhereItCannotLandGoesBack_PiecesSwapOrMoveWithinTheStock_AndGoWaitsForAPieceOnTheBoard()
         {
             using Game l_Game = StartRunScreen();
             ToBoardPlacement(l_Game, "12345");
@@ -128,6 +128,10 @@ namespace Sytavio.CHE.Tests
             Assert.False(l_King.InStock);
             Assert.Same(l_Rook, StockManager.Instance.Pieces[4]);
             Assert.True(l_Rook.InStock);
+
+            l_Game.Run("drag b1 stock1", "wait 1", "drag d1 stock2", "wait 1");
+            Assert.StartsWith("not interactable", l_Game.Run("press CanvasPreparation.Ready"));
+            Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
         }
 
         [Fact]
@@ -153,12 +157,14 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void ASeedThatIsNotANumberStartsNoRun_AndBackReturnsToTheMenu()
+        public void ASeedThatIsNotANumberStartsNoRun_ContinueIsGreyedOutWithoutOne_AndBackReturnsToTheMenu()
         {
             using Game l_Game = StartRunScreen();
             l_Game.Run("type abc", "press StartRunCanvas.NewRun", "wait 2");
             Assert.Equal(State.START_RUN, GameManager.Instance.CurrentState);
             Assert.False(DataManager.Instance.Data.RunInProgress);
+            Assert.StartsWith("not interactable", l_Game.Run("press StartRunCanvas.Continue"));
+            Assert.Contains("m_NoRunInProgress: No run in progress", l_Game.Run("show"));
 
             l_Game.Run("press StartRunCanvas.Back", "wait 1");
             Assert.Equal(State.MENU, GameManager.Instance.CurrentState);

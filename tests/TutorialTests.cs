@@ -87,6 +87,7 @@ namespace Sytavio.CHE.Tests
             Next(l_Game, "TutorialShopBehaviour", 1);
             l_Game.Run("press GambitToBuy#1.OnClick", "wait 2.1");
             Assert.Equal("thunder_name", DataManager.Instance.Data.CurrentGambits[0]);
+            Assert.StartsWith("not interactable", l_Game.Run("press ShopCanvas.Next"));
             Next(l_Game, "TutorialShopBehaviour", 8);
             l_Game.Run("press ShopCanvas.Next", "wait 10");
 
@@ -97,6 +98,7 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("drag b1 b2", "wait 1");
             Assert.Equal((PieceType?)PieceType.PAWN, PieceOn("b2"));
             Assert.False(GoShown);
+            Assert.StartsWith("not interactable", l_Game.Run("press CanvasPreparation.Ready"));
             l_Game.Run("drag b2 a2", "wait 1");
             Assert.True(GoShown);
             l_Game.Run("press CanvasPreparation.Ready", "wait 2");
