@@ -280,6 +280,11 @@ namespace Sytavio.CHE.Host
                     break;
             }
 
+            // The no hero counter, on a canvas of its own that the strain turns on.
+            Transform l_NoHero = Child(l_Object.transform, "StrainNoHero", Vector3.zero);
+            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_StrainNoHero", l_NoHero.gameObject.AddComponent<Canvas>());
+            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_TXT_NoHero", Child(l_NoHero, "m_TXT_NoHero", Vector3.zero).gameObject.AddComponent<TextMeshProUGUI>());
+
             Fill(l_Object);
             return l_Piece;
         }
@@ -377,6 +382,16 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Selector, "m_BulbManager", l_Bulbs);
+
+            // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.
+            CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
+            GameObject l_BossInfo = scene.Child(l_Preparation.gameObject, "BossInfo");
+            SceneWiring.Set(l_Preparation, "m_BossInfoContainerParent", l_BossInfo.transform);
+            GameObject l_BossMask = scene.Child(l_BossInfo, "BossMaskEffect", false);
+            SceneWiring.Set(l_Preparation, "m_BossMaskEffectContainer", l_BossMask);
+            SceneWiring.Set(l_Preparation, "m_TextBossIncoming", scene.Child(l_BossMask, "m_TextBossIncoming").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_TextBossName", scene.Child(l_BossInfo, "m_TextBossName").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_BossPowerDescription", scene.Child(l_BossInfo, "m_BossPowerDescription").AddComponent<TextMeshProUGUI>());
         }
 
         private static int PieceTypeCount => Enum.GetValues(typeof(PieceType)).Length - 1;

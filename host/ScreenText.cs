@@ -21,7 +21,7 @@ namespace Sytavio.CHE.Host
                 : "Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
 
             foreach (IGrouping<string, TMP_Text> l_Canvas in Object.FindObjectsOfType<TMP_Text>()
-                         .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text) && !Unlocks.IsHiddenInfo(t))
+                         .Where(t => t.isActiveAndEnabled && !string.IsNullOrWhiteSpace(t.text) && !Unlocks.IsHiddenInfo(t) && IsSeen(t))
                          .GroupBy(t => t.GetComponentInParent<Canvas>() != null ? t.GetComponentInParent<Canvas>().name : "(world)"))
             {
                 l_Builder.AppendLine("[" + l_Canvas.Key + "]");
@@ -40,6 +40,27 @@ namespace Sytavio.CHE.Host
             Menus.Describe(l_Builder);
 
             return l_Builder.ToString().TrimEnd();
+        }
+
+        /// <summary>
+        /// Whether the player sees the text: no zero scale, no disabled Canvas and no CanvasGroup at alpha 0 above it.
+        /// </summary>
+        private static bool IsSeen(Component text)
+        {
+            bool l_Groups = true;
+            for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
+            {
+                CanvasGroup[] l_Group = l_Groups ? l_Parent.GetComponents<CanvasGroup>().Where(g => g.enabled).ToArray() : new CanvasGroup[0];
+                if (l_Parent.localScale.x == 0f || l_Parent.localScale.y == 0f || l_Parent.GetComponents<Canvas>().Any(c => !c.enabled)
+                    || l_Group.Any(g => g.alpha == 0f))
+                {
+                    return false;
+                }
+
+                l_Groups &= !l_Group.Any(g => g.ignoreParentGroups);
+            }
+
+            return true;
         }
     }
 }
