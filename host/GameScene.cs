@@ -118,7 +118,7 @@ namespace Sytavio.CHE.Host
         private static readonly (State State, Type Type)[] s_Canvases =
         {
             (State.MENU, typeof(CanvasMenu)),
-            (State.INGAME, typeof(CanvasInfoOnBoard)),
+            (State.INGAME, null),
             (State.LOAD_RUN, typeof(LoadCurrentRun_Canvas)),
             (State.START_RUN, typeof(StartRunCanvas)),
             (State.DIFFICULTY, typeof(CanvasDifficulty)),
@@ -147,11 +147,50 @@ namespace Sytavio.CHE.Host
             foreach ((State l_State, Type l_Type) in s_Canvases)
             {
                 GameObject l_Canvas = Canvas(scene, "CNV_" + l_State);
-                scene.Add(l_Canvas, l_Type);
+                if (l_Type != null)
+                {
+                    scene.Add(l_Canvas, l_Type);
+                }
+
                 l_CanvasPerState[l_State] = l_Canvas;
             }
 
             scene.Add<MainTitlePieceBehaviour>(scene.Child(l_CanvasPerState[State.MENU], "MainTitlePiece"));
+            BuildInfoOnBoard(scene);
+        }
+
+        /// <summary>
+        /// The canvas the interface shows in that state.
+        /// </summary>
+        public static GameObject CanvasOf(SceneWiring scene, State state)
+        {
+            return SceneWiring.Get<SerializableDictionary<State, GameObject>>(scene.Placed<InterfaceManager>(), "m_CanvasPerState")[state];
+        }
+
+        /// <summary>
+        /// The infos of the tile and the enemy piece pointed at, which the game shows in the shop and on the placement screens
+        /// as in a game: on a canvas of their own that stays up. Each capsule holds its icon and texts, faded in by its group.
+        /// </summary>
+        private static void BuildInfoOnBoard(SceneWiring scene)
+        {
+            GameObject l_Canvas = scene.Root("CNV_InfoOnBoard");
+            l_Canvas.AddComponent<Canvas>();
+            CanvasInfoOnBoard l_Info = scene.Add<CanvasInfoOnBoard>(l_Canvas);
+            GameObject l_Content = scene.Child(l_Canvas, "Content");
+            SceneWiring.Set(l_Info, "m_Content", l_Content.transform);
+            foreach (string l_Capsule in new[] { "EnemyModifier", "Tile" })
+            {
+                GameObject l_Object = scene.Child(l_Content, "Capsule" + l_Capsule, false);
+                SceneWiring.Set(l_Info, "m_Capsule" + l_Capsule, l_Object);
+                GameObject l_Container = scene.Child(l_Object, "Container");
+                SceneWiring.Set(l_Info, "m_Container" + l_Capsule, l_Container.transform);
+                SceneWiring.Set(l_Info, "m_Group" + l_Capsule, l_Container.AddComponent<CanvasGroup>());
+                SceneWiring.Set(l_Info, "m_Icon" + l_Capsule, scene.Child(l_Container, "m_Icon" + l_Capsule).AddComponent<Image>());
+                foreach (string l_Text in new[] { "m_Name" + l_Capsule, "m_Description" + l_Capsule })
+                {
+                    SceneWiring.Set(l_Info, l_Text, scene.Child(l_Container, l_Text).AddComponent<TMPro.TextMeshProUGUI>());
+                }
+            }
         }
 
         private static GameObject Canvas(SceneWiring scene, string name)

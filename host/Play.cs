@@ -40,7 +40,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildInGame(SceneWiring scene)
         {
-            GameObject l_Canvas = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            GameObject l_Canvas = GameScene.CanvasOf(scene, State.INGAME);
             TurnIndicator l_Indicator = scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
             SceneWiring.Set(l_Indicator, "m_FloatingTextSpawner", Board.TextSpawner(l_Indicator.transform));
 

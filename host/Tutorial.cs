@@ -60,7 +60,7 @@ namespace Sytavio.CHE.Host
             tutorial.GoButton = l_Go.transform;
 
             tutorial.WaitButton = scene.Placed<WaitButton>().transform;
-            tutorial.CrumbleUI = Child(scene.Placed<CanvasInfoOnBoard>().gameObject, "CrumbleUI").transform;
+            tutorial.CrumbleUI = Child(GameScene.CanvasOf(scene, State.INGAME), "CrumbleUI").transform;
         }
 
         /// <summary>

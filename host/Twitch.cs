@@ -77,7 +77,7 @@ namespace Sytavio.CHE.Host
                 SceneWiring.Set(l_Manager, l_Field, l_Address.Uri.ToString());
             }
 
-            GameObject l_Canvas = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            GameObject l_Canvas = GameScene.CanvasOf(scene, State.INGAME);
 
             // The viewers' gift, opened by the chaos mode manager
             ChaosReward_UI l_Reward = scene.Add<ChaosReward_UI>(scene.Child(l_Canvas, "ChaosReward", false));

@@ -84,6 +84,8 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("click c3", "wait 4");
             Assert.True(Square("c3").IsGolden);
             Assert.Equal((State.SHOP, l_Before - 4), (GameManager.Instance.CurrentState, Coins));
+            l_Game.Run("click c3", "wait 1");
+            Assert.Contains("m_NameTile: Golden tile", l_Game.Run("show"));
 
             int l_Rerolls = 0;
             ChessDataManager.Instance.OnReroll += () => l_Rerolls++;
