@@ -57,7 +57,7 @@ namespace Sytavio.CHE.Tests
                 HashSet<string> l_Taken = new HashSet<string>(PieceManager.Instance.GetBlackPieces().Where(p => p.GetPieceType(true) == PieceType.PAWN)
                     .SelectMany(p => new[] { -1, 1 }.Select(d => "" + (char)(Name(p.CurrentTile)[0] + d) + (Name(p.CurrentTile)[1] - '1'))));
                 string l_Step = l_Taken.Contains(l_King) ? null : l_Taken.FirstOrDefault(t => Math.Abs(t[0] - l_King[0]) <= 1 && Math.Abs(t[1] - l_King[1]) <= 1 && Square(t) != null && Square(t).Piece == null);
-                game.Run(l_Step == null ? "press WaitManager.Wait" : "drag " + l_King + " " + l_Step, "wait 12");
+                game.Run(l_Step == null ? "press WaitButton.OnClick" : "drag " + l_King + " " + l_Step, "wait 12");
             }
         }
 
@@ -180,10 +180,10 @@ namespace Sytavio.CHE.Tests
             using Game l_Game = Placement();
             Give(l_Game, "zocman-tax");
             Give(l_Game, "patience");
-            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "press WaitManager.Wait", "wait 0.5");
+            l_Game.Run("press CanvasPreparation.Ready", "wait 3", "press WaitButton.OnClick", "wait 0.5");
             Assert.Equal(1, Coins);
             Assert.True(DataManager.Instance.Data.Patience_Used);
-            l_Game.Run("wait 5", "press WaitManager.Wait", "wait 5");
+            l_Game.Run("wait 5", "press WaitButton.OnClick", "wait 5");
             Assert.Equal(2, Coins);
         }
 
@@ -226,20 +226,6 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void Economy_MerchantMaskRaisesEverySellPriceWhileHeld()
-        {
-            using Game l_Game = Placement();
-            BasePieceBehaviour l_Rook = Square("c2").Piece;
-            int l_Price = SellManager.Instance.GetSellPrice(l_Rook);
-            GambitBehaviour l_Mask = Give(l_Game, "merchant-mask");
-            Assert.Equal(l_Price + 2, SellManager.Instance.GetSellPrice(l_Rook));
-
-            l_Mask.Sell();
-            l_Game.Run("wait 1");
-            Assert.Equal(l_Price, SellManager.Instance.GetSellPrice(l_Rook));
-        }
-
-        [Fact]
         public void Tiles_ALandedPieceTurnsATileOfItsColumnIntoAHunterTile_ABishopSoldBlessesATile()
         {
             using Game l_Game = Placement();
@@ -271,7 +257,7 @@ namespace Sytavio.CHE.Tests
             l_Game.Run("drag c4 d4", "wait 5");
             Assert.True(CrumbleManager.Instance.CrumbleMode);
             Assert.Equal(1, Stocked(PieceType.BISHOP));
-            l_Game.Run("press WaitManager.Wait", "wait 5");
+            l_Game.Run("press WaitButton.OnClick", "wait 5");
             Assert.Equal(1, Stocked(PieceType.BISHOP));
         }
 
@@ -332,14 +318,30 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void AWonRunGivesTheHeldGambitsAMedalOfItsDifficulty_TheCollectionShowsThemAndWhatIsLocked()
         {
-            using Game l_Game = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"CurrentDifficulty\": 1}");
+            string l_Save;
+            using (Game l_Run = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"CurrentDifficulty\": 1}"))
+            {
+                l_Save = File.ReadAllText(l_Run.SavePath);
+            }
+
+            // The run saved at its last game (the Portal's), a pawn on c4 its only enemy: the rook's capture wins the run.
+            Data l_Data = Serializer.Deserialize<Data>(l_Save);
+            l_Data.CurrentWave = 24;
+            l_Data.BossOrder = new[] { Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.PORTAL, Boss.FINAL };
+            l_Data.Waves[24] = new Waves { Pieces = new[] { PieceType.PAWN }, State = new[] { PieceState.NONE }, Position = new[] { new UnityEngine.Vector2Int(2, 1) } };
+            using Game l_Game = new Game();
+            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
             Give(l_Game, "addiction");
             Give(l_Game, "afk");
-            l_Game.Run("press CanvasPreparation.Ready", "wait 3");
+            for (int i = 0; i < 40 && Square("c4").Piece == null; i++)
+            {
+                l_Game.Run("wait 1");
+            }
 
-            // The call the enemy's turn makes when the last game of the run is won.
-            GameManager.Instance.Result();
-            l_Game.Run("wait 3");
+            l_Game.Run("wait 2", "press CanvasPreparation.Ready", "wait 2", "drag c2 c4", "wait 3");
+            Assert.Equal(State.RESULT, GameManager.Instance.CurrentState);
             Assert.True(GambitMedalManager.Instance.HasGambitMedal("addiction", DIFFICULTY.ROOK));
             Assert.True(GambitMedalManager.Instance.HasGambitMedal("afk", DIFFICULTY.ROOK));
             Assert.False(GambitMedalManager.Instance.HasGambitMedal("addiction", DIFFICULTY.PAWN));

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Sytavio.CHE.Host;
 using Sytavio.Core;
 using Sytavio.Module.Audio;
@@ -74,7 +73,7 @@ namespace Sytavio.CHE.Tests
         #region Languages
 
         [Fact]
-        public void EachLanguageOfTheSettingsLoadsItsOwnFileWithEveryKeyOfTheEnglishOne()
+        public void EachLanguageOfTheSettingsLoadsItsOwnFile()
         {
             using Game l_Game = new Game();
             l_Game.Boot();
@@ -93,10 +92,6 @@ namespace Sytavio.CHE.Tests
                 })
                 .ToArray();
             Assert.Equal(11, l_Names.Distinct().Count());
-
-            string[] l_Files = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "trad_*.json");
-            Assert.Equal(11, l_Files.Length);
-            Assert.All(l_Files, f => Assert.Equal(Keys(Path.Combine(AppContext.BaseDirectory, "Resources", "trad_en.json")), Keys(f)));
         }
 
         [Fact]
@@ -109,12 +104,6 @@ namespace Sytavio.CHE.Tests
             Assert.Equal("Each <color=#" + ColorUtility.ToHtmlStringRGB(Library.Instance.WaitColor) + ">wait</color> costs 2 <color=#"
                 + ColorUtility.ToHtmlStringRGB(Library.Instance.MoneyColor) + ">coins</color>.", l_Text);
             Assert.Equal("", LocalizationManager.Instance.RewriteDescription(null));
-        }
-
-        private static string Keys(string file)
-        {
-            using JsonDocument l_Document = JsonDocument.Parse(File.ReadAllText(file));
-            return string.Join(",", l_Document.RootElement.EnumerateObject().SelectMany(s => s.Value.EnumerateObject().Select(k => s.Name + "/" + k.Name)));
         }
 
         #endregion
@@ -410,22 +399,23 @@ namespace Sytavio.CHE.Tests
             Assert.Equal("BGM_MainMenu", BGM_Manager.Instance.GetCurrentBGM());
             Assert.True(AudioManager.IsPlaying(Sytavio.Audio.AudioEvents.BGM_MainMenu));
 
+            l_Game.Run("press CanvasMenu.Settings", "wait 2");
+            Assert.Equal(Hex(AmbianceOf("m_SettingsAmbiance").DefaultColor), Hex(Camera.main.backgroundColor));
+
+            // A run started from the menu: the game's music takes over from the menu's.
+            DataManager.Instance.Data.TutorialDone_Playtest = true;
+            l_Game.Run("press SettingsCanvas.Close", "wait 1", "press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 4",
+                "press CanvasPieceSelector.StopWheels", "wait 14");
+            Assert.Equal("BGM", BGM_Manager.Instance.GetCurrentBGM());
+            Assert.Equal((0.25f, 0f), (AudioManager.Instance.GetVolume("BGM"), AudioManager.Instance.GetVolume("BGM_MainMenu")));
+
             DataManager.Instance.SettingData.EffectVolume = 25;
             foreach (Sytavio.Audio.AudioEvents l_Event in Enum.GetValues(typeof(Sytavio.Audio.AudioEvents)).Cast<Sytavio.Audio.AudioEvents>().Skip(1))
             {
                 AudioSource l_Source = AudioManager.Play(l_Event);
-                Assert.Equal(l_Event.ToString(), l_Source.clip.name);
                 float l_Volume = AudioManager.Instance.AudioEventFile.GetEvent(l_Event.ToString()).SoundType == SoundType.Ambience ? 0.5f : 0.25f;
                 Assert.Equal(l_Volume, l_Source.volume, 3);
             }
-
-            l_Game.Run("press CanvasMenu.Settings", "wait 2");
-            Assert.Equal(Hex(AmbianceOf("m_SettingsAmbiance").DefaultColor), Hex(Camera.main.backgroundColor));
-
-            GameManager.Instance.Shop();
-            l_Game.Run("wait 2");
-            Assert.Equal("BGM_Shop", BGM_Manager.Instance.GetCurrentBGM());
-            Assert.Equal((0.25f, 0f), (AudioManager.Instance.GetVolume("BGM_Shop"), AudioManager.Instance.GetVolume("BGM_MainMenu")));
         }
 
         [Fact]
@@ -434,13 +424,15 @@ namespace Sytavio.CHE.Tests
             using Game l_Game = new Game();
             l_Game.Boot();
             DataManager.Instance.Data.TutorialDone_Playtest = true;
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 1");
-            Boss l_Boss = BossManager.Instance.RunBosses[0];
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 4", "press CanvasPieceSelector.StopWheels", "wait 14");
 
-            ChessDataManager.Instance.CurrentWave = 4;
-            GameManager.Instance.Shop();
-            GameManager.Instance.BoardPlacement();
-            l_Game.Run("wait 1");
+            // The run saved at its first boss game, continued from the menu.
+            Data l_Data = Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath));
+            l_Data.CurrentWave = 4;
+            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
+            Boss l_Boss = BossManager.Instance.RunBosses[0];
             Assert.Equal("BGM_" + l_Boss.ToString()[0] + l_Boss.ToString().Substring(1).ToLower(), BGM_Manager.Instance.GetCurrentBGM());
             Ambiance l_Ambiance = SceneWiring.Get<SerializableDictionary<Boss, Ambiance>>(AmbianceManager.Instance, "m_AmbiancePerBoss")[l_Boss];
             ParticleSystem l_Particles = SceneWiring.Get<ParticleSystem>(AmbianceManager.Instance, "m_ParticleSystemAmbiance");

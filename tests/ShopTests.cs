@@ -27,11 +27,13 @@ namespace Sytavio.CHE.Tests
         }
 
         /// <summary>
-        /// From board placement: the game played and won (the game's own win), then the win canvas's button.
+        /// From board placement: the game played and won (the rook takes the pawn on a4, then the one come down to d2), then
+        /// the win canvas's button.
         /// </summary>
         private static Game Won(Game game)
         {
-            game.Run("press CanvasPreparation.Ready", "wait 2", "press GameManager.Win", "wait 5", "press WinCanvas.ButtonClick", "wait 3");
+            game.Run("press CanvasPreparation.Ready", "wait 2", "drag c2 c4", "wait 5", "drag c4 a4", "wait 5", "drag a4 d4", "wait 5", "drag d4 d2", "wait 5",
+                "press WinCanvas.ButtonClick", "wait 3");
             Assert.Equal(State.SHOP, GameManager.Instance.CurrentState);
             return game;
         }
@@ -63,17 +65,17 @@ namespace Sytavio.CHE.Tests
         public void AfterAWinTheShopSellsAGambitAPieceAndATile_ARerollChangesTheOfferForItsPrice_AndNextGoesToBoardPlacement()
         {
             using Game l_Game = ShopAfterWin();
-            Assert.Equal(5, Coins);
+            Assert.Equal(7, Coins);
             ChessDataManager.Instance.IncreaseCoin(20);
             SO_Gambit l_Gambit = GambitOffers[0];
             PieceType l_Piece = PieceOffers[1];
 
             l_Game.Run("press GambitToBuy#1.OnClick", "wait 1");
-            Assert.Equal(25 - l_Gambit.PriceCost, Coins);
+            Assert.Equal(27 - l_Gambit.PriceCost, Coins);
             Assert.Same(l_Gambit, GambitManager.Instance.GambitPlaces[0].CurrentGambit.Info);
 
             l_Game.Run("press PieceToBuyButton#2.OnClick", "wait 1");
-            Assert.Equal(25 - l_Gambit.PriceCost - Library.Instance.GetPrice(l_Piece), Coins);
+            Assert.Equal(27 - l_Gambit.PriceCost - Library.Instance.GetPrice(l_Piece), Coins);
             Assert.Equal(l_Piece, StockManager.Instance.Pieces[0].GetPieceType(true));
             Assert.Equal(new[] { true, false, false, true }, SavedData(l_Game).ShopItemToBuy);
 
@@ -216,21 +218,21 @@ namespace Sytavio.CHE.Tests
             ChessDataManager.Instance.IncreaseCoin(20);
 
             l_Game.Run("press TokenToBuy@TokenToBuy_GAMBIT(Clone).OnClick", "wait 12");
-            Assert.Equal((State.GACHAPON, 20), (GameManager.Instance.CurrentState, Coins));
+            Assert.Equal((State.GACHAPON, 22), (GameManager.Instance.CurrentState, Coins));
             SO_Gambit l_Second = GambitLibrary.Instance.GambitsInfo[DataManager.Instance.Data.GambitsGachapon[1]];
             l_Game.Run("press ChoiceBehaviour@Choice_2.RightClick", "wait 3");
             Assert.Equal(State.SHOP, GameManager.Instance.CurrentState);
             Assert.Same(l_Second, GambitManager.Instance.GambitPlaces[0].CurrentGambit.Info);
 
             l_Game.Run("press TokenToBuy@TokenToBuy_CHESS_PIECE(Clone).OnClick", "wait 4", "press CanvasChessPieceWheel.StopWheels", "wait 3");
-            Assert.Equal((State.WHEEL_GAME, 16), (GameManager.Instance.CurrentState, Coins));
+            Assert.Equal((State.WHEEL_GAME, 18), (GameManager.Instance.CurrentState, Coins));
             PieceType l_Piece = (PieceType)DataManager.Instance.Data.PieceWheel[2];
             l_Game.Run("press ChoiceBehaviourChessPiece#3.OnMouseOver", "press ChoiceBehaviourChessPiece#3.RightClick", "wait 2");
             Assert.Equal(State.SHOP, GameManager.Instance.CurrentState);
             Assert.Equal(l_Piece, StockManager.Instance.Pieces[0].GetPieceType(true));
 
             l_Game.Run("press TokenToBuy@TokenToBuy_TILE(Clone).OnClick", "wait 2", "press CanvasPachinko.PressLaunch", "wait 5");
-            Assert.Equal((State.PACHINKO, 12), (GameManager.Instance.CurrentState, Coins));
+            Assert.Equal((State.PACHINKO, 14), (GameManager.Instance.CurrentState, Coins));
             PachinkoComparmentBehaviour l_Caught = Object.FindObjectsOfType<PachinkoComparmentBehaviour>()
                 .Single(c => Host.SceneWiring.Get<ParticleSystem>(c, "m_PS_Win").isPlaying);
             TileType l_Tile = Host.SceneWiring.Get<SO_Tiles>(l_Caught, "m_Infos").TileType;
