@@ -280,6 +280,11 @@ namespace Sytavio.CHE.Host
                     break;
             }
 
+            // The no hero counter, on a canvas of its own that the strain turns on.
+            Transform l_NoHero = Child(l_Object.transform, "StrainNoHero", Vector3.zero);
+            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_StrainNoHero", l_NoHero.gameObject.AddComponent<Canvas>());
+            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_TXT_NoHero", Child(l_NoHero, "m_TXT_NoHero", Vector3.zero).gameObject.AddComponent<TextMeshProUGUI>());
+
             Fill(l_Object);
             return l_Piece;
         }
@@ -321,7 +326,8 @@ namespace Sytavio.CHE.Host
 
         /// <summary>
         /// The parts of the run's screens that the code counts on: the coins text, the start run canvas's seed field,
-        /// pat dots and floating texts, the piece selector's three wheels and its light bulbs.
+        /// continue button, pat dots and floating texts, the piece selector's three wheels and its light bulbs, the placement
+        /// screen's boss info.
         /// </summary>
         private static void BuildScreens(SceneWiring scene)
         {
@@ -338,6 +344,14 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_StartRun, "m_PatDot", l_PatDots);
+
+            // The continue button, greyed out and covered by "no run in progress" while there is none.
+            Button l_Continue = scene.Child(l_StartRun.gameObject, "BTN_Continue").AddComponent<Button>();
+            l_Continue.onClick.AddListener(l_StartRun.Continue);
+            SceneWiring.Set(l_StartRun, "ContinueSelectable", l_Continue);
+            GameObject l_NoRun = scene.Child(l_Continue.gameObject, "NoRunInProgress");
+            SceneWiring.Set(l_StartRun, "m_HideContinueButton", l_NoRun);
+            SceneWiring.Set(l_StartRun, "m_NoRunInProgress", scene.Child(l_NoRun, "m_NoRunInProgress").AddComponent<TextMeshProUGUI>());
 
             GameObject l_SeedField = scene.Child(scene.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
             TMP_InputField l_Input = l_SeedField.AddComponent<TMP_InputField>();
@@ -368,6 +382,16 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Selector, "m_BulbManager", l_Bulbs);
+
+            // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.
+            CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
+            GameObject l_BossInfo = scene.Child(l_Preparation.gameObject, "BossInfo");
+            SceneWiring.Set(l_Preparation, "m_BossInfoContainerParent", l_BossInfo.transform);
+            GameObject l_BossMask = scene.Child(l_BossInfo, "BossMaskEffect", false);
+            SceneWiring.Set(l_Preparation, "m_BossMaskEffectContainer", l_BossMask);
+            SceneWiring.Set(l_Preparation, "m_TextBossIncoming", scene.Child(l_BossMask, "m_TextBossIncoming").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_TextBossName", scene.Child(l_BossInfo, "m_TextBossName").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_BossPowerDescription", scene.Child(l_BossInfo, "m_BossPowerDescription").AddComponent<TextMeshProUGUI>());
         }
 
         private static int PieceTypeCount => Enum.GetValues(typeof(PieceType)).Length - 1;

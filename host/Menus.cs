@@ -319,7 +319,7 @@ namespace Sytavio.CHE.Host
             NavigationFocusSelectable l_Board = BoardSelectable(l_Preparation.gameObject);
             SceneWiring.Set(l_Preparation, "m_BoardSelectable", l_Board);
             SceneWiring.Set(l_Preparation, "m_NavigationLayer", Layer(l_Preparation.gameObject, l_Board));
-            GameObject l_InGame = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            GameObject l_InGame = GameScene.CanvasOf(scene, State.INGAME);
             Layer(l_InGame, BoardSelectable(l_InGame));
 
             GamePadSelectionManager l_Selection = scene.Placed<GamePadSelectionManager>();
@@ -390,7 +390,7 @@ namespace Sytavio.CHE.Host
             if (l_Selected != null && l_Selected.activeInHierarchy)
             {
                 Button l_Button = l_Selected.GetComponent<Button>();
-                if (actionId == RewiredConsts.Action.UiSubmit && l_Button != null && l_Button.IsInteractable())
+                if (actionId == RewiredConsts.Action.UiSubmit && l_Button != null && Session.Refusal(l_Selected) == null)
                 {
                     l_Button.onClick.Invoke();
                 }
@@ -493,7 +493,7 @@ namespace Sytavio.CHE.Host
         {
             foreach (string l_Handler in handlers)
             {
-                Button(parent, "BTN_" + l_Handler, () => owner.GetType().GetMethod(l_Handler).Invoke(owner, null));
+                Button(parent, "BTN_" + l_Handler, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), owner, l_Handler));
             }
         }
 

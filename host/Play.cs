@@ -40,7 +40,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildInGame(SceneWiring scene)
         {
-            GameObject l_Canvas = scene.Placed<CanvasInfoOnBoard>().gameObject;
+            GameObject l_Canvas = GameScene.CanvasOf(scene, State.INGAME);
             TurnIndicator l_Indicator = scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
             SceneWiring.Set(l_Indicator, "m_FloatingTextSpawner", Board.TextSpawner(l_Indicator.transform));
 
@@ -51,7 +51,7 @@ namespace Sytavio.CHE.Host
             WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Hud, "BTN_Wait"));
             l_Wait.transform.localPosition = new Vector3(700f, -450f, 0f);
             l_Wait.gameObject.AddComponent<Image>();
-            l_Wait.gameObject.AddComponent<Button>();
+            l_Wait.gameObject.AddComponent<Button>().onClick.AddListener(l_Wait.OnClick);
             SceneWiring.Set(l_Wait, "m_Text", Text(scene, l_Wait.gameObject, "TXT_WaitCount"));
             SceneWiring.Set(l_Wait, "m_InfinityIcon", scene.Child(l_Wait.gameObject, "Infinity", false));
             GameObject l_Price = scene.Child(l_Wait.gameObject, "WaitPrice", false);

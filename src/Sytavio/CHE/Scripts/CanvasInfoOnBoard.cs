@@ -41,7 +41,6 @@ namespace Sytavio.CHE
         private void Start()
         {
             GameManager.Instance.onStateChanged += Behave;
-            Behave(GameManager.Instance.CurrentState);
         }
 
         private void Behave(State state)
