@@ -32,6 +32,7 @@ namespace Sytavio.CHE.Host
 
         private static readonly Vector3 s_StockVisible = new Vector3(-3f * SPACING, -3.5f, 0f);
         private static readonly Vector3 s_StockHidden = new Vector3(-3f * SPACING, -8f, 0f);
+        private static readonly Vector3 s_AboveScreen = new Vector3(0f, 1000f, 0f);
 
         private static readonly Vector2Int[] s_AllAround =
         {
@@ -392,6 +393,13 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Preparation, "m_TextBossIncoming", scene.Child(l_BossMask, "m_TextBossIncoming").AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_Preparation, "m_TextBossName", scene.Child(l_BossInfo, "m_TextBossName").AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_Preparation, "m_BossPowerDescription", scene.Child(l_BossInfo, "m_BossPowerDescription").AddComponent<TextMeshProUGUI>());
+
+            // "The enemy plays first" waits above the screen and slides in when that strain is on.
+            Transform l_PlaysFirst = Child(l_Preparation.transform, "OpponentPlayFirst", s_AboveScreen);
+            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirst", l_PlaysFirst);
+            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstDefaultPlace", Child(l_Preparation.transform, "OpponentPlayFirstDefaultPlace", s_AboveScreen));
+            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstPlaceToReach", Child(l_Preparation.transform, "OpponentPlayFirstPlaceToReach", new Vector3(0f, 300f, 0f)));
+            SceneWiring.Set(l_Preparation, "m_TextOpponentPlaysFirst", scene.Child(l_PlaysFirst.gameObject, "m_TextOpponentPlaysFirst").AddComponent<TextMeshProUGUI>());
         }
 
         private static int PieceTypeCount => Enum.GetValues(typeof(PieceType)).Length - 1;

@@ -43,10 +43,22 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// Whether the player sees the text: no zero scale, no disabled Canvas and no CanvasGroup at alpha 0 above it.
+        /// Whether the player sees the text: on the screen, no zero scale, no disabled Canvas and no CanvasGroup at alpha 0 above it.
         /// </summary>
         private static bool IsSeen(Component text)
         {
+            Transform l_Screen = null;
+            for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
+            {
+                l_Screen = l_Parent.GetComponent<Canvas>() != null ? l_Parent : l_Screen;
+            }
+
+            Vector3 l_Place = l_Screen != null ? l_Screen.InverseTransformPoint(text.transform.position) : Vector3.zero;
+            if (Mathf.Abs(l_Place.x) > Screen.width / 2f || Mathf.Abs(l_Place.y) > Screen.height / 2f)
+            {
+                return false;
+            }
+
             bool l_Groups = true;
             for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
             {
