@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using Sytavio.Core;
 using TMPro;
@@ -34,23 +33,6 @@ namespace Sytavio.CHE.Host
         private static readonly Vector3 s_StockHidden = new Vector3(-3f * SPACING, -8f, 0f);
         private static readonly Vector3 s_AboveScreen = new Vector3(0f, 1000f, 0f);
 
-        private static readonly Vector2Int[] s_AllAround =
-        {
-            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
-            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
-        };
-
-        private static readonly Vector2Int[] s_KnightJumps =
-        {
-            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
-            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
-        };
-
-        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
-        private static readonly Vector2Int[] s_Diagonals = { new Vector2Int(1, 1), new Vector2Int(1, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 1) };
-
-        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
-
         #endregion
 
         #region Building
@@ -72,7 +54,7 @@ namespace Sytavio.CHE.Host
 
             GameObject l_BoardToMove = scene.Root("Board");
             l_BoardToMove.transform.position = new Vector3(0f, -2f, 0f);
-            GameObject l_BoardParent = scene.Child(l_BoardToMove, "Rows");
+            GameObject l_BoardParent = SceneWiring.Child(l_BoardToMove, "Rows");
 
             SceneWiring.Set(l_Manager, "m_BoardToMove", l_BoardToMove.transform);
             SceneWiring.Set(l_Manager, "m_BoardParent", l_BoardParent.transform);
@@ -94,7 +76,7 @@ namespace Sytavio.CHE.Host
                 l_Raw.TileVisuals.Add(l_Tile.gameObject);
             }
 
-            Fill(l_Row);
+            SceneWiring.Fill(l_Row);
             return l_Raw;
         }
 
@@ -103,21 +85,19 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static TileBehaviour Tile(Transform parent, string name, Vector3 localPosition, TileColor color)
         {
-            GameObject l_Object = new GameObject(name);
-            l_Object.transform.SetParent(parent, false);
-            l_Object.transform.localPosition = localPosition;
+            GameObject l_Object = SceneWiring.Child(parent.gameObject, name, localPosition: localPosition);
             l_Object.layer = TILE_LAYER;
             l_Object.AddComponent<BoxCollider2D>().size = Vector2.one * SPACING;
 
             TileBehaviour l_Tile = l_Object.AddComponent<TileBehaviour>();
             l_Tile.TileColor = color;
-            l_Tile.PlaceToPutPieces = Child(l_Object.transform, "PlaceToPutPieces", Vector3.zero);
+            l_Tile.PlaceToPutPieces = SceneWiring.Child(l_Object, "PlaceToPutPieces").transform;
 
-            Transform l_Container = Child(l_Object.transform, "Container", Vector3.zero);
+            Transform l_Container = SceneWiring.Child(l_Object, "Container").transform;
             SceneWiring.Set(l_Tile, "m_Container", l_Container);
             SceneWiring.Set(l_Tile, "m_TileVisual", l_Object.AddComponent<TileVisual>());
             SceneWiring.Set(l_Tile.TileVisual, "m_ApparitionCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
-            SceneWiring.Set(l_Tile, "m_WaveBehaviour", Child(l_Container, "Wave", Vector3.zero).gameObject.AddComponent<TileWaveBehaviour>());
+            SceneWiring.Set(l_Tile, "m_WaveBehaviour", SceneWiring.Child(l_Container.gameObject, "Wave").AddComponent<TileWaveBehaviour>());
             return l_Tile;
         }
 
@@ -129,7 +109,7 @@ namespace Sytavio.CHE.Host
             StockManager l_Manager = scene.Placed<StockManager>();
             GameObject l_Root = l_Manager.gameObject;
 
-            Transform l_Stock = Child(l_Root.transform, "Stock", s_StockHidden);
+            Transform l_Stock = SceneWiring.Child(l_Root, "Stock", localPosition: s_StockHidden).transform;
             TileBehaviour[] l_Places = new TileBehaviour[STOCK_SIZE];
             for (int i = 0; i < STOCK_SIZE; i++)
             {
@@ -147,10 +127,10 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_Manager, "m_Places", l_Places);
             SceneWiring.Set(l_Manager, "m_Stock", l_Stock);
-            SceneWiring.Set(l_Manager, "m_HiddenPlace", Child(l_Root.transform, "HiddenPlace", s_StockHidden));
-            SceneWiring.Set(l_Manager, "m_VisiblePlace", Child(l_Root.transform, "VisiblePlace", s_StockVisible));
-            SceneWiring.Set(l_Manager, "m_VisiblePlace_Boss", Child(l_Root.transform, "VisiblePlace_Boss", s_StockVisible));
-            Fill(l_Stock.gameObject);
+            SceneWiring.Set(l_Manager, "m_HiddenPlace", SceneWiring.Child(l_Root, "HiddenPlace", localPosition: s_StockHidden).transform);
+            SceneWiring.Set(l_Manager, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace", localPosition: s_StockVisible).transform);
+            SceneWiring.Set(l_Manager, "m_VisiblePlace_Boss", SceneWiring.Child(l_Root, "VisiblePlace_Boss", localPosition: s_StockVisible).transform);
+            SceneWiring.Fill(l_Stock.gameObject);
         }
 
         #endregion
@@ -233,22 +213,22 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Piece, "m_Type", type);
             SceneWiring.Set(l_Piece, "m_Collider", l_Object.GetComponent<BoxCollider2D>());
 
-            Transform l_Visual = Child(l_Object.transform, "Visual", Vector3.zero);
+            Transform l_Visual = SceneWiring.Child(l_Object, "Visual").transform;
             SpriteRenderer l_Renderer = l_Visual.gameObject.AddComponent<SpriteRenderer>();
             l_Renderer.sprite = new Sprite { name = l_Object.name };
-            Child(l_Visual, "Highlight", Vector3.zero).gameObject.AddComponent<SpriteRenderer>();
+            SceneWiring.Child(l_Visual.gameObject, "Highlight").AddComponent<SpriteRenderer>();
             l_Piece.PieceVisual = l_Visual;
             l_Piece.Renderer = l_Renderer;
             SceneWiring.Set(l_Object.GetComponent<PieceApparitionEffect>(), "m_RealVisual", l_Visual.gameObject);
             l_Piece.TextSpawner = TextSpawner(l_Object.transform);
 
-            GameObject l_SellFill = new GameObject("SellFill", typeof(RectTransform), typeof(Image));
-            l_SellFill.transform.SetParent(l_Object.transform, false);
+            GameObject l_SellFill = SceneWiring.Child(l_Object, "SellFill", ui: true);
+            l_SellFill.AddComponent<Image>();
             l_SellFill.AddComponent<UIFillController>().target = (RectTransform)l_SellFill.transform;
 
             int l_Forward = color == PieceColor.WHITE ? 1 : -1;
-            Transform l_Moves = Child(l_Object.transform, "Moves", Vector3.zero);
-            SceneWiring.Set(l_Piece, "m_Neighbour", Places(l_Moves, "Neighbour", s_AllAround, 1));
+            Transform l_Moves = SceneWiring.Child(l_Object, "Moves").transform;
+            SceneWiring.Set(l_Piece, "m_Neighbour", Places(l_Moves, "Neighbour", SceneWiring.AllAround, 1));
             switch (type)
             {
                 case PieceType.PAWN:
@@ -256,25 +236,25 @@ namespace Sytavio.CHE.Host
                     SceneWiring.Set(l_Piece, "m_EatPlace", Places(l_Moves, "Eat", new[] { new Vector2Int(-1, l_Forward), new Vector2Int(1, l_Forward) }, 1));
                     break;
                 case PieceType.KNIGHT:
-                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Jump", s_KnightJumps, 1));
+                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Jump", SceneWiring.KnightJumps, 1));
                     break;
                 case PieceType.KING:
-                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Step", s_AllAround, 1));
+                    SceneWiring.Set(l_Piece, "m_AvailablePlaces", Places(l_Moves, "Step", SceneWiring.AllAround, 1));
                     break;
                 default:
                     if (type != PieceType.BISHOP)
                     {
-                        for (int i = 0; i < s_Lines.Length; i++)
+                        for (int i = 0; i < SceneWiring.Lines.Length; i++)
                         {
-                            SceneWiring.Set(l_Piece, "m_Line_" + (i + 1), Places(l_Moves, "Line_" + (i + 1), new[] { s_Lines[i] }, COLUMNS - 1));
+                            SceneWiring.Set(l_Piece, "m_Line_" + (i + 1), Places(l_Moves, "Line_" + (i + 1), new[] { SceneWiring.Lines[i] }, COLUMNS - 1));
                         }
                     }
 
                     if (type != PieceType.ROOK)
                     {
-                        for (int i = 0; i < s_Diagonals.Length; i++)
+                        for (int i = 0; i < SceneWiring.Diagonals.Length; i++)
                         {
-                            SceneWiring.Set(l_Piece, "m_Diago_" + (i + 1), Places(l_Moves, "Diago_" + (i + 1), new[] { s_Diagonals[i] }, COLUMNS - 1));
+                            SceneWiring.Set(l_Piece, "m_Diago_" + (i + 1), Places(l_Moves, "Diago_" + (i + 1), new[] { SceneWiring.Diagonals[i] }, COLUMNS - 1));
                         }
                     }
 
@@ -282,11 +262,11 @@ namespace Sytavio.CHE.Host
             }
 
             // The no hero counter, on a canvas of its own that the strain turns on.
-            Transform l_NoHero = Child(l_Object.transform, "StrainNoHero", Vector3.zero);
+            Transform l_NoHero = SceneWiring.Child(l_Object, "StrainNoHero").transform;
             SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_StrainNoHero", l_NoHero.gameObject.AddComponent<Canvas>());
-            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_TXT_NoHero", Child(l_NoHero, "m_TXT_NoHero", Vector3.zero).gameObject.AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Object.GetComponent<NoHeroStrainBehaviour>(), "m_TXT_NoHero", SceneWiring.Child(l_NoHero.gameObject, "m_TXT_NoHero").AddComponent<TextMeshProUGUI>());
 
-            Fill(l_Object);
+            SceneWiring.Fill(l_Object);
             return l_Piece;
         }
 
@@ -314,7 +294,7 @@ namespace Sytavio.CHE.Host
                 for (int l_Step = 1; l_Step <= reach; l_Step++)
                 {
                     Vector3 l_Offset = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * SPACING;
-                    l_Places.Add(Child(parent, name + "_" + l_Places.Count, l_Offset));
+                    l_Places.Add(SceneWiring.Child(parent.gameObject, name + "_" + l_Places.Count, localPosition: l_Offset).transform);
                 }
             }
 
@@ -333,7 +313,7 @@ namespace Sytavio.CHE.Host
         private static void BuildScreens(SceneWiring scene)
         {
             ChessDataManager l_ChessData = scene.Placed<ChessDataManager>();
-            GameObject l_Coins = scene.Child(l_ChessData.gameObject, "Coins");
+            GameObject l_Coins = SceneWiring.Child(l_ChessData.gameObject, "Coins");
             l_Coins.AddComponent<TextMeshProUGUI>();
             SceneWiring.Set(l_ChessData, "m_CoinText", l_Coins.AddComponent<Sytavio.TextHelpers.CountingText>());
 
@@ -341,22 +321,22 @@ namespace Sytavio.CHE.Host
             Image[] l_PatDots = new Image[PAT_DOT_COUNT];
             for (int i = 0; i < PAT_DOT_COUNT; i++)
             {
-                l_PatDots[i] = scene.Child(l_StartRun.gameObject, "PatDot_" + (i + 1)).AddComponent<Image>();
+                l_PatDots[i] = SceneWiring.Child(l_StartRun.gameObject, "PatDot_" + (i + 1)).AddComponent<Image>();
             }
 
             SceneWiring.Set(l_StartRun, "m_PatDot", l_PatDots);
 
             // The continue button, greyed out and covered by "no run in progress" while there is none.
-            Button l_Continue = scene.Child(l_StartRun.gameObject, "BTN_Continue").AddComponent<Button>();
+            Button l_Continue = SceneWiring.Child(l_StartRun.gameObject, "BTN_Continue").AddComponent<Button>();
             l_Continue.onClick.AddListener(l_StartRun.Continue);
             SceneWiring.Set(l_StartRun, "ContinueSelectable", l_Continue);
-            GameObject l_NoRun = scene.Child(l_Continue.gameObject, "NoRunInProgress");
+            GameObject l_NoRun = SceneWiring.Child(l_Continue.gameObject, "NoRunInProgress");
             SceneWiring.Set(l_StartRun, "m_HideContinueButton", l_NoRun);
-            SceneWiring.Set(l_StartRun, "m_NoRunInProgress", scene.Child(l_NoRun, "m_NoRunInProgress").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_StartRun, "m_NoRunInProgress", SceneWiring.Child(l_NoRun, "m_NoRunInProgress").AddComponent<TextMeshProUGUI>());
 
-            GameObject l_SeedField = scene.Child(scene.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
+            GameObject l_SeedField = SceneWiring.Child(SceneWiring.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
             TMP_InputField l_Input = l_SeedField.AddComponent<TMP_InputField>();
-            l_Input.textComponent = scene.Child(l_SeedField, "SeedText").AddComponent<TextMeshProUGUI>();
+            l_Input.textComponent = SceneWiring.Child(l_SeedField, "SeedText").AddComponent<TextMeshProUGUI>();
             SceneWiring.Set(l_StartRun, "m_InputField", l_Input);
             SceneWiring.Set(l_StartRun, "m_TextSpawner", TextSpawner(l_StartRun.transform));
 
@@ -364,11 +344,11 @@ namespace Sytavio.CHE.Host
             WheelSlotBehaviour[] l_Wheels = new WheelSlotBehaviour[WHEEL_COUNT];
             for (int i = 0; i < WHEEL_COUNT; i++)
             {
-                l_Wheels[i] = scene.Add<WheelSlotBehaviour>(scene.Child(l_Selector.gameObject, "Wheel_" + (i + 1)));
+                l_Wheels[i] = scene.Add<WheelSlotBehaviour>(SceneWiring.Child(l_Selector.gameObject, "Wheel_" + (i + 1)));
                 WheelPieceFeedback[] l_Feedbacks = new WheelPieceFeedback[PieceTypeCount];
                 for (int j = 0; j < l_Feedbacks.Length; j++)
                 {
-                    l_Feedbacks[j] = scene.Add<WheelPieceFeedback>(scene.Child(l_Wheels[i].gameObject, "Piece_" + (j + 1)));
+                    l_Feedbacks[j] = scene.Add<WheelPieceFeedback>(SceneWiring.Child(l_Wheels[i].gameObject, "Piece_" + (j + 1)));
                 }
 
                 SceneWiring.Set(l_Wheels[i], "m_PieceFeedback", l_Feedbacks);
@@ -379,27 +359,27 @@ namespace Sytavio.CHE.Host
             LightBulbManager l_Bulbs = scene.Add<LightBulbManager>(l_Selector.gameObject);
             for (int i = 0; i < BULB_COUNT; i++)
             {
-                l_Bulbs.LightBulbs.Add(scene.Add<LightBulbBehaviour>(scene.Child(l_Selector.gameObject, "Bulb_" + (i + 1))));
+                l_Bulbs.LightBulbs.Add(scene.Add<LightBulbBehaviour>(SceneWiring.Child(l_Selector.gameObject, "Bulb_" + (i + 1))));
             }
 
             SceneWiring.Set(l_Selector, "m_BulbManager", l_Bulbs);
 
             // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
-            GameObject l_BossInfo = scene.Child(l_Preparation.gameObject, "BossInfo");
+            GameObject l_BossInfo = SceneWiring.Child(l_Preparation.gameObject, "BossInfo");
             SceneWiring.Set(l_Preparation, "m_BossInfoContainerParent", l_BossInfo.transform);
-            GameObject l_BossMask = scene.Child(l_BossInfo, "BossMaskEffect", false);
+            GameObject l_BossMask = SceneWiring.Child(l_BossInfo, "BossMaskEffect", false);
             SceneWiring.Set(l_Preparation, "m_BossMaskEffectContainer", l_BossMask);
-            SceneWiring.Set(l_Preparation, "m_TextBossIncoming", scene.Child(l_BossMask, "m_TextBossIncoming").AddComponent<TextMeshProUGUI>());
-            SceneWiring.Set(l_Preparation, "m_TextBossName", scene.Child(l_BossInfo, "m_TextBossName").AddComponent<TextMeshProUGUI>());
-            SceneWiring.Set(l_Preparation, "m_BossPowerDescription", scene.Child(l_BossInfo, "m_BossPowerDescription").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_TextBossIncoming", SceneWiring.Child(l_BossMask, "m_TextBossIncoming").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_TextBossName", SceneWiring.Child(l_BossInfo, "m_TextBossName").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_BossPowerDescription", SceneWiring.Child(l_BossInfo, "m_BossPowerDescription").AddComponent<TextMeshProUGUI>());
 
             // "The enemy plays first" waits above the screen and slides in when that strain is on.
-            Transform l_PlaysFirst = Child(l_Preparation.transform, "OpponentPlayFirst", s_AboveScreen);
+            Transform l_PlaysFirst = SceneWiring.Child(l_Preparation.gameObject, "OpponentPlayFirst", localPosition: s_AboveScreen).transform;
             SceneWiring.Set(l_Preparation, "m_OpponentPlayFirst", l_PlaysFirst);
-            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstDefaultPlace", Child(l_Preparation.transform, "OpponentPlayFirstDefaultPlace", s_AboveScreen));
-            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstPlaceToReach", Child(l_Preparation.transform, "OpponentPlayFirstPlaceToReach", new Vector3(0f, 300f, 0f)));
-            SceneWiring.Set(l_Preparation, "m_TextOpponentPlaysFirst", scene.Child(l_PlaysFirst.gameObject, "m_TextOpponentPlaysFirst").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstDefaultPlace", SceneWiring.Child(l_Preparation.gameObject, "OpponentPlayFirstDefaultPlace", localPosition: s_AboveScreen).transform);
+            SceneWiring.Set(l_Preparation, "m_OpponentPlayFirstPlaceToReach", SceneWiring.Child(l_Preparation.gameObject, "OpponentPlayFirstPlaceToReach", localPosition: new Vector3(0f, 300f, 0f)).transform);
+            SceneWiring.Set(l_Preparation, "m_TextOpponentPlaysFirst", SceneWiring.Child(l_PlaysFirst.gameObject, "m_TextOpponentPlaysFirst").AddComponent<TextMeshProUGUI>());
         }
 
         private static int PieceTypeCount => Enum.GetValues(typeof(PieceType)).Length - 1;
@@ -561,80 +541,10 @@ namespace Sytavio.CHE.Host
                 s_FloatingText.AddComponent<Sytavio.Widgets.FloatingText>();
             }
 
-            GameObject l_Object = new GameObject("TextSpawner", typeof(RectTransform));
-            l_Object.transform.SetParent(parent, false);
+            GameObject l_Object = SceneWiring.Child(parent.gameObject, "TextSpawner", ui: true);
             Sytavio.Widgets.FloatingTextSpawner l_Spawner = l_Object.AddComponent<Sytavio.Widgets.FloatingTextSpawner>();
             SceneWiring.Set(l_Spawner, "m_TextTemplate", s_FloatingText);
             return l_Spawner;
-        }
-
-        private static Transform Child(Transform parent, string name, Vector3 localPosition)
-        {
-            GameObject l_Object = new GameObject(name);
-            l_Object.transform.SetParent(parent, false);
-            l_Object.transform.localPosition = localPosition;
-            return l_Object.transform;
-        }
-
-        /// <summary>
-        /// Fills the references left empty in a built object, as its prefab holds them: a component of that type in the
-        /// object itself, else a blank placeholder.
-        /// </summary>
-        public static void Fill(GameObject root)
-        {
-            HashSet<Component> l_Filled = new HashSet<Component>();
-            bool l_Added = true;
-            while (l_Added)
-            {
-                l_Added = false;
-                foreach (MonoBehaviour l_Component in root.GetComponentsInChildren<MonoBehaviour>(true))
-                {
-                    if (l_Component.GetType().Assembly != s_GameAssembly || !l_Filled.Add(l_Component))
-                    {
-                        continue;
-                    }
-
-                    FillFields(root, l_Component);
-                    l_Added = true;
-                }
-            }
-        }
-
-        private static void FillFields(GameObject root, Component component)
-        {
-            for (Type l_Type = component.GetType(); l_Type != null && l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
-            {
-                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (l_Field.IsStatic || l_Field.IsInitOnly || !(l_Field.IsPublic || l_Field.IsDefined(typeof(SerializeField), true))
-                        || !typeof(UnityEngine.Object).IsAssignableFrom(l_Field.FieldType)
-                        || (l_Field.GetValue(component) as UnityEngine.Object) != null)
-                    {
-                        continue;
-                    }
-
-                    if (IsRuntimeLink(l_Field.FieldType))
-                    {
-                        continue;
-                    }
-
-                    object l_Value = null;
-                    if (l_Field.FieldType.Assembly == s_GameAssembly)
-                    {
-                        l_Value = Array.Find(root.GetComponentsInChildren<Component>(true), c => l_Field.FieldType.IsInstanceOfType(c));
-                    }
-
-                    l_Field.SetValue(component, l_Value ?? SceneWiring.Blank(component, l_Field.Name, l_Field.FieldType));
-                }
-            }
-        }
-
-        /// <summary>
-        /// The board's links that the game sets while it runs: a piece's tile, a tile's piece.
-        /// </summary>
-        private static bool IsRuntimeLink(Type type)
-        {
-            return typeof(TileBehaviour).IsAssignableFrom(type) || typeof(BasePieceBehaviour).IsAssignableFrom(type);
         }
 
         #endregion

@@ -13,7 +13,7 @@ namespace Sytavio.CHE.Host
         public static void Build(SceneWiring scene)
         {
             BossManager l_BossManager = scene.Placed<BossManager>();
-            GameObject l_Place = scene.Child(l_BossManager.gameObject, "PlaceToInstantiateBoss");
+            GameObject l_Place = SceneWiring.Child(l_BossManager.gameObject, "PlaceToInstantiateBoss");
             l_Place.transform.position = new Vector3(0f, 4f, 0f);
             SceneWiring.Set(l_BossManager, "m_PlaceToInstantiateBoss", l_Place.transform);
 
@@ -111,11 +111,11 @@ namespace Sytavio.CHE.Host
             ClockBossBehaviour l_Boss = Prefab<ClockBossBehaviour>(scene, "Boss_Clock");
             GameObject l_Root = l_Boss.gameObject;
 
-            GameObject l_Particles = scene.Child(l_Root, "Particles");
-            scene.Child(l_Particles, "Steam").AddComponent<ParticleSystem>();
+            GameObject l_Particles = SceneWiring.Child(l_Root, "Particles");
+            SceneWiring.Child(l_Particles, "Steam").AddComponent<ParticleSystem>();
             SceneWiring.Set(l_Boss, "m_ParticleSystemParent", l_Particles);
 
-            Transform l_Eyes = scene.Child(l_Root, "EyesEmpty").transform;
+            Transform l_Eyes = SceneWiring.Child(l_Root, "EyesEmpty").transform;
             SceneWiring.Set(l_Boss, "m_EyesEmpty", l_Eyes);
             SceneWiring.Set(l_Boss, "m_LeftEye", Part<ClockEyeBehaviour>(scene, l_Eyes.gameObject, "LeftEye"));
             SceneWiring.Set(l_Boss, "m_RightEye", Part<ClockEyeBehaviour>(scene, l_Eyes.gameObject, "RightEye"));
@@ -175,7 +175,7 @@ namespace Sytavio.CHE.Host
 
         private static T Part<T>(SceneWiring scene, GameObject parent, string name) where T : Component
         {
-            return scene.Add<T>(scene.Child(parent, name));
+            return scene.Add<T>(SceneWiring.Child(parent, name));
         }
 
         /// <summary>
@@ -183,10 +183,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static Transform Sprite(GameObject parent, string name)
         {
-            GameObject l_Part = new GameObject(name);
-            l_Part.transform.SetParent(parent.transform, false);
-            l_Part.AddComponent<SpriteRenderer>();
-            return l_Part.transform;
+            return SceneWiring.Child(parent, name).AddComponent<SpriteRenderer>().transform;
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using Sytavio.Core;
 using Sytavio.Widgets;
@@ -27,8 +26,6 @@ namespace Sytavio.CHE.Host
 
         private static readonly Vector3 s_FirstPlace = new Vector3(-6.5f, 4f, 0f);
         private static readonly Vector3 s_HiddenPlace = new Vector3(0f, 3f, 0f);
-
-        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
 
         #endregion
 
@@ -65,23 +62,23 @@ namespace Sytavio.CHE.Host
         private static void BuildPlaces(GambitManager manager)
         {
             GameObject l_Root = manager.gameObject;
-            GameObject l_Container = Child(l_Root, "GambitContainer", s_HiddenPlace);
+            GameObject l_Container = SceneWiring.Child(l_Root, "GambitContainer", ui: true, localPosition: s_HiddenPlace);
             SceneWiring.Set(manager, "m_GambitContainer", l_Container.transform);
             SceneWiring.Set(manager, "m_GambitContainerSprite", l_Container.AddComponent<SpriteRenderer>());
-            SceneWiring.Set(manager, "m_HiddenPlace", Child(l_Root, "HiddenPlace", s_HiddenPlace).transform);
-            SceneWiring.Set(manager, "m_VisiblePlace", Child(l_Root, "VisiblePlace", Vector3.zero).transform);
-            SceneWiring.Set(manager, "m_VisiblePlace_Boss", Child(l_Root, "VisiblePlace_Boss", Vector3.zero).transform);
+            SceneWiring.Set(manager, "m_HiddenPlace", SceneWiring.Child(l_Root, "HiddenPlace", ui: true, localPosition: s_HiddenPlace).transform);
+            SceneWiring.Set(manager, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace", ui: true).transform);
+            SceneWiring.Set(manager, "m_VisiblePlace_Boss", SceneWiring.Child(l_Root, "VisiblePlace_Boss", ui: true).transform);
 
             GambitPlaceBehaviour[] l_Places = new GambitPlaceBehaviour[PLACE_COUNT];
             for (int i = 0; i < PLACE_COUNT; i++)
             {
-                GameObject l_Place = Child(l_Container, "GAMBIT_" + (i + 1), s_FirstPlace + Vector3.right * (PLACE_SPACING * i));
+                GameObject l_Place = SceneWiring.Child(l_Container, "GAMBIT_" + (i + 1), ui: true, localPosition: s_FirstPlace + Vector3.right * (PLACE_SPACING * i));
                 l_Place.layer = GAMBIT_PLACE_LAYER;
                 l_Place.AddComponent<BoxCollider2D>();
                 l_Places[i] = l_Place.AddComponent<GambitPlaceBehaviour>();
-                l_Places[i].Cursor = Child(l_Place, "Cursor", Vector3.zero).AddComponent<SpriteRenderer>();
-                l_Places[i].Point = Child(l_Place, "Point", Vector3.zero).AddComponent<SpriteRenderer>();
-                l_Places[i].GambitParent = Child(l_Place, "GambitParent", new Vector3(0f, 0f, -1f)).transform;
+                l_Places[i].Cursor = SceneWiring.Child(l_Place, "Cursor", ui: true).AddComponent<SpriteRenderer>();
+                l_Places[i].Point = SceneWiring.Child(l_Place, "Point", ui: true).AddComponent<SpriteRenderer>();
+                l_Places[i].GambitParent = SceneWiring.Child(l_Place, "GambitParent", ui: true, localPosition: new Vector3(0f, 0f, -1f)).transform;
             }
 
             manager.GambitPlaces = l_Places;
@@ -104,15 +101,15 @@ namespace Sytavio.CHE.Host
             BoxCollider2D l_Collider = l_Root.AddComponent<BoxCollider2D>();
             l_Collider.enabled = false;
 
-            GambitBehaviour l_Holder = (GambitBehaviour)l_Root.AddComponent(GameType((string)entry["Holder"] ?? nameof(GambitBehaviour)));
+            GambitBehaviour l_Holder = (GambitBehaviour)l_Root.AddComponent(SceneWiring.GameType((string)entry["Holder"] ?? nameof(GambitBehaviour)));
             l_Holder.Info = l_Info;
             SceneWiring.Set(l_Holder, "m_Collider", l_Collider);
-            GameObject l_SellFill = Child(l_Root, "SellFill", Vector3.zero);
+            GameObject l_SellFill = SceneWiring.Child(l_Root, "SellFill", ui: true);
             l_SellFill.AddComponent<Image>();
             l_Holder.SellFillController = l_SellFill.AddComponent<UIFillController>();
             l_Holder.SellFillController.target = (RectTransform)l_SellFill.transform;
 
-            Type l_EffectType = GameType((string)entry["Effect"]);
+            Type l_EffectType = SceneWiring.GameType((string)entry["Effect"]);
             BaseGambit l_Effect = (BaseGambit)l_Root.AddComponent(l_EffectType);
             SceneWiring.ApplyData(l_Effect, l_EffectType.Name);
             if (entry["Values"] != null)
@@ -131,13 +128,11 @@ namespace Sytavio.CHE.Host
             if (l_Effect is Cauldron_Gambit)
             {
                 // One image a captured piece of the cauldron's two
-                SceneWiring.Set(l_Effect, "m_Image", new[] { Child(l_Root, "Image_0", Vector3.zero).AddComponent<Image>(), Child(l_Root, "Image_1", Vector3.zero).AddComponent<Image>() });
+                SceneWiring.Set(l_Effect, "m_Image", new[] { SceneWiring.Child(l_Root, "Image_0", ui: true).AddComponent<Image>(), SceneWiring.Child(l_Root, "Image_1", ui: true).AddComponent<Image>() });
             }
 
-            foreach (MonoBehaviour l_Component in l_Root.GetComponents<MonoBehaviour>())
-            {
-                Fill(l_Component);
-            }
+            // The prefab's own references only: the parts it holds, not those of its parts.
+            SceneWiring.Fill(l_Root, children: false, spawner: Spawner);
 
             return l_Holder;
         }
@@ -147,57 +142,12 @@ namespace Sytavio.CHE.Host
         #region Parts
 
         /// <summary>
-        /// Fills the serialized references left empty with blank parts of the prefab; references to the game's own objects
-        /// (pieces a gambit remembers while it plays) stay empty.
-        /// </summary>
-        private static void Fill(Component component)
-        {
-            for (Type l_Type = component.GetType(); l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
-            {
-                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (l_Field.IsInitOnly || l_Field.IsDefined(typeof(NonSerializedAttribute)) || !(l_Field.IsPublic || l_Field.IsDefined(typeof(SerializeField), true)))
-                    {
-                        continue;
-                    }
-
-                    Type l_FieldType = l_Field.FieldType;
-                    if (typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType) && (l_Field.GetValue(component) as UnityEngine.Object) == null)
-                    {
-                        l_Field.SetValue(component, Blank(component, l_Field.Name, l_FieldType));
-                    }
-                    else if (l_FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType.GetElementType()) && ((Array)l_Field.GetValue(component)).Length == 0)
-                    {
-                        Array l_Array = Array.CreateInstance(l_FieldType.GetElementType(), 1);
-                        l_Array.SetValue(Blank(component, l_Field.Name, l_FieldType.GetElementType()), 0);
-                        l_Field.SetValue(component, l_Array);
-                    }
-                }
-            }
-        }
-
-        private static object Blank(Component owner, string name, Type type)
-        {
-            if (type == typeof(FloatingTextSpawner))
-            {
-                return Spawner(owner.gameObject, name);
-            }
-
-            if (type.Assembly == s_GameAssembly)
-            {
-                return null;
-            }
-
-            return SceneWiring.Blank(owner, name, type);
-        }
-
-        /// <summary>
         /// A floating text spawner and the hidden text its pool copies.
         /// </summary>
         private static FloatingTextSpawner Spawner(GameObject parent, string name)
         {
-            GameObject l_Object = Child(parent, name, Vector3.zero);
-            GameObject l_Text = Child(l_Object, "Text", Vector3.zero);
+            GameObject l_Object = SceneWiring.Child(parent, name, ui: true);
+            GameObject l_Text = SceneWiring.Child(l_Object, "Text", ui: true);
             l_Text.AddComponent<TextMeshProUGUI>();
             l_Text.AddComponent<FloatingText>();
             l_Text.SetActive(false);
@@ -205,19 +155,6 @@ namespace Sytavio.CHE.Host
             FloatingTextSpawner l_Spawner = l_Object.AddComponent<FloatingTextSpawner>();
             SceneWiring.Set(l_Spawner, "m_TextTemplate", l_Text);
             return l_Spawner;
-        }
-
-        private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            l_Object.transform.localPosition = localPosition;
-            return l_Object;
-        }
-
-        private static Type GameType(string name)
-        {
-            return s_GameAssembly.GetTypes().First(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
         }
 
         private static SO_Gambit Info(GambitLibrary library, string id)

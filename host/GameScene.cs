@@ -83,8 +83,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(scene.Placed<AudioManager>(), "m_AudioEventFile", l_AudioEvents);
 
             GlyphDisplay l_Glyphs = scene.Placed<GlyphDisplay>();
-            RectTransform l_GlyphParent = (RectTransform)new GameObject("Glyphs", typeof(RectTransform)).transform;
-            l_GlyphParent.SetParent(l_Glyphs.transform, false);
+            RectTransform l_GlyphParent = (RectTransform)SceneWiring.Child(l_Glyphs.gameObject, "Glyphs", ui: true).transform;
             l_GlyphParent.gameObject.AddComponent<HorizontalLayoutGroup>();
             SceneWiring.Set(l_Glyphs, "_parent", l_GlyphParent);
         }
@@ -155,7 +154,7 @@ namespace Sytavio.CHE.Host
                 l_CanvasPerState[l_State] = l_Canvas;
             }
 
-            scene.Add<MainTitlePieceBehaviour>(scene.Child(l_CanvasPerState[State.MENU], "MainTitlePiece"));
+            scene.Add<MainTitlePieceBehaviour>(SceneWiring.Child(l_CanvasPerState[State.MENU], "MainTitlePiece"));
             BuildInfoOnBoard(scene);
         }
 
@@ -176,19 +175,19 @@ namespace Sytavio.CHE.Host
             GameObject l_Canvas = scene.Root("CNV_InfoOnBoard");
             l_Canvas.AddComponent<Canvas>();
             CanvasInfoOnBoard l_Info = scene.Add<CanvasInfoOnBoard>(l_Canvas);
-            GameObject l_Content = scene.Child(l_Canvas, "Content");
+            GameObject l_Content = SceneWiring.Child(l_Canvas, "Content");
             SceneWiring.Set(l_Info, "m_Content", l_Content.transform);
             foreach (string l_Capsule in new[] { "EnemyModifier", "Tile" })
             {
-                GameObject l_Object = scene.Child(l_Content, "Capsule" + l_Capsule, false);
+                GameObject l_Object = SceneWiring.Child(l_Content, "Capsule" + l_Capsule, false);
                 SceneWiring.Set(l_Info, "m_Capsule" + l_Capsule, l_Object);
-                GameObject l_Container = scene.Child(l_Object, "Container");
+                GameObject l_Container = SceneWiring.Child(l_Object, "Container");
                 SceneWiring.Set(l_Info, "m_Container" + l_Capsule, l_Container.transform);
                 SceneWiring.Set(l_Info, "m_Group" + l_Capsule, l_Container.AddComponent<CanvasGroup>());
-                SceneWiring.Set(l_Info, "m_Icon" + l_Capsule, scene.Child(l_Container, "m_Icon" + l_Capsule).AddComponent<Image>());
+                SceneWiring.Set(l_Info, "m_Icon" + l_Capsule, SceneWiring.Child(l_Container, "m_Icon" + l_Capsule).AddComponent<Image>());
                 foreach (string l_Text in new[] { "m_Name" + l_Capsule, "m_Description" + l_Capsule })
                 {
-                    SceneWiring.Set(l_Info, l_Text, scene.Child(l_Container, l_Text).AddComponent<TMPro.TextMeshProUGUI>());
+                    SceneWiring.Set(l_Info, l_Text, SceneWiring.Child(l_Container, l_Text).AddComponent<TMPro.TextMeshProUGUI>());
                 }
             }
         }

@@ -59,12 +59,12 @@ namespace Sytavio.CHE.Host
         private static void BuildMenu(SceneWiring scene)
         {
             CanvasMenu l_Menu = scene.Placed<CanvasMenu>();
-            GameObject l_Buttons = scene.Child(l_Menu.gameObject, "Buttons");
-            Button l_Play = Button(l_Buttons, "BTN_Play", l_Menu.StartRun);
-            Button(l_Buttons, "BTN_Settings", l_Menu.Settings);
-            Button(l_Buttons, "BTN_Collection", l_Menu.Collection);
-            Button(l_Buttons, "BTN_Credits", l_Menu.Credits);
-            Button(l_Buttons, "BTN_Quit", l_Menu.Quit);
+            GameObject l_Buttons = SceneWiring.Child(l_Menu.gameObject, "Buttons");
+            Button l_Play = SceneWiring.Button(l_Buttons, "BTN_Play", l_Menu.StartRun, below: true);
+            SceneWiring.Button(l_Buttons, "BTN_Settings", l_Menu.Settings, below: true);
+            SceneWiring.Button(l_Buttons, "BTN_Collection", l_Menu.Collection, below: true);
+            SceneWiring.Button(l_Buttons, "BTN_Credits", l_Menu.Credits, below: true);
+            SceneWiring.Button(l_Buttons, "BTN_Quit", l_Menu.Quit, below: true);
             Layer(l_Menu.gameObject, l_Play);
 
             string[] l_Links = { "Discord", "ReportABug", "MobilePromo" };
@@ -72,12 +72,12 @@ namespace Sytavio.CHE.Host
             List<string> l_Urls = Items("LinkOpener");
             for (int i = 0; i < l_Links.Length; i++)
             {
-                GameObject l_Container = scene.Child(l_Menu.gameObject, l_Links[i]);
+                GameObject l_Container = SceneWiring.Child(l_Menu.gameObject, l_Links[i]);
                 l_Container.transform.localPosition = new Vector3(600f, -100f * i, 0f);
                 SceneWiring.Set(l_Menu, l_Containers[i], l_Container.transform);
                 LinkOpener l_Link = l_Container.AddComponent<LinkOpener>();
                 JsonUtility.FromJsonOverwrite(l_Urls[i], l_Link);
-                Button(l_Container, "BTN_" + l_Links[i], l_Link.OpenURL);
+                SceneWiring.Button(l_Container, "BTN_" + l_Links[i], l_Link.OpenURL, below: true);
             }
         }
 
@@ -96,7 +96,7 @@ namespace Sytavio.CHE.Host
             Button l_FirstTab = null;
             for (int i = 0; i < l_Pages.Length; i++)
             {
-                Button l_Tab = Button(l_Canvas, "TAB_" + l_Pages[i], l_Shows[i]);
+                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Pages[i], l_Shows[i], below: true);
                 l_Tab.transform.localPosition = new Vector3(200f * i, 400f, 0f);
                 l_FirstTab = l_FirstTab ?? l_Tab;
                 ButtonSettings l_TabLook = l_Tab.gameObject.AddComponent<ButtonSettings>();
@@ -104,7 +104,7 @@ namespace Sytavio.CHE.Host
                 SceneWiring.Set(l_Settings, "m_" + l_Pages[i] + "Button", l_TabLook);
                 Text(l_Settings, l_Tab.gameObject, l_Headers[i]);
 
-                l_Page[l_Pages[i]] = scene.Child(l_Canvas, l_Pages[i], false);
+                l_Page[l_Pages[i]] = SceneWiring.Child(l_Canvas, l_Pages[i], false);
                 l_Page[l_Pages[i]].transform.localPosition = new Vector3(0f, 200f, 0f);
                 SceneWiring.Set(l_Settings, "m_" + l_Pages[i] + "Container", l_Page[l_Pages[i]]);
             }
@@ -115,7 +115,7 @@ namespace Sytavio.CHE.Host
                 "CheckGridAnimation", "CheckHoldToSell", "CheckParallax");
             Checks(l_Settings, l_Page["Gameplay"], "m_GridAnimation", "m_HoldToSellCheck", "m_CameraParallax");
 
-            GameObject l_Fps = scene.Child(l_Page["Graphics"], "FPS");
+            GameObject l_Fps = SceneWiring.Child(l_Page["Graphics"], "FPS");
             SceneWiring.Set(l_Settings, "m_FPS_Container", l_Fps);
             Texts(l_Settings, l_Fps, "m_FPS_Title", "m_FPS_Text");
             Buttons(l_Fps, l_Settings, "LeftArrow_FPS", "RightArrow_FPS");
@@ -134,14 +134,14 @@ namespace Sytavio.CHE.Host
             Texts(l_Settings, l_Page["Twitch"], "m_Twitch_Activate", "m_Twitch_Explanation", "m_TXT_TwitchExtension");
             Buttons(l_Page["Twitch"], l_Settings, "CheckTwitchExtension");
             Checks(l_Settings, l_Page["Twitch"], "m_TwitchExtension");
-            GameObject l_Twitch = scene.Child(l_Page["Twitch"], "Connection");
+            GameObject l_Twitch = SceneWiring.Child(l_Page["Twitch"], "Connection");
             l_Twitch.transform.localPosition = new Vector3(0f, -100f, 0f);
             SceneWiring.Set(l_Settings, "m_CanvasGroupTwitch", l_Twitch.AddComponent<CanvasGroup>());
             Texts(l_Settings, l_Twitch, "m_Twitch_Auth_Explanation", "m_Twitch_Authenticate", "m_Twitch_ActivateExtensionChaosMode", "m_TwitchConnectionStatus");
             Buttons(l_Twitch, l_Settings, "OpenTwitchUI", "OpenTwitchExtension", "OpenTwitchExplanation");
 
             Texts(l_Settings, l_Canvas, "m_TextHeader");
-            Button(l_Canvas, "BTN_Close", l_Settings.Close);
+            SceneWiring.Button(l_Canvas, "BTN_Close", l_Settings.Close, below: true);
             SceneWiring.Set(l_Settings, "m_NavigationLayer", Layer(l_Canvas, l_FirstTab));
             Cancel(l_Canvas, l_Settings.Close);
         }
@@ -152,45 +152,45 @@ namespace Sytavio.CHE.Host
         private static void BuildDifficulty(SceneWiring scene)
         {
             CanvasDifficulty l_Difficulty = scene.Placed<CanvasDifficulty>();
-            GameObject l_Container = scene.Child(l_Difficulty.gameObject, "Container");
+            GameObject l_Container = SceneWiring.Child(l_Difficulty.gameObject, "Container");
             SceneWiring.Set(l_Difficulty, "m_Container", l_Container.transform);
 
             Button l_First = null;
             foreach (string l_Item in Items("DifficultyContainerBehaviour"))
             {
                 // Set by hand, not linked: the scene would give an empty list of strains one blank item.
-                GameObject l_Object = scene.Child(l_Container, "Difficulty");
+                GameObject l_Object = SceneWiring.Child(l_Container, "Difficulty");
                 DifficultyContainerBehaviour l_Level = l_Object.AddComponent<DifficultyContainerBehaviour>();
                 JsonUtility.FromJsonOverwrite(l_Item, l_Level);
                 DIFFICULTY l_Name = SceneWiring.Get<DIFFICULTY>(l_Level, "m_Difficulty");
                 l_Object.name = l_Name.ToString();
                 l_Object.transform.localPosition = new Vector3(300f * (int)l_Name, 0f, 0f);
                 Texts(l_Level, l_Object, "m_TextDifficulty", "m_TextPreviousModifier");
-                SceneWiring.Set(l_Level, "m_Check", scene.Child(l_Object, "Done"));
+                SceneWiring.Set(l_Level, "m_Check", SceneWiring.Child(l_Object, "Done"));
 
-                Button l_Button = Button(l_Object, "BTN_Go", l_Level.Click);
+                Button l_Button = SceneWiring.Button(l_Object, "BTN_Go", l_Level.Click, below: true);
                 l_First = l_First ?? l_Button;
                 SceneWiring.Set(l_Level, "m_Button", l_Button.transform);
                 SceneWiring.Set(l_Level, "m_lockedCanvasGroup", l_Object.AddComponent<CanvasGroup>());
-                SceneWiring.Set(l_Level, "m_LockedItem", new[] { scene.Child(l_Object, "Locked") });
+                SceneWiring.Set(l_Level, "m_LockedItem", new[] { SceneWiring.Child(l_Object, "Locked") });
                 LightBulbManager l_Lights = l_Object.AddComponent<LightBulbManager>();
-                l_Lights.LightBulbs = Enumerable.Range(0, 4).Select(i => scene.Add<LightBulbBehaviour>(scene.Child(l_Object, "Bulb"))).ToList();
+                l_Lights.LightBulbs = Enumerable.Range(0, 4).Select(i => scene.Add<LightBulbBehaviour>(SceneWiring.Child(l_Object, "Bulb"))).ToList();
                 SceneWiring.Set(l_Level, "m_LightBulbManager", l_Lights);
 
                 Strain[] l_Strains = SceneWiring.Get<Strain[]>(l_Level, "m_Strains");
-                SceneWiring.Set(l_Level, "m_StrainItem", l_Strains.Select(s => scene.Add<StrainUnlockItem>(scene.Child(l_Object, s.ToString()))).ToArray());
+                SceneWiring.Set(l_Level, "m_StrainItem", l_Strains.Select(s => scene.Add<StrainUnlockItem>(SceneWiring.Child(l_Object, s.ToString()))).ToArray());
                 StrainBonus[] l_Bonus = SceneWiring.Get<StrainBonus[]>(l_Level, "m_Bonus");
-                SceneWiring.Set(l_Level, "m_BonusItem", l_Bonus.Select(b => scene.Add<StrainBonusUnlockItem>(scene.Child(l_Object, b.ToString()))).ToArray());
+                SceneWiring.Set(l_Level, "m_BonusItem", l_Bonus.Select(b => scene.Add<StrainBonusUnlockItem>(SceneWiring.Child(l_Object, b.ToString()))).ToArray());
             }
 
-            Button l_Custom = Button(l_Difficulty.gameObject, "BTN_Custom", l_Difficulty.Custom);
+            Button l_Custom = SceneWiring.Button(l_Difficulty.gameObject, "BTN_Custom", l_Difficulty.Custom, below: true);
             SceneWiring.Set(l_Difficulty, "m_CustomButton", l_Custom.transform);
-            Button(l_Difficulty.gameObject, "BTN_Close", l_Difficulty.Close);
+            SceneWiring.Button(l_Difficulty.gameObject, "BTN_Close", l_Difficulty.Close, below: true);
             Layer(l_Difficulty.gameObject, l_First);
             Cancel(l_Difficulty.gameObject, l_Difficulty.Close);
 
             SuccessCanvas l_Result = scene.Placed<SuccessCanvas>();
-            SceneWiring.Set(l_Result, "m_CanvasStrainUnlock", scene.Add<CanvasStrainUnlock>(scene.Child(l_Result.gameObject, "CNV_StrainUnlock", false)));
+            SceneWiring.Set(l_Result, "m_CanvasStrainUnlock", scene.Add<CanvasStrainUnlock>(SceneWiring.Child(l_Result.gameObject, "CNV_StrainUnlock", false)));
         }
 
         /// <summary>
@@ -201,33 +201,33 @@ namespace Sytavio.CHE.Host
             CanvasStrainModifier l_Strains = scene.Placed<CanvasStrainModifier>();
             GameObject l_Canvas = l_Strains.gameObject;
 
-            GameObject l_Grid = scene.Child(l_Canvas, "Grid");
+            GameObject l_Grid = SceneWiring.Child(l_Canvas, "Grid");
             l_Grid.transform.localPosition = new Vector3(0f, 600f, 0f);
             SceneWiring.Set(l_Strains, "m_Grid", l_Grid.transform);
             StrainButton[] l_Buttons = Repeat<StrainButton>(scene, l_Grid, "m_Strain");
             for (int i = 0; i < l_Buttons.Length; i++)
             {
                 l_Buttons[i].transform.localPosition = new Vector3(150f * (i % 5), -150f * (i / 5), 0f);
-                Button(l_Buttons[i].gameObject, "BTN_Toggle", l_Buttons[i].OnClick);
+                SceneWiring.Button(l_Buttons[i].gameObject, "BTN_Toggle", l_Buttons[i].OnClick, below: true);
             }
 
             SceneWiring.Set(l_Strains, "m_StrainButtons", l_Buttons);
             SceneWiring.Set(l_Strains, "m_StrainButtonPrefab", l_Buttons[0]);
 
-            GameObject l_GridBonuses = scene.Child(l_Canvas, "GridBonuses");
+            GameObject l_GridBonuses = SceneWiring.Child(l_Canvas, "GridBonuses");
             l_GridBonuses.transform.localPosition = new Vector3(0f, 100f, 0f);
             SceneWiring.Set(l_Strains, "m_GridBonuses", l_GridBonuses.transform);
             StrainBonusButton[] l_Bonuses = Repeat<StrainBonusButton>(scene, l_GridBonuses, "m_Strain");
             for (int i = 0; i < l_Bonuses.Length; i++)
             {
                 l_Bonuses[i].transform.localPosition = new Vector3(150f * i, 0f, 0f);
-                Button(l_Bonuses[i].gameObject, "BTN_Toggle", l_Bonuses[i].OnClick);
+                SceneWiring.Button(l_Bonuses[i].gameObject, "BTN_Toggle", l_Bonuses[i].OnClick, below: true);
             }
 
             SceneWiring.Set(l_Strains, "m_StrainButtons_Bonus", l_Bonuses);
             SceneWiring.Set(l_Strains, "m_StrainBonusButtonPrefab", l_Bonuses[0]);
 
-            StrainMarker[] l_Markers = Repeat<StrainMarker>(scene, scene.Child(l_Canvas, "Markers"), "m_StrainType");
+            StrainMarker[] l_Markers = Repeat<StrainMarker>(scene, SceneWiring.Child(l_Canvas, "Markers"), "m_StrainType");
             foreach (StrainMarker l_Marker in l_Markers)
             {
                 SceneWiring.Set(l_Marker, "m_Canvas", l_Strains);
@@ -235,17 +235,17 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_Strains, "m_Strains", l_Markers);
 
-            GameObject l_Boil = scene.Child(l_Canvas, "PS_Boil");
+            GameObject l_Boil = SceneWiring.Child(l_Canvas, "PS_Boil");
             l_Boil.AddComponent<ParticleSystem>();
             SceneWiring.Set(l_Strains, "m_ParticleSystem", l_Boil.transform);
 
-            Button l_Go = Button(l_Canvas, "BTN_Go", l_Strains.Go);
+            Button l_Go = SceneWiring.Button(l_Canvas, "BTN_Go", l_Strains.Go, below: true);
             SceneWiring.Set(l_Strains, "m_Go_Button", l_Go.transform);
-            SceneWiring.Set(l_Strains, "m_BTN_SelectAll", Button(l_Canvas, "BTN_SelectAll", l_Strains.SelectAll).transform);
-            SceneWiring.Set(l_Strains, "m_BTN_UnselectAll", Button(l_Canvas, "BTN_DeselectAll", l_Strains.DeselectAll).transform);
-            SceneWiring.Set(l_Strains, "m_BTN_SelectAll_Bonus", Button(l_Canvas, "BTN_SelectAll_Bonus", l_Strains.SelectAll_Bonuses).transform);
-            SceneWiring.Set(l_Strains, "m_BTN_UnselectAll_Bonus", Button(l_Canvas, "BTN_DeselectAll_Bonus", l_Strains.DeselectAll_Bonuses).transform);
-            Button(l_Canvas, "BTN_Close", l_Strains.Close);
+            SceneWiring.Set(l_Strains, "m_BTN_SelectAll", SceneWiring.Button(l_Canvas, "BTN_SelectAll", l_Strains.SelectAll, below: true).transform);
+            SceneWiring.Set(l_Strains, "m_BTN_UnselectAll", SceneWiring.Button(l_Canvas, "BTN_DeselectAll", l_Strains.DeselectAll, below: true).transform);
+            SceneWiring.Set(l_Strains, "m_BTN_SelectAll_Bonus", SceneWiring.Button(l_Canvas, "BTN_SelectAll_Bonus", l_Strains.SelectAll_Bonuses, below: true).transform);
+            SceneWiring.Set(l_Strains, "m_BTN_UnselectAll_Bonus", SceneWiring.Button(l_Canvas, "BTN_DeselectAll_Bonus", l_Strains.DeselectAll_Bonuses, below: true).transform);
+            SceneWiring.Button(l_Canvas, "BTN_Close", l_Strains.Close, below: true);
             Layer(l_Canvas, l_Go);
             Cancel(l_Canvas, l_Strains.Close);
         }
@@ -274,14 +274,14 @@ namespace Sytavio.CHE.Host
             for (int i = 0; i < l_Slides.Length; i++)
             {
                 int l_Index = i;
-                Button l_Tab = Button(l_Canvas, "TAB_" + l_Slides[i], () => l_Credits.ChangeSlide(l_Index));
+                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Slides[i], () => l_Credits.ChangeSlide(l_Index), below: true);
                 l_Tab.transform.localPosition = new Vector3(200f * i, 400f, 0f);
                 l_First = l_First ?? l_Tab;
                 l_Tabs[i] = l_Tab.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_Tabs[i], "m_Background", l_Tab.gameObject.AddComponent<Image>());
                 Text(l_Credits, l_Tab.gameObject, "m_ButtonText_" + l_Slides[i]);
 
-                l_SlideObjects[i] = scene.Child(l_Canvas, l_Slides[i], false);
+                l_SlideObjects[i] = SceneWiring.Child(l_Canvas, l_Slides[i], false);
                 l_SlideObjects[i].transform.localPosition = new Vector3(0f, 200f, 0f);
                 Texts(l_Credits, l_SlideObjects[i], l_Texts[i]);
             }
@@ -295,7 +295,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Credits, "m_Slides", l_SlideObjects);
             SceneWiring.Set(l_Credits, "m_ButtonSettings", l_Tabs);
             Texts(l_Credits, l_Canvas, "m_Title");
-            Button(l_Canvas, "BTN_Close", l_Credits.Close);
+            SceneWiring.Button(l_Canvas, "BTN_Close", l_Credits.Close, below: true);
             SceneWiring.Set(l_Credits, "m_NavigationLayer", Layer(l_Canvas, l_First));
             Cancel(l_Canvas, l_Credits.Close);
         }
@@ -303,10 +303,10 @@ namespace Sytavio.CHE.Host
         private static void CrewTabs(SceneWiring scene, MonoBehaviour slide, string button1, string button2, string crew1, string crew2,
             UnityAction click1, UnityAction click2)
         {
-            SceneWiring.Set(slide, button1, Button(slide.gameObject, "TAB_" + crew1, click1).gameObject.AddComponent<ButtonSettings>());
-            SceneWiring.Set(slide, button2, Button(slide.gameObject, "TAB_" + crew2, click2).gameObject.AddComponent<ButtonSettings>());
-            SceneWiring.Set(slide, crew1, scene.Child(slide.gameObject, crew1));
-            SceneWiring.Set(slide, crew2, scene.Child(slide.gameObject, crew2));
+            SceneWiring.Set(slide, button1, SceneWiring.Button(slide.gameObject, "TAB_" + crew1, click1, below: true).gameObject.AddComponent<ButtonSettings>());
+            SceneWiring.Set(slide, button2, SceneWiring.Button(slide.gameObject, "TAB_" + crew2, click2, below: true).gameObject.AddComponent<ButtonSettings>());
+            SceneWiring.Set(slide, crew1, SceneWiring.Child(slide.gameObject, crew1));
+            SceneWiring.Set(slide, crew2, SceneWiring.Child(slide.gameObject, crew2));
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace Sytavio.CHE.Host
             Layer(l_InGame, BoardSelectable(l_InGame));
 
             GamePadSelectionManager l_Selection = scene.Placed<GamePadSelectionManager>();
-            GameObject l_Cursor = scene.Child(l_Selection.gameObject, "Cursor");
+            GameObject l_Cursor = SceneWiring.Child(l_Selection.gameObject, "Cursor");
             l_Cursor.AddComponent<SpriteRenderer>();
             l_Selection._testPointer = l_Cursor.transform;
         }
@@ -333,8 +333,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static NavigationFocusSelectable BoardSelectable(GameObject canvas)
         {
-            NavigationFocusSelectable l_Board = new GameObject("Board", typeof(RectTransform)).AddComponent<NavigationFocusSelectable>();
-            l_Board.transform.SetParent(canvas.transform, false);
+            NavigationFocusSelectable l_Board = SceneWiring.Child(canvas, "Board", ui: true).AddComponent<NavigationFocusSelectable>();
             SceneWiring.Set(l_Board, "_gameplayArea", GameplayArea.Board);
             return l_Board;
         }
@@ -465,7 +464,7 @@ namespace Sytavio.CHE.Host
             List<T> l_Components = new List<T>();
             foreach (string l_Item in Items(typeof(T).Name))
             {
-                GameObject l_Object = scene.Child(parent, typeof(T).Name);
+                GameObject l_Object = SceneWiring.Child(parent, typeof(T).Name);
                 T l_Component = scene.Add<T>(l_Object);
                 JsonUtility.FromJsonOverwrite(l_Item, l_Component);
                 l_Object.name = SceneWiring.Get<object>(l_Component, key).ToString();
@@ -475,40 +474,24 @@ namespace Sytavio.CHE.Host
             return l_Components.ToArray();
         }
 
-        /// <summary>
-        /// A UI button that calls the handler when clicked or submitted, laid out below the ones before it in its parent
-        /// (a gamepad moves between buttons by where they lie).
-        /// </summary>
-        private static Button Button(GameObject parent, string name, UnityAction onClick)
-        {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            l_Object.transform.localPosition = new Vector3(0f, -100f * parent.GetComponentsInChildren<Button>(true).Length, 0f);
-            Button l_Button = l_Object.AddComponent<Button>();
-            l_Button.onClick.AddListener(onClick);
-            return l_Button;
-        }
-
         private static void Buttons(GameObject parent, MonoBehaviour owner, params string[] handlers)
         {
             foreach (string l_Handler in handlers)
             {
-                Button(parent, "BTN_" + l_Handler, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), owner, l_Handler));
+                SceneWiring.Button(parent, "BTN_" + l_Handler, (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), owner, l_Handler), below: true);
             }
         }
 
         private static void Slider(MonoBehaviour owner, GameObject parent, string field, UnityAction<float> onValueChanged)
         {
-            Slider l_Slider = new GameObject(field, typeof(RectTransform)).AddComponent<Slider>();
-            l_Slider.transform.SetParent(parent.transform, false);
+            Slider l_Slider = SceneWiring.Child(parent, field, ui: true).AddComponent<Slider>();
             l_Slider.onValueChanged.AddListener(onValueChanged);
             SceneWiring.Set(owner, field, l_Slider);
         }
 
         private static void Text(MonoBehaviour owner, GameObject parent, string field)
         {
-            TextMeshProUGUI l_Text = new GameObject(field, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            l_Text.transform.SetParent(parent.transform, false);
+            TextMeshProUGUI l_Text = SceneWiring.Child(parent, field, ui: true).AddComponent<TextMeshProUGUI>();
             SceneWiring.Set(owner, field, l_Text);
         }
 
@@ -524,8 +507,7 @@ namespace Sytavio.CHE.Host
         {
             foreach (string l_Field in fields)
             {
-                Image l_Check = new GameObject(l_Field, typeof(RectTransform)).AddComponent<Image>();
-                l_Check.transform.SetParent(parent.transform, false);
+                Image l_Check = SceneWiring.Child(parent, l_Field, ui: true).AddComponent<Image>();
                 SceneWiring.Set(owner, l_Field, l_Check);
             }
         }

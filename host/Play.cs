@@ -41,25 +41,25 @@ namespace Sytavio.CHE.Host
         private static void BuildInGame(SceneWiring scene)
         {
             GameObject l_Canvas = GameScene.CanvasOf(scene, State.INGAME);
-            TurnIndicator l_Indicator = scene.Add<TurnIndicator>(scene.Child(l_Canvas, "TurnIndicator"));
+            TurnIndicator l_Indicator = scene.Add<TurnIndicator>(SceneWiring.Child(l_Canvas, "TurnIndicator"));
             SceneWiring.Set(l_Indicator, "m_FloatingTextSpawner", Board.TextSpawner(l_Indicator.transform));
 
             // The wait button sits on a canvas of its own that stays up: the first games' tutorial hides it while the board is set up.
             // It stands below the board and right of the GO button: down from the board, the gamepad reaches GO, then in game the wait.
             GameObject l_Hud = scene.Root("CNV_Hud");
             l_Hud.AddComponent<Canvas>();
-            WaitButton l_Wait = scene.Add<WaitButton>(scene.Child(l_Hud, "BTN_Wait"));
+            WaitButton l_Wait = scene.Add<WaitButton>(SceneWiring.Child(l_Hud, "BTN_Wait"));
             l_Wait.transform.localPosition = new Vector3(700f, -450f, 0f);
             l_Wait.gameObject.AddComponent<Image>();
             l_Wait.gameObject.AddComponent<Button>().onClick.AddListener(l_Wait.OnClick);
-            SceneWiring.Set(l_Wait, "m_Text", Text(scene, l_Wait.gameObject, "TXT_WaitCount"));
-            SceneWiring.Set(l_Wait, "m_InfinityIcon", scene.Child(l_Wait.gameObject, "Infinity", false));
-            GameObject l_Price = scene.Child(l_Wait.gameObject, "WaitPrice", false);
+            SceneWiring.Set(l_Wait, "m_Text", Text(l_Wait.gameObject, "TXT_WaitCount"));
+            SceneWiring.Set(l_Wait, "m_InfinityIcon", SceneWiring.Child(l_Wait.gameObject, "Infinity", false));
+            GameObject l_Price = SceneWiring.Child(l_Wait.gameObject, "WaitPrice", false);
             SceneWiring.Set(l_Wait, "m_WaitPriceContainer", l_Price);
-            SceneWiring.Set(l_Wait, "m_TXT_Price", Text(scene, l_Price, "TXT_WaitPrice"));
+            SceneWiring.Set(l_Wait, "m_TXT_Price", Text(l_Price, "TXT_WaitPrice"));
 
-            PauseButton l_Pause = scene.Add<PauseButton>(scene.Child(l_Canvas, "BTN_Pause"));
-            RunInfoButton l_RunInfo = scene.Add<RunInfoButton>(scene.Child(l_Canvas, "BTN_RunInfo"));
+            PauseButton l_Pause = scene.Add<PauseButton>(SceneWiring.Child(l_Canvas, "BTN_Pause"));
+            RunInfoButton l_RunInfo = scene.Add<RunInfoButton>(SceneWiring.Child(l_Canvas, "BTN_RunInfo"));
 
             SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_ButtonsHiddenOnLose", new[] { l_Wait.transform, l_Pause.transform, l_RunInfo.transform });
         }
@@ -72,7 +72,7 @@ namespace Sytavio.CHE.Host
             WinCanvas l_Win = scene.Placed<WinCanvas>();
             foreach (string l_Reward in new[] { "m_Text_WinCoinReward_Dollars", "m_Text_PiecesCaptured_Dollars", "m_Text_PiecesBonus_Dollars" })
             {
-                TMP_Text l_Text = Text(scene, l_Win.gameObject, l_Reward);
+                TMP_Text l_Text = Text(l_Win.gameObject, l_Reward);
                 SceneWiring.Set(l_Win, l_Reward, l_Text);
                 SceneWiring.Set(l_Win, l_Reward + "CountingText", l_Text.gameObject.AddComponent<CountingText>());
             }
@@ -81,7 +81,7 @@ namespace Sytavio.CHE.Host
             GameObject l_Coin = new GameObject("Coin", typeof(RectTransform));
             l_Coin.MarkAsPrefab();
             l_Coin.AddComponent<TextMeshProUGUI>().text = "$";
-            ObjectPool l_Pool = scene.Child(l_Money.gameObject, "MoneyPool").AddComponent<ObjectPool>();
+            ObjectPool l_Pool = SceneWiring.Child(l_Money.gameObject, "MoneyPool").AddComponent<ObjectPool>();
             SceneWiring.Set(l_Pool, "m_PooledObject", l_Coin);
             SceneWiring.Set(l_Pool, "m_InitialCount", MONEY_POOL_SIZE);
             SceneWiring.Set(l_Money, "m_MoneyPool", l_Pool);
@@ -97,7 +97,7 @@ namespace Sytavio.CHE.Host
             GameObject l_Retry = scene.Root("CNV_Retry");
             l_Retry.AddComponent<Canvas>();
             CanvasRetry l_CanvasRetry = scene.Add<CanvasRetry>(l_Retry);
-            GameObject l_Thumb = scene.Child(l_Retry, "Thumb");
+            GameObject l_Thumb = SceneWiring.Child(l_Retry, "Thumb");
             l_Thumb.transform.localScale = Vector3.zero;
             SceneWiring.Set(l_CanvasRetry, "m_Thumb", l_Thumb.transform);
             SceneWiring.Set(l_Interface, "m_CanvasRetry", l_Retry);
@@ -117,34 +117,27 @@ namespace Sytavio.CHE.Host
             GameObject l_Canvas = scene.Root("CNV_Tutorial", false);
             l_Canvas.AddComponent<Canvas>();
             SceneWiring.Set(l_Tutorial, "m_CanvasTutorial", l_Canvas);
-            SceneWiring.Set(l_Tutorial, "m_CanvasTutorialChild", scene.Child(l_Canvas, "Steps").transform);
-            l_Tutorial.Background = scene.Child(l_Canvas, "Background").AddComponent<Image>();
+            SceneWiring.Set(l_Tutorial, "m_CanvasTutorialChild", SceneWiring.Child(l_Canvas, "Steps").transform);
+            l_Tutorial.Background = SceneWiring.Child(l_Canvas, "Background").AddComponent<Image>();
 
             GameObject l_Step = new GameObject("TutorialStockToBoard", typeof(RectTransform));
             l_Step.MarkAsPrefab();
             TutorialStockToBoard l_StockToBoard = l_Step.AddComponent<TutorialStockToBoard>();
             SceneWiring.ApplyData(l_StockToBoard, nameof(TutorialStockToBoard));
-            GameObject l_Sentence = Child(l_Step, "TXT_Sentence");
+            GameObject l_Sentence = SceneWiring.Child(l_Step, "TXT_Sentence", ui: true);
             SceneWiring.Set(l_StockToBoard, "m_Text", l_Sentence.AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_StockToBoard, "m_Typewriter", l_Sentence.AddComponent<TypewriterByCharacter>());
-            Button l_Next = Child(l_Step, "BTN_Next").AddComponent<Button>();
+            Button l_Next = SceneWiring.Button(l_Step, "BTN_Next");
             SceneWiring.Set(l_StockToBoard, "m_NextButton", l_Next.transform);
-            SceneWiring.Set(l_StockToBoard, "m_NextText", Child(l_Next.gameObject, "TXT_Next").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_StockToBoard, "m_NextText", SceneWiring.Child(l_Next.gameObject, "TXT_Next", ui: true).AddComponent<TextMeshProUGUI>());
             l_Step.AddComponent<NavigationLayer>().FirstSelected = l_Next;
-            Board.Fill(l_Step);
+            SceneWiring.Fill(l_Step);
             SceneWiring.Set(l_Tutorial, "m_TutorialPlacePieceFromStockToBoard", l_StockToBoard);
         }
 
-        private static GameObject Child(GameObject parent, string name)
+        private static TMP_Text Text(GameObject parent, string name)
         {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            return l_Object;
-        }
-
-        private static TMP_Text Text(SceneWiring scene, GameObject parent, string name)
-        {
-            return scene.Child(parent, name).AddComponent<TextMeshProUGUI>();
+            return SceneWiring.Child(parent, name).AddComponent<TextMeshProUGUI>();
         }
 
         #endregion

@@ -38,8 +38,8 @@ namespace Sytavio.CHE.Host
             Image[] l_Dots = new Image[SLIDE_COUNT];
             for (int i = 0; i < SLIDE_COUNT; i++)
             {
-                l_Messages[i] = l_Scene.Add<TutorialMessage>(l_Scene.Child(l_Tutorial, "Slide " + (i + 1)));
-                l_Dots[i] = l_Scene.Child(l_Tutorial, "Dot " + (i + 1)).AddComponent<Image>();
+                l_Messages[i] = l_Scene.Add<TutorialMessage>(SceneWiring.Child(l_Tutorial, "Slide " + (i + 1)));
+                l_Dots[i] = SceneWiring.Child(l_Tutorial, "Dot " + (i + 1)).AddComponent<Image>();
             }
 
             SceneWiring.Set(l_Slides, "m_Messages", l_Messages);
@@ -47,7 +47,7 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Choice = l_Scene.Root("CNV_Choice", false);
             l_Choice.AddComponent<Canvas>();
-            l_Scene.Child(l_Choice, "BTN_Play").AddComponent<Button>().onClick.AddListener(l_Manager.LoadGameScene);
+            SceneWiring.Child(l_Choice, "BTN_Play").AddComponent<Button>().onClick.AddListener(l_Manager.LoadGameScene);
 
             SceneWiring.Set(l_Manager, "m_CNV_Choice", l_Choice);
             SceneWiring.Set(l_Manager, "m_CNV_Tutorial", l_Tutorial);

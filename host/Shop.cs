@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Sytavio.Core;
 using Sytavio.TextHelpers;
-using Sytavio.Widgets;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -36,16 +33,6 @@ namespace Sytavio.CHE.Host
         private static readonly Vector3 s_PachinkoVisible = new Vector3(0f, 40f, 0f) * PX;
         private static readonly Vector3 s_PachinkoHidden = new Vector3(0f, 60f, 0f) * PX;
 
-        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
-
-        /// <summary>
-        /// The links the game sets while it runs: what a choice shows, the tile info of the tile a compartment holds.
-        /// </summary>
-        private static readonly HashSet<Type> s_RuntimeLinks = new HashSet<Type>
-        {
-            typeof(TileInfos), typeof(TileBehaviour), typeof(BasePieceBehaviour), typeof(GambitBehaviour),
-        };
-
         #endregion
 
         #region Building
@@ -69,30 +56,29 @@ namespace Sytavio.CHE.Host
         {
             ShopCanvas l_Shop = scene.Placed<ShopCanvas>();
             GameObject l_Root = l_Shop.gameObject;
-            GameObject l_Container = scene.Child(l_Root, "Container");
-            GameObject l_Items = scene.Child(l_Container, "Items");
-            GameObject l_Next = Button(l_Container, "ButtonNext");
-            l_Next.GetComponent<Button>().onClick.AddListener(l_Shop.Next);
+            GameObject l_Container = SceneWiring.Child(l_Root, "Container");
+            GameObject l_Items = SceneWiring.Child(l_Container, "Items");
+            Button l_Next = SceneWiring.Button(l_Container, "ButtonNext", l_Shop.Next, image: true);
 
             SceneWiring.Set(l_Shop, "m_Container", l_Container.transform);
-            SceneWiring.Set(l_Shop, "m_VisiblePlace", scene.Child(l_Root, "VisiblePlace").transform);
-            SceneWiring.Set(l_Shop, "m_HiddenPlace", Place(l_Root, "HiddenPlace", new Vector3(0f, -1200f, 0f)));
+            SceneWiring.Set(l_Shop, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace").transform);
+            SceneWiring.Set(l_Shop, "m_HiddenPlace", SceneWiring.Child(l_Root, "HiddenPlace", ui: true, localPosition: new Vector3(0f, -1200f, 0f)).transform);
             SceneWiring.Set(l_Shop, "m_ItemContainer", l_Items.transform);
-            SceneWiring.Set(l_Shop, "m_TokenContainer", scene.Child(l_Container, "Tokens").transform);
-            SceneWiring.Set(l_Shop, "m_TileContainer", scene.Child(l_Container, "Tiles").transform);
+            SceneWiring.Set(l_Shop, "m_TokenContainer", SceneWiring.Child(l_Container, "Tokens").transform);
+            SceneWiring.Set(l_Shop, "m_TileContainer", SceneWiring.Child(l_Container, "Tiles").transform);
             SceneWiring.Set(l_Shop, "m_ButtonNext", l_Next.transform);
 
             ShopnavigationUtility l_Navigation = l_Root.AddComponent<ShopnavigationUtility>();
             SceneWiring.Set(l_Navigation, "next", l_Next.GetComponent<Selectable>());
-            SceneWiring.Set(l_Navigation, "reroll", Button(l_Container, "ButtonReroll").GetComponent<Selectable>());
-            SceneWiring.Set(l_Navigation, "upgrade", Button(l_Container, "ButtonUpgrade").GetComponent<Selectable>());
+            SceneWiring.Set(l_Navigation, "reroll", SceneWiring.Button(l_Container, "ButtonReroll", image: true));
+            SceneWiring.Set(l_Navigation, "upgrade", SceneWiring.Button(l_Container, "ButtonUpgrade", image: true));
             SceneWiring.Set(l_Shop, "m_Navigation", l_Navigation);
 
             SceneWiring.Set(l_Shop, "m_GambitToBuyPrefab", Offer<GambitToBuy>("GambitToBuy", true));
             SceneWiring.Set(l_Shop, "m_PieceToBuyPrefab", Offer<PieceToBuyButton>("PieceToBuy", true));
             SceneWiring.Set(l_Shop, "m_TokenPrefabs", Menus.Items(nameof(TokenToBuy)).Select(TokenOffer).ToArray());
             SceneWiring.Set(l_Shop, "m_TilePrefabs", Menus.Items(nameof(TileToBuy)).Select(TileOffer).ToArray());
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
 
             TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
             SceneWiring.Set(l_Tutorial, "m_ShopGambitParent", l_Items.transform);
@@ -108,7 +94,7 @@ namespace Sytavio.CHE.Host
             GameObject l_Root = scene.Root("CNV_TileConfirmation", false);
             l_Root.AddComponent<Canvas>();
             SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasTileConfirmation", scene.Add<CanvasTileConfirmation>(l_Root));
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
         }
 
         /// <summary>
@@ -123,7 +109,7 @@ namespace Sytavio.CHE.Host
             T l_Offer = l_Root.AddComponent<T>();
             if (locked)
             {
-                GameObject l_Lock = Child(l_Root, "Lock");
+                GameObject l_Lock = SceneWiring.Child(l_Root, "Lock", ui: true);
                 LockButton l_Button = l_Lock.AddComponent<LockButton>();
                 SceneWiring.Set(l_Button, "m_Parent", l_Root.transform);
                 SceneWiring.Set(l_Button, "m_Spawner", Board.TextSpawner(l_Lock.transform));
@@ -131,12 +117,12 @@ namespace Sytavio.CHE.Host
 
             if (l_Offer is GambitToBuy)
             {
-                GameObject l_Medals = Child(l_Root, "Medals");
+                GameObject l_Medals = SceneWiring.Child(l_Root, "Medals", ui: true);
                 l_Medals.SetActive(false);
                 SceneWiring.Set(l_Offer, "m_MedalFeedback", Medals(l_Medals));
             }
 
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
             return l_Offer;
         }
 
@@ -161,9 +147,9 @@ namespace Sytavio.CHE.Host
             l_Root.MarkAsPrefab();
             l_Root.AddComponent<Image>();
             l_Root.AddComponent<Button>();
-            TileToBuy l_Tile = (TileToBuy)l_Root.AddComponent(GameType(l_Holder));
+            TileToBuy l_Tile = (TileToBuy)l_Root.AddComponent(SceneWiring.GameType(l_Holder));
             JsonUtility.FromJsonOverwrite(values, l_Tile);
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
             return l_Tile;
         }
 
@@ -172,14 +158,14 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static GambitMedalFeedback Medals(GameObject parent)
         {
-            GameObject l_Object = Child(parent, "MedalFeedback");
+            GameObject l_Object = SceneWiring.Child(parent, "MedalFeedback", ui: true);
             GambitMedalFeedback l_Medals = l_Object.AddComponent<GambitMedalFeedback>();
             SerializableDictionary<DIFFICULTY, Image> l_Map = new SerializableDictionary<DIFFICULTY, Image>();
             foreach (DIFFICULTY l_Difficulty in Enum.GetValues(typeof(DIFFICULTY)))
             {
                 if (l_Difficulty != DIFFICULTY.CUSTOM)
                 {
-                    l_Map[l_Difficulty] = Child(l_Object, "Medal_" + l_Difficulty).AddComponent<Image>();
+                    l_Map[l_Difficulty] = SceneWiring.Child(l_Object, "Medal_" + l_Difficulty, ui: true).AddComponent<Image>();
                 }
             }
 
@@ -206,10 +192,10 @@ namespace Sytavio.CHE.Host
             Image[] l_LightColors = new Image[GACHAPON_CHOICES];
             for (int i = 0; i < GACHAPON_CHOICES; i++)
             {
-                l_Choices[i] = Child(l_Root, "Choice_" + (i + 1)).AddComponent<ChoiceBehaviour>();
-                l_Pivots[i] = Child(l_Root, "Pivot_" + (i + 1)).transform;
-                l_Lights[i] = Child(l_Pivots[i].gameObject, "Light").AddComponent<Image>();
-                l_LightColors[i] = Child(l_Pivots[i].gameObject, "LightColor").AddComponent<Image>();
+                l_Choices[i] = SceneWiring.Child(l_Root, "Choice_" + (i + 1), ui: true).AddComponent<ChoiceBehaviour>();
+                l_Pivots[i] = SceneWiring.Child(l_Root, "Pivot_" + (i + 1), ui: true).transform;
+                l_Lights[i] = SceneWiring.Child(l_Pivots[i].gameObject, "Light", ui: true).AddComponent<Image>();
+                l_LightColors[i] = SceneWiring.Child(l_Pivots[i].gameObject, "LightColor", ui: true).AddComponent<Image>();
                 SceneWiring.Set(l_Choices[i], "m_MedalFeedback", Medals(l_Choices[i].gameObject));
             }
 
@@ -219,7 +205,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Apparition, "m_LightColor", l_LightColors);
             SceneWiring.Set(l_Canvas, "m_ChoiceApparition", l_Apparition);
             SceneWiring.Set(l_Canvas, "m_BulbManagers", new[] { Bulbs(l_Root, "Bulbs") });
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
         }
 
         /// <summary>
@@ -235,11 +221,11 @@ namespace Sytavio.CHE.Host
             WheelSlotBehaviour[] l_Wheels = new WheelSlotBehaviour[Board.WHEEL_COUNT];
             for (int i = 0; i < l_Wheels.Length; i++)
             {
-                l_Wheels[i] = Child(l_Root, "Wheel_" + (i + 1)).AddComponent<WheelSlotBehaviour>();
+                l_Wheels[i] = SceneWiring.Child(l_Root, "Wheel_" + (i + 1), ui: true).AddComponent<WheelSlotBehaviour>();
                 WheelPieceFeedback[] l_Feedbacks = new WheelPieceFeedback[l_PieceCount];
                 for (int j = 0; j < l_Feedbacks.Length; j++)
                 {
-                    l_Feedbacks[j] = Child(l_Wheels[i].gameObject, "Piece_" + (j + 1)).AddComponent<WheelPieceFeedback>();
+                    l_Feedbacks[j] = SceneWiring.Child(l_Wheels[i].gameObject, "Piece_" + (j + 1), ui: true).AddComponent<WheelPieceFeedback>();
                 }
 
                 SceneWiring.Set(l_Wheels[i], "m_PieceFeedback", l_Feedbacks);
@@ -249,15 +235,15 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Canvas, "m_Wheels", l_Wheels);
             SceneWiring.Set(l_Canvas, "m_BulbManager", Bulbs(l_Root, "Bulbs"));
 
-            GameObject l_Reward = Child(l_Root, "Reward");
+            GameObject l_Reward = SceneWiring.Child(l_Root, "Reward", ui: true);
             ChessPieceRewardWheelBehaviour l_RewardWheel = l_Reward.AddComponent<ChessPieceRewardWheelBehaviour>();
             SceneWiring.Set(l_RewardWheel, "m_NavigationLayer", l_Reward.AddComponent<NavigationLayer>());
-            SceneWiring.Set(l_RewardWheel, "m_Parent", Child(l_Root, "Choices").transform);
-            SceneWiring.Set(l_RewardWheel, "stock", Button(l_Reward, "ButtonStock").GetComponent<Selectable>());
-            SceneWiring.Set(l_RewardWheel, "skip", Button(l_Reward, "ButtonSkip").GetComponent<Selectable>());
+            SceneWiring.Set(l_RewardWheel, "m_Parent", SceneWiring.Child(l_Root, "Choices", ui: true).transform);
+            SceneWiring.Set(l_RewardWheel, "stock", SceneWiring.Button(l_Reward, "ButtonStock", image: true));
+            SceneWiring.Set(l_RewardWheel, "skip", SceneWiring.Button(l_Reward, "ButtonSkip", image: true));
             SceneWiring.Set(l_RewardWheel, "m_ChoiceBehaviourChessPiece", PieceChoice());
             SceneWiring.Set(l_Canvas, "m_ChessPieceRewardWheelBehaviour", l_RewardWheel);
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root, assets: false);
         }
 
         /// <summary>
@@ -268,10 +254,10 @@ namespace Sytavio.CHE.Host
             GameObject l_Root = new GameObject("PieceChoice", typeof(RectTransform));
             l_Root.MarkAsPrefab();
             ChoiceBehaviourChessPiece l_Choice = l_Root.AddComponent<ChoiceBehaviourChessPiece>();
-            GameObject l_Button = Button(l_Root, "ButtonTake");
-            l_Button.AddComponent<EventTrigger>();
+            Button l_Button = SceneWiring.Button(l_Root, "ButtonTake", image: true);
+            l_Button.gameObject.AddComponent<EventTrigger>();
             SceneWiring.Set(l_Choice, "m_Button", l_Button.transform);
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root);
             return l_Choice;
         }
 
@@ -289,13 +275,13 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Scaler = scene.Root("PachinkoCanvas");
             l_Scaler.transform.localScale = Vector3.one / PX;
-            GameObject l_Container = Child(l_Scaler, "PachinkoContainer");
+            GameObject l_Container = SceneWiring.Child(l_Scaler, "PachinkoContainer", ui: true);
             l_Container.transform.localPosition = s_PachinkoHidden;
             SceneWiring.Set(l_Canvas, "m_PachinkoContainer", l_Container.transform);
-            SceneWiring.Set(l_Canvas, "m_VisiblePlace", Place(l_Root, "VisiblePlace", s_PachinkoVisible));
-            SceneWiring.Set(l_Canvas, "m_HiddenPlace", Place(l_Root, "HiddenPlace", s_PachinkoHidden));
+            SceneWiring.Set(l_Canvas, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace", ui: true, localPosition: s_PachinkoVisible).transform);
+            SceneWiring.Set(l_Canvas, "m_HiddenPlace", SceneWiring.Child(l_Root, "HiddenPlace", ui: true, localPosition: s_PachinkoHidden).transform);
 
-            GameObject l_Board = Child(l_Container, "Board");
+            GameObject l_Board = SceneWiring.Child(l_Container, "Board", ui: true);
             Wall(l_Board, "WallLeft", new Vector2(-2.75f, 0.5f), new Vector2(0.5f, 7f));
             Wall(l_Board, "WallRight", new Vector2(2.75f, 0.5f), new Vector2(0.5f, 7f));
             Wall(l_Board, "Floor", new Vector2(0f, -2.75f), new Vector2(6f, 0.5f));
@@ -304,7 +290,7 @@ namespace Sytavio.CHE.Host
                 float l_Side = l_Row % 2 == 0 ? 1.25f : 0.625f;
                 for (float x = -l_Side; x <= l_Side; x += 1.25f)
                 {
-                    GameObject l_Peg = Child(l_Board, "Peg");
+                    GameObject l_Peg = SceneWiring.Child(l_Board, "Peg", ui: true);
                     l_Peg.transform.localPosition = new Vector3(x, 1f - l_Row * 0.9f, 0f) * PX;
                     l_Peg.AddComponent<CircleCollider2D>().radius = 0.08f * PX;
                 }
@@ -313,27 +299,27 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Canvas, "m_2_CellsCompartments", Compartments(l_Board, l_Canvas, 2, "m_2_Cells", "m_Separator_2"));
             SceneWiring.Set(l_Canvas, "m_3_CellsCompartments", Compartments(l_Board, l_Canvas, 3, "m_3_Cells", "m_Separator_3"));
 
-            GameObject l_Machine = Child(l_Container, "Pachinko");
+            GameObject l_Machine = SceneWiring.Child(l_Container, "Pachinko", ui: true);
             l_Machine.SetActive(false);
             PachinkoBehaviour l_Pachinko = l_Machine.AddComponent<PachinkoBehaviour>();
             SceneWiring.Set(l_Canvas, "m_Pachinko", l_Pachinko);
             SceneWiring.Set(l_Pachinko, "m_PachinkoParent", l_Board.transform);
-            SceneWiring.Set(l_Pachinko, "m_PachinkoLeftPosition", Place(l_Container, "LeftPosition", new Vector3(-0.1f, 0f, 0f) * PX));
-            SceneWiring.Set(l_Pachinko, "m_PachinkoRightPosition", Place(l_Container, "RightPosition", new Vector3(0.1f, 0f, 0f) * PX));
-            SceneWiring.Set(l_Pachinko, "m_Left", Place(l_Machine, "Left", new Vector3(-1f, 1.4f, 0f) * PX));
-            SceneWiring.Set(l_Pachinko, "m_Right", Place(l_Machine, "Right", new Vector3(1f, 1.4f, 0f) * PX));
-            SceneWiring.Set(l_Pachinko, "m_Parent", Place(l_Machine, "Tokens", Vector3.zero));
+            SceneWiring.Set(l_Pachinko, "m_PachinkoLeftPosition", SceneWiring.Child(l_Container, "LeftPosition", ui: true, localPosition: new Vector3(-0.1f, 0f, 0f) * PX).transform);
+            SceneWiring.Set(l_Pachinko, "m_PachinkoRightPosition", SceneWiring.Child(l_Container, "RightPosition", ui: true, localPosition: new Vector3(0.1f, 0f, 0f) * PX).transform);
+            SceneWiring.Set(l_Pachinko, "m_Left", SceneWiring.Child(l_Machine, "Left", ui: true, localPosition: new Vector3(-1f, 1.4f, 0f) * PX).transform);
+            SceneWiring.Set(l_Pachinko, "m_Right", SceneWiring.Child(l_Machine, "Right", ui: true, localPosition: new Vector3(1f, 1.4f, 0f) * PX).transform);
+            SceneWiring.Set(l_Pachinko, "m_Parent", SceneWiring.Child(l_Machine, "Tokens", ui: true).transform);
             SceneWiring.Set(l_Pachinko, "m_TokenPrefab", Token());
-            Fill(l_Container);
+            SceneWiring.Fill(l_Container);
 
-            GameObject l_Reward = Child(l_Root, "Reward");
+            GameObject l_Reward = SceneWiring.Child(l_Root, "Reward", ui: true);
             SceneWiring.Set(l_Canvas, "m_GroupReward", l_Reward.AddComponent<CanvasGroup>());
-            ChoiceBehaviourTile l_Choice = Child(l_Reward, "TileChoice").AddComponent<ChoiceBehaviourTile>();
+            ChoiceBehaviourTile l_Choice = SceneWiring.Child(l_Reward, "TileChoice", ui: true).AddComponent<ChoiceBehaviourTile>();
             SceneWiring.Set(l_Choice, "m_CanvasPachinko", l_Canvas);
             SceneWiring.Set(l_Canvas, "m_ChoiceBehaviourTile", l_Choice);
             SceneWiring.Set(l_Canvas, "m_BulbManager_Left", Bulbs(l_Root, "BulbsLeft"));
             SceneWiring.Set(l_Canvas, "m_BulbManager_Right", Bulbs(l_Root, "BulbsRight"));
-            Fill(l_Root);
+            SceneWiring.Fill(l_Root, assets: false);
         }
 
         /// <summary>
@@ -341,8 +327,8 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static PachinkoComparmentBehaviour[] Compartments(GameObject board, CanvasPachinko canvas, int count, string cellsField, string separatorField)
         {
-            GameObject l_Cells = Child(board, count + "_Cells");
-            GameObject l_Separators = Child(board, "Separator_" + count);
+            GameObject l_Cells = SceneWiring.Child(board, count + "_Cells", ui: true);
+            GameObject l_Separators = SceneWiring.Child(board, "Separator_" + count, ui: true);
             SceneWiring.Set(canvas, cellsField, l_Cells);
             SceneWiring.Set(canvas, separatorField, l_Separators);
 
@@ -351,13 +337,13 @@ namespace Sytavio.CHE.Host
             for (int i = 0; i < count; i++)
             {
                 float l_X = -2.5f + l_Width * (i + 0.5f);
-                GameObject l_Cell = Child(l_Cells, "Compartment_" + (i + 1));
+                GameObject l_Cell = SceneWiring.Child(l_Cells, "Compartment_" + (i + 1), ui: true);
                 l_Cell.transform.localPosition = new Vector3(l_X, -2.2f, 0f) * PX;
                 BoxCollider2D l_Trigger = l_Cell.AddComponent<BoxCollider2D>();
                 l_Trigger.size = new Vector2(l_Width - 0.2f, 0.6f) * PX;
                 l_Trigger.isTrigger = true;
                 l_Compartments[i] = l_Cell.AddComponent<PachinkoComparmentBehaviour>();
-                SceneWiring.Set(l_Compartments[i], "m_TilePlace", Child(l_Cell, "TilePlace").transform);
+                SceneWiring.Set(l_Compartments[i], "m_TilePlace", SceneWiring.Child(l_Cell, "TilePlace", ui: true).transform);
                 SceneWiring.Set(l_Compartments[i], "m_Pachinko", canvas);
                 if (i > 0)
                 {
@@ -385,7 +371,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void Wall(GameObject parent, string name, Vector2 localPosition, Vector2 size)
         {
-            GameObject l_Wall = Child(parent, name);
+            GameObject l_Wall = SceneWiring.Child(parent, name, ui: true);
             l_Wall.transform.localPosition = localPosition * PX;
             l_Wall.AddComponent<BoxCollider2D>().size = size * PX;
         }
@@ -404,17 +390,17 @@ namespace Sytavio.CHE.Host
             l_UI.MarkAsPrefab();
             l_UI.AddComponent<Image>();
             TileUIReferences l_References = l_UI.AddComponent<TileUIReferences>();
-            SceneWiring.Set(l_References, "m_Halo", Child(l_UI, "Halo").transform);
-            SceneWiring.Set(l_References, "m_Highlight", Child(l_UI, "Highlight").AddComponent<Image>());
+            SceneWiring.Set(l_References, "m_Halo", SceneWiring.Child(l_UI, "Halo", ui: true).transform);
+            SceneWiring.Set(l_References, "m_Highlight", SceneWiring.Child(l_UI, "Highlight", ui: true).AddComponent<Image>());
             SceneWiring.Set(l_Tile, "m_Visual_UI", l_UI);
 
             GameObject l_World = new GameObject("Tile_World_" + l_Tile.TileType);
             l_World.MarkAsPrefab();
             l_World.AddComponent<SpriteRenderer>();
-            TileInfos l_Infos = Child(l_World, "Infos").AddComponent<TileInfos>();
+            TileInfos l_Infos = SceneWiring.Child(l_World, "Infos", ui: true).AddComponent<TileInfos>();
             SceneWiring.Set(l_Infos, "m_HeaderString", l_Tile.TileName);
             SceneWiring.Set(l_Infos, "m_DescriptionString", l_Tile.TileDescription);
-            Fill(l_World);
+            SceneWiring.Fill(l_World);
             SceneWiring.Get<Transform>(l_Infos, "m_Container").localScale = Vector3.zero;
             SceneWiring.Set(l_Tile, "m_Visual_World", l_World);
             return l_Tile;
@@ -425,11 +411,11 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static LightBulbManager Bulbs(GameObject parent, string name)
         {
-            GameObject l_Object = Child(parent, name);
+            GameObject l_Object = SceneWiring.Child(parent, name, ui: true);
             LightBulbManager l_Manager = l_Object.AddComponent<LightBulbManager>();
             for (int i = 0; i < BULB_COUNT; i++)
             {
-                l_Manager.LightBulbs.Add(Child(l_Object, "Bulb_" + (i + 1)).AddComponent<LightBulbBehaviour>());
+                l_Manager.LightBulbs.Add(SceneWiring.Child(l_Object, "Bulb_" + (i + 1), ui: true).AddComponent<LightBulbBehaviour>());
             }
 
             return l_Manager;
@@ -486,128 +472,6 @@ namespace Sytavio.CHE.Host
             }
 
             return l_Manager.GambitPlaces[l_Index - 1].transform.position;
-        }
-
-        #endregion
-
-        #region Parts
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            return l_Object;
-        }
-
-        private static Transform Place(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject l_Object = Child(parent, name);
-            l_Object.transform.localPosition = localPosition;
-            return l_Object.transform;
-        }
-
-        private static GameObject Button(GameObject parent, string name)
-        {
-            GameObject l_Object = Child(parent, name);
-            l_Object.AddComponent<Image>();
-            l_Object.AddComponent<Button>();
-            return l_Object;
-        }
-
-        private static Type GameType(string name)
-        {
-            return s_GameAssembly.GetTypes().First(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
-        }
-
-        /// <summary>
-        /// Fills the references left empty in a built object, as its prefab holds them: a part of the object's own, the canvas
-        /// it sits in, else a new part (a blank one for art, texts and effects).
-        /// </summary>
-        private static void Fill(GameObject root)
-        {
-            HashSet<Component> l_Filled = new HashSet<Component>();
-            bool l_Added = true;
-            while (l_Added)
-            {
-                l_Added = false;
-                foreach (MonoBehaviour l_Component in root.GetComponentsInChildren<MonoBehaviour>(true))
-                {
-                    if (l_Component.GetType().Assembly != s_GameAssembly || !l_Filled.Add(l_Component))
-                    {
-                        continue;
-                    }
-
-                    FillFields(l_Component);
-                    l_Added = true;
-                }
-            }
-        }
-
-        private static void FillFields(Component component)
-        {
-            for (Type l_Type = component.GetType(); l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
-            {
-                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (l_Field.IsInitOnly || l_Field.IsDefined(typeof(NonSerializedAttribute)) || !(l_Field.IsPublic || l_Field.IsDefined(typeof(SerializeField), true)))
-                    {
-                        continue;
-                    }
-
-                    Type l_FieldType = l_Field.FieldType;
-                    if (typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType) && (l_Field.GetValue(component) as UnityEngine.Object) == null)
-                    {
-                        l_Field.SetValue(component, Part(component, l_Field.Name, l_FieldType));
-                    }
-                    else if (l_FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(l_FieldType.GetElementType())
-                             && l_FieldType.GetElementType().Assembly != s_GameAssembly && ((Array)l_Field.GetValue(component)).Length == 0)
-                    {
-                        Array l_Array = Array.CreateInstance(l_FieldType.GetElementType(), 1);
-                        l_Array.SetValue(SceneWiring.Blank(component, l_Field.Name, l_FieldType.GetElementType()), 0);
-                        l_Field.SetValue(component, l_Array);
-                    }
-                }
-            }
-        }
-
-        private static object Part(Component owner, string name, Type type)
-        {
-            if (type.Assembly != s_GameAssembly)
-            {
-                return SceneWiring.Blank(owner, name, type);
-            }
-
-            if (typeof(ScriptableObject).IsAssignableFrom(type) || s_RuntimeLinks.Any(t => t.IsAssignableFrom(type)))
-            {
-                return null;
-            }
-
-            Component l_Own = Array.Find(owner.GetComponentsInChildren<Component>(true), c => type.IsInstanceOfType(c));
-            if (l_Own != null)
-            {
-                return l_Own;
-            }
-
-            for (Transform l_Parent = owner.transform.parent; l_Parent != null; l_Parent = l_Parent.parent)
-            {
-                Component l_Canvas = l_Parent.gameObject.GetComponent(type);
-                if (l_Canvas != null)
-                {
-                    return l_Canvas;
-                }
-            }
-
-            if (type == typeof(FloatingTextSpawner))
-            {
-                return Board.TextSpawner(owner.transform);
-            }
-
-            if (type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type))
-            {
-                return null;
-            }
-
-            return Child(owner.gameObject, name).AddComponent(type);
         }
 
         #endregion

@@ -36,8 +36,8 @@ namespace Sytavio.CHE.Host
             TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
             GameObject l_Canvas = l_Tutorial.CanvasTutorial;
 
-            SceneWiring.Set(l_Tutorial, "m_CanvasTutorialShopPlace", Child(l_Canvas, "ShopPlace").transform);
-            l_Tutorial.PromotionPlace = Child(l_Canvas, "PromotionPlace").transform;
+            SceneWiring.Set(l_Tutorial, "m_CanvasTutorialShopPlace", SceneWiring.Child(l_Canvas, "ShopPlace", ui: true).transform);
+            l_Tutorial.PromotionPlace = SceneWiring.Child(l_Canvas, "PromotionPlace", ui: true).transform;
             l_Tutorial.PromotionPlace.localPosition = s_PromotionPlace;
 
             SceneWiring.Set(l_Tutorial, "m_TutorialStart", Step<TutorialStepBehaviour>());
@@ -55,18 +55,17 @@ namespace Sytavio.CHE.Host
         private static void BuildInGame(SceneWiring scene, TutorialManager tutorial)
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
-            GameObject l_Go = Button(l_Preparation.gameObject, "BTN_GO");
+            GameObject l_Go = SceneWiring.Button(l_Preparation.gameObject, "BTN_GO", l_Preparation.Ready, image: true).gameObject;
             l_Go.transform.localPosition = s_GoPlace;
-            l_Go.GetComponent<Button>().onClick.AddListener(l_Preparation.Ready);
             ButtonLaunchGameBehaviour l_Launch = l_Go.AddComponent<ButtonLaunchGameBehaviour>();
             SceneWiring.Set(l_Launch, "m_ButtonVisual", l_Go.GetComponent<Image>());
             SceneWiring.Set(l_Launch, "m_EventTrigger", l_Go.AddComponent<EventTrigger>());
-            Board.Fill(l_Go);
+            SceneWiring.Fill(l_Go);
             SceneWiring.Set(l_Preparation, "m_ButtonLaunchBehaviour", l_Launch);
             tutorial.GoButton = l_Go.transform;
 
             tutorial.WaitButton = scene.Placed<WaitButton>().transform;
-            tutorial.CrumbleUI = Child(GameScene.CanvasOf(scene, State.INGAME), "CrumbleUI").transform;
+            tutorial.CrumbleUI = SceneWiring.Child(GameScene.CanvasOf(scene, State.INGAME), "CrumbleUI", ui: true).transform;
         }
 
         /// <summary>
@@ -95,22 +94,22 @@ namespace Sytavio.CHE.Host
             T l_Step = l_Root.AddComponent<T>();
             SceneWiring.ApplyData(l_Step, typeof(T).Name);
 
-            SceneWiring.Set(l_Step, "m_Icon", Child(l_Root, "Icon").transform);
-            SceneWiring.Set(l_Step, "m_GodRay", Child(l_Root, "GodRay").transform);
-            SceneWiring.Set(l_Step, "m_Halo", Child(l_Root, "Halo").AddComponent<Image>());
+            SceneWiring.Set(l_Step, "m_Icon", SceneWiring.Child(l_Root, "Icon", ui: true).transform);
+            SceneWiring.Set(l_Step, "m_GodRay", SceneWiring.Child(l_Root, "GodRay", ui: true).transform);
+            SceneWiring.Set(l_Step, "m_Halo", SceneWiring.Child(l_Root, "Halo", ui: true).AddComponent<Image>());
 
-            GameObject l_Container = Child(l_Root, "Container");
+            GameObject l_Container = SceneWiring.Child(l_Root, "Container", ui: true);
             SceneWiring.Set(l_Step, "m_Container", l_Container.transform);
-            GameObject l_Sentence = Child(l_Container, "TXT_Sentence");
+            GameObject l_Sentence = SceneWiring.Child(l_Container, "TXT_Sentence", ui: true);
             SceneWiring.Set(l_Step, "m_Text", l_Sentence.AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_Step, "m_Typewriter", l_Sentence.AddComponent<TypewriterByCharacter>());
 
-            GameObject l_Next = Button(l_Container, "BTN_Next");
+            GameObject l_Next = SceneWiring.Button(l_Container, "BTN_Next", image: true).gameObject;
             SceneWiring.Set(l_Step, "m_NextButton", l_Next.transform);
-            SceneWiring.Set(l_Step, "m_NextText", Child(l_Next, "TXT_Next").AddComponent<TextMeshProUGUI>());
+            SceneWiring.Set(l_Step, "m_NextText", SceneWiring.Child(l_Next, "TXT_Next", ui: true).AddComponent<TextMeshProUGUI>());
             l_Root.AddComponent<NavigationLayer>().FirstSelected = l_Next.GetComponent<Selectable>();
 
-            Board.Fill(l_Root);
+            SceneWiring.Fill(l_Root);
             if (l_Step is TutorialShopBehaviour)
             {
                 // The outline it blinks is the one the step points at, none at first.
@@ -165,21 +164,6 @@ namespace Sytavio.CHE.Host
             Outline l_Outline = target.AddComponent<Outline>();
             l_Outline.enabled = false;
             return l_Outline;
-        }
-
-        private static GameObject Button(GameObject parent, string name)
-        {
-            GameObject l_Object = Child(parent, name);
-            l_Object.AddComponent<Image>();
-            l_Object.AddComponent<Button>();
-            return l_Object;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            return l_Object;
         }
 
         #endregion

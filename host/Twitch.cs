@@ -80,15 +80,15 @@ namespace Sytavio.CHE.Host
             GameObject l_Canvas = GameScene.CanvasOf(scene, State.INGAME);
 
             // The viewers' gift, opened by the chaos mode manager
-            ChaosReward_UI l_Reward = scene.Add<ChaosReward_UI>(scene.Child(l_Canvas, "ChaosReward", false));
+            ChaosReward_UI l_Reward = scene.Add<ChaosReward_UI>(SceneWiring.Child(l_Canvas, "ChaosReward", false));
             SceneWiring.Set(l_Reward, "m_FloatingTextSpawner", Board.TextSpawner(l_Reward.transform));
 
             // The vote's banner and its filling gauge, faded in while the chat votes
-            ChaosMode_UIBehaviour l_Vote = scene.Add<ChaosMode_UIBehaviour>(scene.Child(l_Canvas, "ChaosMode"));
+            ChaosMode_UIBehaviour l_Vote = scene.Add<ChaosMode_UIBehaviour>(SceneWiring.Child(l_Canvas, "ChaosMode"));
             CanvasGroup l_Group = l_Vote.gameObject.AddComponent<CanvasGroup>();
             l_Group.alpha = 0f;
             SceneWiring.Set(l_Vote, "m_Group", l_Group);
-            GameObject l_Gauge = scene.Child(l_Vote.gameObject, "Gauge");
+            GameObject l_Gauge = SceneWiring.Child(l_Vote.gameObject, "Gauge");
             SceneWiring.Set(l_Vote, "m_FillAmountContainer", l_Gauge.transform);
             SceneWiring.Set(l_Vote, "m_FilledAmountImage", l_Gauge.AddComponent<Image>());
 

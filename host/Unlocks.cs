@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using Sytavio.Core;
@@ -24,8 +23,6 @@ namespace Sytavio.CHE.Host
         public const int ICONS_PER_PAGE = 10;
         public const int MEDAL_COUNT = 6;
 
-        private static readonly Assembly s_GameAssembly = typeof(GameManager).Assembly;
-
         /// <summary>
         /// The unlockers that sit on the screen that shows them, and the object they sit on.
         /// </summary>
@@ -35,20 +32,6 @@ namespace Sytavio.CHE.Host
             { "Druid_GambitUnlock", s => s.Placed<BossInfoScreen>() },
             { "MerchantMask_GambitUnlock", s => s.Placed<ShopCanvas>() },
         };
-
-        private static readonly Vector2Int[] s_AllAround =
-        {
-            new Vector2Int(0, 1), new Vector2Int(1, 1), new Vector2Int(1, 0), new Vector2Int(1, -1),
-            new Vector2Int(0, -1), new Vector2Int(-1, -1), new Vector2Int(-1, 0), new Vector2Int(-1, 1),
-        };
-
-        private static readonly Vector2Int[] s_KnightJumps =
-        {
-            new Vector2Int(1, 2), new Vector2Int(2, 1), new Vector2Int(2, -1), new Vector2Int(1, -2),
-            new Vector2Int(-1, -2), new Vector2Int(-2, -1), new Vector2Int(-2, 1), new Vector2Int(-1, 2),
-        };
-
-        private static readonly Vector2Int[] s_Lines = { new Vector2Int(0, 1), new Vector2Int(1, 0), new Vector2Int(0, -1), new Vector2Int(-1, 0) };
 
         #endregion
 
@@ -82,7 +65,7 @@ namespace Sytavio.CHE.Host
                     l_Parent = l_Screen(scene).gameObject;
                 }
 
-                Component l_Unlocker = scene.Add(scene.Child(l_Parent, l_TypeName), GameType(l_TypeName));
+                Component l_Unlocker = scene.Add(SceneWiring.Child(l_Parent, l_TypeName), SceneWiring.GameType(l_TypeName));
                 JsonUtility.FromJsonOverwrite(l_Entry.ToJsonString(), l_Unlocker);
             }
         }
@@ -94,7 +77,7 @@ namespace Sytavio.CHE.Host
         {
             GameObject l_Canvas = Canvas(scene, "CNV_UnlockGambitNotification", true);
             Canvas_UnlockGambitsNotification l_Notifications = scene.Add<Canvas_UnlockGambitsNotification>(l_Canvas);
-            SceneWiring.Set(l_Notifications, "m_NotificationParent", Child(l_Canvas, "Notifications").transform);
+            SceneWiring.Set(l_Notifications, "m_NotificationParent", SceneWiring.Child(l_Canvas, "Notifications", ui: true).transform);
 
             GameObject l_Prefab = new GameObject("Notification", typeof(RectTransform));
             l_Prefab.MarkAsPrefab();
@@ -125,22 +108,22 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Collection, "m_NavigationLayer", l_Layer);
 
             GambitCollectionSlide l_Slide = scene.Add<GambitCollectionSlide>(l_Pages[0]);
-            GameObject l_Grid = Child(l_Pages[0], "Grid");
+            GameObject l_Grid = SceneWiring.Child(l_Pages[0], "Grid", ui: true);
             SceneWiring.Set(l_Slide, "m_Grid", l_Grid.AddComponent<GridLayoutGroup>());
-            scene.Add<GambitInfoCollection>(Child(l_Pages[0], "GambitInfo"));
-            scene.Add<GambitMedalHolder>(Child(l_Pages[0], "Medals"));
+            scene.Add<GambitInfoCollection>(SceneWiring.Child(l_Pages[0], "GambitInfo", ui: true));
+            scene.Add<GambitMedalHolder>(SceneWiring.Child(l_Pages[0], "Medals", ui: true));
 
             List<GambitLibraryIconBehaviour> l_Icons = new List<GambitLibraryIconBehaviour>();
             for (int i = 0; i < ICONS_PER_PAGE; i++)
             {
-                GambitLibraryIconBehaviour l_Icon = scene.Add<GambitLibraryIconBehaviour>(Child(l_Grid, "Icon_" + (i + 1)));
-                SceneWiring.Set(l_Icon, "m_MedalSprite", Enumerable.Range(0, MEDAL_COUNT).Select(m => Child(l_Icon.gameObject, "Medal_" + m).AddComponent<Image>()).ToArray());
+                GambitLibraryIconBehaviour l_Icon = scene.Add<GambitLibraryIconBehaviour>(SceneWiring.Child(l_Grid, "Icon_" + (i + 1), ui: true));
+                SceneWiring.Set(l_Icon, "m_MedalSprite", Enumerable.Range(0, MEDAL_COUNT).Select(m => SceneWiring.Child(l_Icon.gameObject, "Medal_" + m, ui: true).AddComponent<Image>()).ToArray());
                 l_Icons.Add(l_Icon);
             }
 
             SceneWiring.Set(l_Slide, "m_GambitIconBehaviour", l_Icons);
             int l_SlideCount = (scene.Placed<GambitLibrary>().GambitsInfo.Count + ICONS_PER_PAGE - 1) / ICONS_PER_PAGE;
-            SceneWiring.Set(l_Slide, "m_Hints", Enumerable.Range(0, l_SlideCount).Select(i => scene.Add<HintCircleBehaviour>(Child(l_Pages[0], "Hint_" + (i + 1)))).ToList());
+            SceneWiring.Set(l_Slide, "m_Hints", Enumerable.Range(0, l_SlideCount).Select(i => scene.Add<HintCircleBehaviour>(SceneWiring.Child(l_Pages[0], "Hint_" + (i + 1), ui: true))).ToList());
 
             Repeat<MoreInfos>(scene, l_Pages[1], "CollectionPiece");
             Repeat<TileInfos>(scene, l_Pages[2], "CollectionTile");
@@ -151,7 +134,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Bosses, "m_BossImages", l_BossList.Select(b => new Sprite { name = "Boss_" + b }).ToArray());
             SceneWiring.Set(l_Bosses, "m_BossInfoButtons", l_BossList.Select(b =>
             {
-                BossInfoButton l_Button = scene.Add<BossInfoButton>(Child(l_Pages[4], b.ToString()));
+                BossInfoButton l_Button = scene.Add<BossInfoButton>(SceneWiring.Child(l_Pages[4], b.ToString(), ui: true));
                 SceneWiring.Set(l_Button, "m_Boss", b);
                 ButtonSettings l_Look = l_Button.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_Look, "m_Background", l_Button.gameObject.AddComponent<Image>());
@@ -199,15 +182,15 @@ namespace Sytavio.CHE.Host
             {
                 if (l_Screen != null)
                 {
-                    HudButton(scene.Add<PauseButton>(Child(l_Screen.gameObject, "BTN_Pause")));
-                    HudButton(scene.Add<RunInfoButton>(Child(l_Screen.gameObject, "BTN_RunInfo")));
+                    HudButton(scene.Add<PauseButton>(SceneWiring.Child(l_Screen.gameObject, "BTN_Pause", ui: true)));
+                    HudButton(scene.Add<RunInfoButton>(SceneWiring.Child(l_Screen.gameObject, "BTN_RunInfo", ui: true)));
                 }
             }
         }
 
         private static void HudButton(MonoBehaviour button)
         {
-            GameObject l_Visual = Child(button.gameObject, "Button");
+            GameObject l_Visual = SceneWiring.Child(button.gameObject, "Button", ui: true);
             SceneWiring.Set(button, "m_ButtonTransform", l_Visual.transform);
             SceneWiring.Set(button, "m_ButtonImage", l_Visual.AddComponent<Image>());
             ShadowButton l_Shadow = l_Visual.AddComponent<ShadowButton>();
@@ -224,24 +207,24 @@ namespace Sytavio.CHE.Host
         {
             foreach (BasePieceBehaviour l_Piece in SceneWiring.Get<SerializableDictionary<PieceType, BasePieceBehaviour>>(scene.Placed<Library>(), "m_PiecePerType_W").Values)
             {
-                GameObject l_Object = Child(l_Piece.gameObject, "PieceInfo");
+                GameObject l_Object = SceneWiring.Child(l_Piece.gameObject, "PieceInfo", ui: true);
                 l_Object.AddComponent<Canvas>();
                 PieceInfo l_Info = l_Object.AddComponent<PieceInfo>();
-                GameObject l_Container = Child(l_Object, "Container");
+                GameObject l_Container = SceneWiring.Child(l_Object, "Container", ui: true);
                 l_Container.transform.localScale = Vector3.zero;
                 SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
                 Text(l_Info, l_Container, "m_TextCost");
                 Text(l_Info, l_Container, "m_SellExplanation");
-                Fill(l_Info);
+                SceneWiring.Fill(l_Object);
             }
 
             GambitLibrary l_Library = scene.Placed<GambitLibrary>();
             foreach (GambitBehaviour l_Gambit in l_Library.Gambits.Concat(new[] { l_Library.Lock_1, l_Library.Lock_2, l_Library.Lock_3 }))
             {
-                GameObject l_Object = Child(l_Gambit.gameObject, "GambitInfo");
+                GameObject l_Object = SceneWiring.Child(l_Gambit.gameObject, "GambitInfo", ui: true);
                 l_Object.AddComponent<Canvas>();
                 GambitInfo l_Info = (GambitInfo)l_Object.AddComponent(InfoType(l_Gambit.Info.ID));
-                GameObject l_Container = Child(l_Object, "Container");
+                GameObject l_Container = SceneWiring.Child(l_Object, "Container", ui: true);
                 l_Container.transform.localScale = Vector3.zero;
                 SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
                 SceneWiring.Set(l_Info, "m_Canvas", l_Object.GetComponent<Canvas>());
@@ -250,11 +233,10 @@ namespace Sytavio.CHE.Host
                     Text(l_Info, l_Container, l_Field);
                 }
 
-                SceneWiring.Set(l_Info, "m_SellContainer", Child(l_Container, "Sell").transform);
-                GambitMedalFeedback l_Medals = Child(l_Container, "Medals", false).AddComponent<GambitMedalFeedback>();
+                SceneWiring.Set(l_Info, "m_SellContainer", SceneWiring.Child(l_Container, "Sell", ui: true).transform);
+                GambitMedalFeedback l_Medals = SceneWiring.Child(l_Container, "Medals", false, ui: true).AddComponent<GambitMedalFeedback>();
                 SceneWiring.Set(l_Info, "m_MedalFeedback", l_Medals);
-                Fill(l_Info);
-                Fill(l_Medals);
+                SceneWiring.Fill(l_Object);
                 SerializableDictionary<DIFFICULTY, Image> l_MedalMap = SceneWiring.Get<SerializableDictionary<DIFFICULTY, Image>>(l_Medals, "m_MedalMap");
                 foreach (DIFFICULTY l_Difficulty in new[] { DIFFICULTY.PAWN, DIFFICULTY.ROOK, DIFFICULTY.KNIGHT, DIFFICULTY.BISHOP, DIFFICULTY.QUEEN, DIFFICULTY.KING })
                 {
@@ -273,13 +255,13 @@ namespace Sytavio.CHE.Host
         private static void BuildGambitMoves(SceneWiring scene)
         {
             SerializableDictionary<PieceType, BasePieceBehaviour> l_Pieces = SceneWiring.Get<SerializableDictionary<PieceType, BasePieceBehaviour>>(scene.Placed<Library>(), "m_PiecePerType_W");
-            Moves(l_Pieces[PieceType.ROOK], "m_BaronTilesAvailable", s_AllAround, 1);
-            Lines(l_Pieces[PieceType.KNIGHT], "m_EmpressPlaces_", s_Lines);
-            Moves(l_Pieces[PieceType.BISHOP], "m_DragonKing", s_Lines, 1);
-            Lines(l_Pieces[PieceType.BISHOP], "m_Pegasus_", s_Lines);
+            Moves(l_Pieces[PieceType.ROOK], "m_BaronTilesAvailable", SceneWiring.AllAround, 1);
+            Lines(l_Pieces[PieceType.KNIGHT], "m_EmpressPlaces_", SceneWiring.Lines);
+            Moves(l_Pieces[PieceType.BISHOP], "m_DragonKing", SceneWiring.Lines, 1);
+            Lines(l_Pieces[PieceType.BISHOP], "m_Pegasus_", SceneWiring.Lines);
             for (int i = 0; i < 4; i++)
             {
-                Moves(l_Pieces[PieceType.KING], "m_PegasusPlaces_" + (i + 1), new[] { s_KnightJumps[2 * i], s_KnightJumps[2 * i + 1] }, 1);
+                Moves(l_Pieces[PieceType.KING], "m_PegasusPlaces_" + (i + 1), new[] { SceneWiring.KnightJumps[2 * i], SceneWiring.KnightJumps[2 * i + 1] }, 1);
             }
 
             // The column of each tile of the rows, which Spy reads.
@@ -293,10 +275,10 @@ namespace Sytavio.CHE.Host
             }
 
             BasePieceBehaviour l_Pawn = l_Pieces[PieceType.PAWN];
-            Moves(l_Pawn, "m_BraveKnightPlaces", s_KnightJumps, 1);
-            Moves(l_Pawn, "m_BaronPlaces", s_AllAround, 1);
-            Moves(l_Pawn, "m_GoddessPlaces", s_AllAround, Board.COLUMNS - 1);
-            Lines(l_Pawn, "m_HiddenQueen_", s_AllAround);
+            Moves(l_Pawn, "m_BraveKnightPlaces", SceneWiring.KnightJumps, 1);
+            Moves(l_Pawn, "m_BaronPlaces", SceneWiring.AllAround, 1);
+            Moves(l_Pawn, "m_GoddessPlaces", SceneWiring.AllAround, Board.COLUMNS - 1);
+            Lines(l_Pawn, "m_HiddenQueen_", SceneWiring.AllAround);
         }
 
         /// <summary>
@@ -320,16 +302,14 @@ namespace Sytavio.CHE.Host
                 return;
             }
 
-            GameObject l_Parent = Child(piece.gameObject, field);
+            GameObject l_Parent = SceneWiring.Child(piece.gameObject, field, ui: true);
             List<Transform> l_Places = new List<Transform>();
             foreach (Vector2Int l_Direction in directions)
             {
                 for (int l_Step = 1; l_Step <= reach; l_Step++)
                 {
-                    GameObject l_Place = new GameObject(field + "_" + l_Places.Count);
-                    l_Place.transform.SetParent(l_Parent.transform, false);
-                    l_Place.transform.localPosition = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * Board.SPACING;
-                    l_Places.Add(l_Place.transform);
+                    Vector3 l_Offset = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * Board.SPACING;
+                    l_Places.Add(SceneWiring.Child(l_Parent, field + "_" + l_Places.Count, localPosition: l_Offset).transform);
                 }
             }
 
@@ -415,11 +395,11 @@ namespace Sytavio.CHE.Host
         private static GameObject[] Panel(RunInfoCanvas canvas)
         {
             GameObject l_Canvas = canvas.gameObject;
-            SceneWiring.Set(canvas, "m_Background", Child(l_Canvas, "Background").AddComponent<CanvasGroup>());
-            GameObject l_Container = Child(l_Canvas, "Container");
+            SceneWiring.Set(canvas, "m_Background", SceneWiring.Child(l_Canvas, "Background", ui: true).AddComponent<CanvasGroup>());
+            GameObject l_Container = SceneWiring.Child(l_Canvas, "Container", ui: true);
             SceneWiring.Set(canvas, "m_Container", l_Container.transform);
-            SceneWiring.Set(canvas, "m_DefaultPlace", Child(l_Canvas, "DefaultPlace").transform);
-            SceneWiring.Set(canvas, "m_PlaceToReach", Child(l_Canvas, "PlaceToReach").transform);
+            SceneWiring.Set(canvas, "m_DefaultPlace", SceneWiring.Child(l_Canvas, "DefaultPlace", ui: true).transform);
+            SceneWiring.Set(canvas, "m_PlaceToReach", SceneWiring.Child(l_Canvas, "PlaceToReach", ui: true).transform);
 
             foreach (string l_Tab in new[] { "m_TXT_Header", "m_TXT_Progression", "m_TXT_Pieces", "m_TXT_Tiles", "m_TXT_EnemyModifier", "m_TXT_Bosses", "m_TXT_Strains", "m_TXT_GambitCount" })
             {
@@ -427,9 +407,9 @@ namespace Sytavio.CHE.Host
             }
 
             string[] l_Names = { "Progression", "Pieces", "Tiles", "EnemyModifier", "Bosses", "Strains" };
-            GameObject[] l_Pages = l_Names.Select(n => Child(l_Container, "Page_" + n, false)).ToArray();
+            GameObject[] l_Pages = l_Names.Select(n => SceneWiring.Child(l_Container, "Page_" + n, false, ui: true)).ToArray();
             SceneWiring.Set(canvas, "m_Pages", l_Pages);
-            SceneWiring.Set(canvas, "m_Lock", Child(l_Container, "StrainsLock"));
+            SceneWiring.Set(canvas, "m_Lock", SceneWiring.Child(l_Container, "StrainsLock", ui: true));
             return l_Pages;
         }
 
@@ -440,7 +420,7 @@ namespace Sytavio.CHE.Host
         {
             foreach (string l_Item in Menus.Items(dataName))
             {
-                JsonUtility.FromJsonOverwrite(l_Item, scene.Add<T>(Child(parent, typeof(T).Name)));
+                JsonUtility.FromJsonOverwrite(l_Item, scene.Add<T>(SceneWiring.Child(parent, typeof(T).Name, ui: true)));
             }
         }
 
@@ -451,44 +431,9 @@ namespace Sytavio.CHE.Host
             return l_Canvas;
         }
 
-        private static GameObject Child(GameObject parent, string name, bool active = true)
-        {
-            GameObject l_Object = new GameObject(name, typeof(RectTransform));
-            l_Object.transform.SetParent(parent.transform, false);
-            l_Object.SetActive(active);
-            return l_Object;
-        }
-
         private static void Text(MonoBehaviour owner, GameObject parent, string field)
         {
-            SceneWiring.Set(owner, field, Child(parent, field).AddComponent<TextMeshProUGUI>());
-        }
-
-        /// <summary>
-        /// Fills the references a prefab's component leaves empty with blank parts of it.
-        /// </summary>
-        private static void Fill(Component component)
-        {
-            for (Type l_Type = component.GetType(); l_Type != typeof(MonoBehaviour); l_Type = l_Type.BaseType)
-            {
-                foreach (FieldInfo l_Field in l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!l_Field.IsDefined(typeof(SerializeField), true) && !l_Field.IsPublic)
-                    {
-                        continue;
-                    }
-
-                    if (typeof(UnityEngine.Object).IsAssignableFrom(l_Field.FieldType) && (l_Field.GetValue(component) as UnityEngine.Object) == null)
-                    {
-                        l_Field.SetValue(component, SceneWiring.Blank(component, l_Field.Name, l_Field.FieldType));
-                    }
-                }
-            }
-        }
-
-        private static Type GameType(string name)
-        {
-            return s_GameAssembly.GetTypes().First(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
+            SceneWiring.Set(owner, field, SceneWiring.Child(parent, field, ui: true).AddComponent<TextMeshProUGUI>());
         }
 
         #endregion
