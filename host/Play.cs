@@ -23,6 +23,8 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private const int MONEY_POOL_SIZE = 20;
 
+        private static readonly Vector3 s_BelowScreen = new Vector3(0f, -1000f, 0f);
+
         #endregion
 
         #region Building
@@ -100,6 +102,12 @@ namespace Sytavio.CHE.Host
             GameObject l_Thumb = SceneWiring.Child(l_Retry, "Thumb");
             l_Thumb.transform.localScale = Vector3.zero;
             SceneWiring.Set(l_CanvasRetry, "m_Thumb", l_Thumb.transform);
+            // Its hint waits below the screen and slides up while R is held.
+            GameObject l_Container = SceneWiring.Child(l_Retry, "Container", localPosition: s_BelowScreen);
+            SceneWiring.Set(l_CanvasRetry, "m_Container", l_Container.transform);
+            SceneWiring.Set(l_CanvasRetry, "m_DefaultPlace", SceneWiring.Child(l_Retry, "DefaultPlace", localPosition: s_BelowScreen).transform);
+            SceneWiring.Set(l_CanvasRetry, "m_PlaceToReach", SceneWiring.Child(l_Retry, "PlaceToReach", localPosition: new Vector3(0f, -400f, 0f)).transform);
+            SceneWiring.Set(l_CanvasRetry, "m_TXT_QuickRestart", SceneWiring.Child(l_Container, "m_TXT_QuickRestart").AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_Interface, "m_CanvasRetry", l_Retry);
 
             GameObject l_CallToAction = scene.Root("CNV_CallToAction", false);
