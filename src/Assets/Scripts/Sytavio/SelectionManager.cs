@@ -1312,9 +1312,7 @@ namespace Sytavio.CHE
                     else
                     {
                         CanPlace = false;
-                        TileManager.Instance.ChangeTile(tile);
-                        OnPlaceTile?.Invoke();
-                        StartCoroutine(CO_Shop(3f));
+                        ReplaceTile(tile);
                     }
                 }
                 m_Tile = null;
@@ -1324,7 +1322,7 @@ namespace Sytavio.CHE
         }
 
         /// <summary>
-        /// Replaces a tile already modified, once the player confirmed it.
+        /// Places the tile on a brand new one, or on one already modified once the player confirmed it, then back to the shop.
         /// </summary>
         public void ReplaceTile(TileBehaviour tile)
         {
