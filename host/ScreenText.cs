@@ -48,17 +48,6 @@ namespace Sytavio.CHE.Host
         private static bool IsSeen(Component text)
         {
             Transform l_Screen = null;
-            for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
-            {
-                l_Screen = l_Parent.GetComponent<Canvas>() != null ? l_Parent : l_Screen;
-            }
-
-            Vector3 l_Place = l_Screen != null ? l_Screen.InverseTransformPoint(text.transform.position) : Vector3.zero;
-            if (Mathf.Abs(l_Place.x) > Screen.width / 2f || Mathf.Abs(l_Place.y) > Screen.height / 2f)
-            {
-                return false;
-            }
-
             bool l_Groups = true;
             for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
             {
@@ -70,9 +59,11 @@ namespace Sytavio.CHE.Host
                 }
 
                 l_Groups &= !l_Group.Any(g => g.ignoreParentGroups);
+                l_Screen = l_Parent.GetComponent<Canvas>() != null ? l_Parent : l_Screen;
             }
 
-            return true;
+            Vector3 l_Place = l_Screen != null ? l_Screen.InverseTransformPoint(text.transform.position) : Vector3.zero;
+            return Mathf.Abs(l_Place.x) <= Screen.width / 2f && Mathf.Abs(l_Place.y) <= Screen.height / 2f;
         }
     }
 }
