@@ -28,6 +28,28 @@ namespace Sytavio.CHE.Tests
         }
 
         /// <summary>
+        /// That run saved at that game with that boss order, a pawn on c4 its only enemy, and continued.
+        /// </summary>
+        private static Game ContinuedWithOnePawn(string save, int wave, params Boss[] bossOrder)
+        {
+            string l_Save;
+            using (Game l_Run = Placement(save))
+            {
+                l_Save = File.ReadAllText(l_Run.SavePath);
+            }
+
+            Data l_Data = Serializer.Deserialize<Data>(l_Save);
+            l_Data.CurrentWave = wave;
+            l_Data.BossOrder = bossOrder;
+            l_Data.Waves[wave] = new Waves { Pieces = new[] { PieceType.PAWN }, State = new[] { PieceState.NONE }, Position = new[] { new UnityEngine.Vector2Int(2, 1) } };
+            Game l_Game = new Game();
+            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
+            l_Game.Boot();
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
+            return l_Game;
+        }
+
+        /// <summary>
         /// A gambit put in the first free place, as the shop does when it is bought.
         /// </summary>
         private static GambitBehaviour Give(Game game, string id)
@@ -318,21 +340,9 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void AWonRunGivesTheHeldGambitsAMedalOfItsDifficulty_TheCollectionShowsThemAndWhatIsLocked()
         {
-            string l_Save;
-            using (Game l_Run = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"CurrentDifficulty\": 1}"))
-            {
-                l_Save = File.ReadAllText(l_Run.SavePath);
-            }
-
             // The run saved at its last game (the Portal's), a pawn on c4 its only enemy: the rook's capture wins the run.
-            Data l_Data = Serializer.Deserialize<Data>(l_Save);
-            l_Data.CurrentWave = 24;
-            l_Data.BossOrder = new[] { Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.PORTAL, Boss.FINAL };
-            l_Data.Waves[24] = new Waves { Pieces = new[] { PieceType.PAWN }, State = new[] { PieceState.NONE }, Position = new[] { new UnityEngine.Vector2Int(2, 1) } };
-            using Game l_Game = new Game();
-            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
-            l_Game.Boot();
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
+            using Game l_Game = ContinuedWithOnePawn("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"CurrentDifficulty\": 1}", 24,
+                Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.PORTAL, Boss.FINAL);
             Give(l_Game, "addiction");
             Give(l_Game, "afk");
             for (int i = 0; i < 40 && Square("c4").Piece == null; i++)
@@ -392,21 +402,8 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void Bosses_ABeatenBossAddsTenCoinsToTheToothsPrice_AndValidatesTheHeldGambitsForMedals()
         {
-            string l_Save;
-            using (Game l_Run = Placement())
-            {
-                l_Save = File.ReadAllText(l_Run.SavePath);
-            }
-
             // The run saved at its first boss game (the Portal's), a pawn on c4 its only enemy.
-            Data l_Data = Serializer.Deserialize<Data>(l_Save);
-            l_Data.CurrentWave = 4;
-            l_Data.BossOrder = new[] { Boss.PORTAL, Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.FINAL };
-            l_Data.Waves[4] = new Waves { Pieces = new[] { PieceType.PAWN }, State = new[] { PieceState.NONE }, Position = new[] { new UnityEngine.Vector2Int(2, 1) } };
-            using Game l_Game = new Game();
-            File.WriteAllText(l_Game.SavePath, Serializer.Serialize(l_Data, typeof(Data)));
-            l_Game.Boot();
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.Continue", "wait 6");
+            using Game l_Game = ContinuedWithOnePawn(SAVE, 4, Boss.PORTAL, Boss.GEISHA, Boss.MASK, Boss.COMPUTER, Boss.CLOCK, Boss.FINAL);
             Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
             Assert.True(ChessDataManager.Instance.IsBossLevel);
             GambitBehaviour l_Tooth = Give(l_Game, "boss-tooth");

@@ -330,10 +330,7 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void TheGamepadCursorPicksAPieceOnTheBoardAndPutsItDownElsewhere()
         {
-            using Game l_Game = new Game();
-            l_Game.Boot();
-            DataManager.Instance.Data.TutorialDone_Playtest = true;
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 6", "press CanvasPieceSelector.StopWheels", "wait 6");
+            using Game l_Game = NewRunOnTheBoard();
             Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
 
             using Gamepad l_Gamepad = new Gamepad(l_Game);
@@ -360,10 +357,7 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void DownFromTheBoardTheGamepadReachesGoThenInGameTheWait()
         {
-            using Game l_Game = new Game();
-            l_Game.Boot();
-            DataManager.Instance.Data.TutorialDone_Playtest = true;
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 6", "press CanvasPieceSelector.StopWheels", "wait 6");
+            using Game l_Game = NewRunOnTheBoard();
 
             using Gamepad l_Gamepad = new Gamepad(l_Game);
             for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
@@ -449,10 +443,7 @@ namespace Sytavio.CHE.Tests
         [Fact]
         public void EachBossHasItsMusicAndAmbiance()
         {
-            using Game l_Game = new Game();
-            l_Game.Boot();
-            DataManager.Instance.Data.TutorialDone_Playtest = true;
-            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 4", "press CanvasPieceSelector.StopWheels", "wait 14");
+            using Game l_Game = NewRunOnTheBoard();
 
             // The run saved at its first boss game, continued from the menu.
             Data l_Data = Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath));
@@ -465,6 +456,18 @@ namespace Sytavio.CHE.Tests
             Ambiance l_Ambiance = SceneWiring.Get<SerializableDictionary<Boss, Ambiance>>(AmbianceManager.Instance, "m_AmbiancePerBoss")[l_Boss];
             ParticleSystem l_Particles = SceneWiring.Get<ParticleSystem>(AmbianceManager.Instance, "m_ParticleSystemAmbiance");
             Assert.Equal(Hex(l_Ambiance.ParticleColor_1), Hex(l_Particles.main.startColor.colorMin));
+        }
+
+        /// <summary>
+        /// The game booted on a save whose tutorial is done, and a new run started up to its placement screen.
+        /// </summary>
+        private static Game NewRunOnTheBoard()
+        {
+            Game l_Game = new Game();
+            l_Game.Boot();
+            DataManager.Instance.Data.TutorialDone_Playtest = true;
+            l_Game.Run("press CanvasMenu.StartRun", "wait 1", "press StartRunCanvas.NewRun", "wait 4", "press CanvasPieceSelector.StopWheels", "wait 14");
+            return l_Game;
         }
 
         private static Ambiance AmbianceOf(string field)
