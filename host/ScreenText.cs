@@ -47,18 +47,19 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static bool IsSeen(Component text)
         {
+            if (Session.GroupsOver(text.transform).Any(g => g.alpha == 0f))
+            {
+                return false;
+            }
+
             Transform l_Screen = null;
-            bool l_Groups = true;
             for (Transform l_Parent = text.transform; l_Parent != null; l_Parent = l_Parent.parent)
             {
-                CanvasGroup[] l_Group = l_Groups ? l_Parent.GetComponents<CanvasGroup>().Where(g => g.enabled).ToArray() : new CanvasGroup[0];
-                if (l_Parent.localScale.x == 0f || l_Parent.localScale.y == 0f || l_Parent.GetComponents<Canvas>().Any(c => !c.enabled)
-                    || l_Group.Any(g => g.alpha == 0f))
+                if (l_Parent.localScale.x == 0f || l_Parent.localScale.y == 0f || l_Parent.GetComponents<Canvas>().Any(c => !c.enabled))
                 {
                     return false;
                 }
 
-                l_Groups &= !l_Group.Any(g => g.ignoreParentGroups);
                 l_Screen = l_Parent.GetComponent<Canvas>() != null ? l_Parent : l_Screen;
             }
 

@@ -180,26 +180,33 @@ namespace Sytavio.CHE.Host
 
             Selectable l_Selectable = element.GetComponent<Selectable>();
             EventTrigger l_Trigger = element.GetComponent<EventTrigger>();
-            if ((l_Selectable != null && !l_Selectable.IsInteractable()) || (l_Trigger != null && !l_Trigger.enabled))
+            if ((l_Selectable != null && !l_Selectable.IsInteractable()) || (l_Trigger != null && !l_Trigger.enabled)
+                || GroupsOver(element.transform).Any(g => !g.interactable))
             {
                 return "not interactable";
             }
 
-            for (Transform l_Parent = element.transform; l_Parent != null; l_Parent = l_Parent.parent)
+            return null;
+        }
+
+        /// <summary>
+        /// The enabled CanvasGroups that act on an element: its own and those above it, up to one that ignores its parents' groups.
+        /// </summary>
+        public static IEnumerable<CanvasGroup> GroupsOver(Transform element)
+        {
+            for (Transform l_Parent = element; l_Parent != null; l_Parent = l_Parent.parent)
             {
                 CanvasGroup[] l_Groups = l_Parent.GetComponents<CanvasGroup>().Where(g => g.enabled).ToArray();
-                if (l_Groups.Any(g => !g.interactable))
+                foreach (CanvasGroup l_Group in l_Groups)
                 {
-                    return "not interactable";
+                    yield return l_Group;
                 }
 
                 if (l_Groups.Any(g => g.ignoreParentGroups))
                 {
-                    break;
+                    yield break;
                 }
             }
-
-            return null;
         }
 
         private static object Convert(string value, Type type)
