@@ -286,7 +286,7 @@ namespace Sytavio.CHE.Host
         /// <summary>
         /// The places along each direction, 1 to reach steps away, nearest first.
         /// </summary>
-        private static Transform[] Places(Transform parent, string name, Vector2Int[] directions, int reach)
+        public static Transform[] Places(Transform parent, string name, Vector2Int[] directions, int reach)
         {
             List<Transform> l_Places = new List<Transform>();
             foreach (Vector2Int l_Direction in directions)
@@ -356,13 +356,7 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Selector, "m_Wheels", l_Wheels);
-            LightBulbManager l_Bulbs = scene.Add<LightBulbManager>(l_Selector.gameObject);
-            for (int i = 0; i < BULB_COUNT; i++)
-            {
-                l_Bulbs.LightBulbs.Add(scene.Add<LightBulbBehaviour>(SceneWiring.Child(l_Selector.gameObject, "Bulb_" + (i + 1))));
-            }
-
-            SceneWiring.Set(l_Selector, "m_BulbManager", l_Bulbs);
+            SceneWiring.Set(l_Selector, "m_BulbManager", scene.Bulbs(l_Selector.gameObject, BULB_COUNT));
 
             // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();

@@ -145,7 +145,7 @@ namespace Sytavio.CHE.Host
 
             foreach ((State l_State, Type l_Type) in s_Canvases)
             {
-                GameObject l_Canvas = Canvas(scene, "CNV_" + l_State);
+                GameObject l_Canvas = scene.Canvas("CNV_" + l_State, false);
                 if (l_Type != null)
                 {
                     scene.Add(l_Canvas, l_Type);
@@ -172,8 +172,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildInfoOnBoard(SceneWiring scene)
         {
-            GameObject l_Canvas = scene.Root("CNV_InfoOnBoard");
-            l_Canvas.AddComponent<Canvas>();
+            GameObject l_Canvas = scene.Canvas("CNV_InfoOnBoard");
             CanvasInfoOnBoard l_Info = scene.Add<CanvasInfoOnBoard>(l_Canvas);
             GameObject l_Content = SceneWiring.Child(l_Canvas, "Content");
             SceneWiring.Set(l_Info, "m_Content", l_Content.transform);
@@ -190,13 +189,6 @@ namespace Sytavio.CHE.Host
                     SceneWiring.Set(l_Info, l_Text, SceneWiring.Child(l_Container, l_Text).AddComponent<TMPro.TextMeshProUGUI>());
                 }
             }
-        }
-
-        private static GameObject Canvas(SceneWiring scene, string name)
-        {
-            GameObject l_Canvas = scene.Root(name, false);
-            l_Canvas.AddComponent<Canvas>();
-            return l_Canvas;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Sytavio.CHE.Host
             BuildGlyphs(scene);
             BuildBoardFocus(scene);
 
-            scene.Add<CanvasVisualFeedbacks>(scene.Root("CNV_VisualFeedbacks")).gameObject.AddComponent<Canvas>();
+            scene.Add<CanvasVisualFeedbacks>(scene.Canvas("CNV_VisualFeedbacks"));
             SceneWiring.Set(scene.Placed<AmbianceManager>(), "m_Camera", scene.Placed<CameraManager>().GetComponent<Camera>());
         }
 
@@ -102,14 +102,14 @@ namespace Sytavio.CHE.Host
                 ButtonSettings l_TabLook = l_Tab.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_TabLook, "m_Background", l_Tab.gameObject.AddComponent<Image>());
                 SceneWiring.Set(l_Settings, "m_" + l_Pages[i] + "Button", l_TabLook);
-                Text(l_Settings, l_Tab.gameObject, l_Headers[i]);
+                SceneWiring.Texts(l_Settings, l_Tab.gameObject, l_Headers[i]);
 
                 l_Page[l_Pages[i]] = SceneWiring.Child(l_Canvas, l_Pages[i], false);
                 l_Page[l_Pages[i]].transform.localPosition = new Vector3(0f, 200f, 0f);
                 SceneWiring.Set(l_Settings, "m_" + l_Pages[i] + "Container", l_Page[l_Pages[i]]);
             }
 
-            Texts(l_Settings, l_Page["Gameplay"], "m_TextHeaderLanguage", "m_RealLanguage", "m_ControlsTitle", "m_CurrentControls",
+            SceneWiring.Texts(l_Settings, l_Page["Gameplay"], "m_TextHeaderLanguage", "m_RealLanguage", "m_ControlsTitle", "m_CurrentControls",
                 "m_GridAnimationText", "m_HoldToSell", "m_CameraParallaxText");
             Buttons(l_Page["Gameplay"], l_Settings, "LeftArrow_Language", "RightArrow_Language", "LeftArrow_Controls", "RightArrow_Controls",
                 "CheckGridAnimation", "CheckHoldToSell", "CheckParallax");
@@ -117,9 +117,9 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Fps = SceneWiring.Child(l_Page["Graphics"], "FPS");
             SceneWiring.Set(l_Settings, "m_FPS_Container", l_Fps);
-            Texts(l_Settings, l_Fps, "m_FPS_Title", "m_FPS_Text");
+            SceneWiring.Texts(l_Settings, l_Fps, "m_FPS_Title", "m_FPS_Text");
             Buttons(l_Fps, l_Settings, "LeftArrow_FPS", "RightArrow_FPS");
-            Texts(l_Settings, l_Page["Graphics"], "m_ResolutionTitle", "m_Resolution", "m_TextHeaderFullscreen", "m_VSync_Text",
+            SceneWiring.Texts(l_Settings, l_Page["Graphics"], "m_ResolutionTitle", "m_Resolution", "m_TextHeaderFullscreen", "m_VSync_Text",
                 "m_TextHeaderCRT_Filter", "m_TextHeaderBorderEffect", "m_ChromaticAberrationText");
             Buttons(l_Page["Graphics"], l_Settings, "LeftArrow_Resolution", "RightArrow_Resolution", "CheckFullScreen", "CheckVSync",
                 "CheckBorderEffect", "CheckChromaticAberration");
@@ -127,20 +127,20 @@ namespace Sytavio.CHE.Host
             Slider(l_Settings, l_Page["Graphics"], "m_CRT_Slider", l_Settings.OnCRTValueChanged);
             SceneWiring.Set(l_Settings, "m_CRTFilter", scene.Add<CRT>(scene.Root("CRT")));
 
-            Texts(l_Settings, l_Page["Audio"], "m_TextHeaderMusicVolume", "m_TextHeaderSoundVolume");
+            SceneWiring.Texts(l_Settings, l_Page["Audio"], "m_TextHeaderMusicVolume", "m_TextHeaderSoundVolume");
             Slider(l_Settings, l_Page["Audio"], "m_MusicSlider", l_Settings.OnMusicValueChanged);
             Slider(l_Settings, l_Page["Audio"], "m_SoundEffectSlider", l_Settings.OnSoundValueChanged);
 
-            Texts(l_Settings, l_Page["Twitch"], "m_Twitch_Activate", "m_Twitch_Explanation", "m_TXT_TwitchExtension");
+            SceneWiring.Texts(l_Settings, l_Page["Twitch"], "m_Twitch_Activate", "m_Twitch_Explanation", "m_TXT_TwitchExtension");
             Buttons(l_Page["Twitch"], l_Settings, "CheckTwitchExtension");
             Checks(l_Settings, l_Page["Twitch"], "m_TwitchExtension");
             GameObject l_Twitch = SceneWiring.Child(l_Page["Twitch"], "Connection");
             l_Twitch.transform.localPosition = new Vector3(0f, -100f, 0f);
             SceneWiring.Set(l_Settings, "m_CanvasGroupTwitch", l_Twitch.AddComponent<CanvasGroup>());
-            Texts(l_Settings, l_Twitch, "m_Twitch_Auth_Explanation", "m_Twitch_Authenticate", "m_Twitch_ActivateExtensionChaosMode", "m_TwitchConnectionStatus");
+            SceneWiring.Texts(l_Settings, l_Twitch, "m_Twitch_Auth_Explanation", "m_Twitch_Authenticate", "m_Twitch_ActivateExtensionChaosMode", "m_TwitchConnectionStatus");
             Buttons(l_Twitch, l_Settings, "OpenTwitchUI", "OpenTwitchExtension", "OpenTwitchExplanation");
 
-            Texts(l_Settings, l_Canvas, "m_TextHeader");
+            SceneWiring.Texts(l_Settings, l_Canvas, "m_TextHeader");
             SceneWiring.Button(l_Canvas, "BTN_Close", l_Settings.Close, below: true);
             SceneWiring.Set(l_Settings, "m_NavigationLayer", Layer(l_Canvas, l_FirstTab));
             Cancel(l_Canvas, l_Settings.Close);
@@ -165,7 +165,7 @@ namespace Sytavio.CHE.Host
                 DIFFICULTY l_Name = SceneWiring.Get<DIFFICULTY>(l_Level, "m_Difficulty");
                 l_Object.name = l_Name.ToString();
                 l_Object.transform.localPosition = new Vector3(300f * (int)l_Name, 0f, 0f);
-                Texts(l_Level, l_Object, "m_TextDifficulty", "m_TextPreviousModifier");
+                SceneWiring.Texts(l_Level, l_Object, "m_TextDifficulty", "m_TextPreviousModifier");
                 SceneWiring.Set(l_Level, "m_Check", SceneWiring.Child(l_Object, "Done"));
 
                 Button l_Button = SceneWiring.Button(l_Object, "BTN_Go", l_Level.Click, below: true);
@@ -173,9 +173,7 @@ namespace Sytavio.CHE.Host
                 SceneWiring.Set(l_Level, "m_Button", l_Button.transform);
                 SceneWiring.Set(l_Level, "m_lockedCanvasGroup", l_Object.AddComponent<CanvasGroup>());
                 SceneWiring.Set(l_Level, "m_LockedItem", new[] { SceneWiring.Child(l_Object, "Locked") });
-                LightBulbManager l_Lights = l_Object.AddComponent<LightBulbManager>();
-                l_Lights.LightBulbs = Enumerable.Range(0, 4).Select(i => scene.Add<LightBulbBehaviour>(SceneWiring.Child(l_Object, "Bulb"))).ToList();
-                SceneWiring.Set(l_Level, "m_LightBulbManager", l_Lights);
+                SceneWiring.Set(l_Level, "m_LightBulbManager", scene.Bulbs(l_Object, 4));
 
                 Strain[] l_Strains = SceneWiring.Get<Strain[]>(l_Level, "m_Strains");
                 SceneWiring.Set(l_Level, "m_StrainItem", l_Strains.Select(s => scene.Add<StrainUnlockItem>(SceneWiring.Child(l_Object, s.ToString()))).ToArray());
@@ -279,11 +277,11 @@ namespace Sytavio.CHE.Host
                 l_First = l_First ?? l_Tab;
                 l_Tabs[i] = l_Tab.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_Tabs[i], "m_Background", l_Tab.gameObject.AddComponent<Image>());
-                Text(l_Credits, l_Tab.gameObject, "m_ButtonText_" + l_Slides[i]);
+                SceneWiring.Texts(l_Credits, l_Tab.gameObject, "m_ButtonText_" + l_Slides[i]);
 
                 l_SlideObjects[i] = SceneWiring.Child(l_Canvas, l_Slides[i], false);
                 l_SlideObjects[i].transform.localPosition = new Vector3(0f, 200f, 0f);
-                Texts(l_Credits, l_SlideObjects[i], l_Texts[i]);
+                SceneWiring.Texts(l_Credits, l_SlideObjects[i], l_Texts[i]);
             }
 
             CreditPublisherSlide l_Publisher = scene.Add<CreditPublisherSlide>(l_SlideObjects[1]);
@@ -294,7 +292,7 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_Credits, "m_Slides", l_SlideObjects);
             SceneWiring.Set(l_Credits, "m_ButtonSettings", l_Tabs);
-            Texts(l_Credits, l_Canvas, "m_Title");
+            SceneWiring.Texts(l_Credits, l_Canvas, "m_Title");
             SceneWiring.Button(l_Canvas, "BTN_Close", l_Credits.Close, below: true);
             SceneWiring.Set(l_Credits, "m_NavigationLayer", Layer(l_Canvas, l_First));
             Cancel(l_Canvas, l_Credits.Close);
@@ -489,19 +487,6 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(owner, field, l_Slider);
         }
 
-        private static void Text(MonoBehaviour owner, GameObject parent, string field)
-        {
-            TextMeshProUGUI l_Text = SceneWiring.Child(parent, field, ui: true).AddComponent<TextMeshProUGUI>();
-            SceneWiring.Set(owner, field, l_Text);
-        }
-
-        private static void Texts(MonoBehaviour owner, GameObject parent, params string[] fields)
-        {
-            foreach (string l_Field in fields)
-            {
-                Text(owner, parent, l_Field);
-            }
-        }
 
         private static void Checks(MonoBehaviour owner, GameObject parent, params string[] fields)
         {

@@ -3,7 +3,6 @@ using System.Text;
 using Sytavio.Core;
 using Sytavio.Module.Pooling;
 using Sytavio.TextHelpers;
-using Febucci.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,8 +47,7 @@ namespace Sytavio.CHE.Host
 
             // The wait button sits on a canvas of its own that stays up: the first games' tutorial hides it while the board is set up.
             // It stands below the board and right of the GO button: down from the board, the gamepad reaches GO, then in game the wait.
-            GameObject l_Hud = scene.Root("CNV_Hud");
-            l_Hud.AddComponent<Canvas>();
+            GameObject l_Hud = scene.Canvas("CNV_Hud");
             WaitButton l_Wait = scene.Add<WaitButton>(SceneWiring.Child(l_Hud, "BTN_Wait"));
             l_Wait.transform.localPosition = new Vector3(700f, -450f, 0f);
             l_Wait.gameObject.AddComponent<Image>();
@@ -96,8 +94,7 @@ namespace Sytavio.CHE.Host
         {
             InterfaceManager l_Interface = scene.Placed<InterfaceManager>();
 
-            GameObject l_Retry = scene.Root("CNV_Retry");
-            l_Retry.AddComponent<Canvas>();
+            GameObject l_Retry = scene.Canvas("CNV_Retry");
             CanvasRetry l_CanvasRetry = scene.Add<CanvasRetry>(l_Retry);
             GameObject l_Thumb = SceneWiring.Child(l_Retry, "Thumb");
             l_Thumb.transform.localScale = Vector3.zero;
@@ -110,37 +107,21 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_CanvasRetry, "m_TXT_QuickRestart", SceneWiring.Child(l_Container, "m_TXT_QuickRestart").AddComponent<TextMeshProUGUI>());
             SceneWiring.Set(l_Interface, "m_CanvasRetry", l_Retry);
 
-            GameObject l_CallToAction = scene.Root("CNV_CallToAction", false);
-            l_CallToAction.AddComponent<Canvas>();
+            GameObject l_CallToAction = scene.Canvas("CNV_CallToAction", false);
             scene.Add<CanvasCallToAction>(l_CallToAction);
             SceneWiring.Set(l_Interface, "m_CanvasCallToAction", l_CallToAction);
         }
 
         /// <summary>
-        /// The tutorial canvas, and the step it opens in game when a piece waits in the stock and there is room on the board.
+        /// The tutorial canvas, which holds the steps (Tutorial).
         /// </summary>
         private static void BuildTutorial(SceneWiring scene)
         {
             TutorialManager l_Tutorial = scene.Placed<TutorialManager>();
-            GameObject l_Canvas = scene.Root("CNV_Tutorial", false);
-            l_Canvas.AddComponent<Canvas>();
+            GameObject l_Canvas = scene.Canvas("CNV_Tutorial", false);
             SceneWiring.Set(l_Tutorial, "m_CanvasTutorial", l_Canvas);
             SceneWiring.Set(l_Tutorial, "m_CanvasTutorialChild", SceneWiring.Child(l_Canvas, "Steps").transform);
             l_Tutorial.Background = SceneWiring.Child(l_Canvas, "Background").AddComponent<Image>();
-
-            GameObject l_Step = new GameObject("TutorialStockToBoard", typeof(RectTransform));
-            l_Step.MarkAsPrefab();
-            TutorialStockToBoard l_StockToBoard = l_Step.AddComponent<TutorialStockToBoard>();
-            SceneWiring.ApplyData(l_StockToBoard, nameof(TutorialStockToBoard));
-            GameObject l_Sentence = SceneWiring.Child(l_Step, "TXT_Sentence", ui: true);
-            SceneWiring.Set(l_StockToBoard, "m_Text", l_Sentence.AddComponent<TextMeshProUGUI>());
-            SceneWiring.Set(l_StockToBoard, "m_Typewriter", l_Sentence.AddComponent<TypewriterByCharacter>());
-            Button l_Next = SceneWiring.Button(l_Step, "BTN_Next");
-            SceneWiring.Set(l_StockToBoard, "m_NextButton", l_Next.transform);
-            SceneWiring.Set(l_StockToBoard, "m_NextText", SceneWiring.Child(l_Next.gameObject, "TXT_Next", ui: true).AddComponent<TextMeshProUGUI>());
-            l_Step.AddComponent<NavigationLayer>().FirstSelected = l_Next;
-            SceneWiring.Fill(l_Step);
-            SceneWiring.Set(l_Tutorial, "m_TutorialPlacePieceFromStockToBoard", l_StockToBoard);
         }
 
         private static TMP_Text Text(GameObject parent, string name)

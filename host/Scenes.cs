@@ -30,8 +30,7 @@ namespace Sytavio.CHE.Host
 
             InterfaceManagerTutorial l_Manager = l_Scene.Manager<InterfaceManagerTutorial>();
 
-            GameObject l_Tutorial = l_Scene.Root("CNV_Tutorial");
-            l_Tutorial.AddComponent<Canvas>();
+            GameObject l_Tutorial = l_Scene.Canvas("CNV_Tutorial");
             CanvasTutorialPlaceholder l_Slides = l_Scene.Add<CanvasTutorialPlaceholder>(l_Tutorial);
 
             TutorialMessage[] l_Messages = new TutorialMessage[SLIDE_COUNT];
@@ -45,8 +44,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Slides, "m_Messages", l_Messages);
             SceneWiring.Set(l_Slides, "m_Dots", l_Dots);
 
-            GameObject l_Choice = l_Scene.Root("CNV_Choice", false);
-            l_Choice.AddComponent<Canvas>();
+            GameObject l_Choice = l_Scene.Canvas("CNV_Choice", false);
             SceneWiring.Child(l_Choice, "BTN_Play").AddComponent<Button>().onClick.AddListener(l_Manager.LoadGameScene);
 
             SceneWiring.Set(l_Manager, "m_CNV_Choice", l_Choice);

@@ -19,7 +19,6 @@ namespace Sytavio.CHE.Host
     {
         #region Fields
 
-        public const int BULB_COUNT = 8;
         public const int GACHAPON_CHOICES = 3;
 
         /// <summary>
@@ -91,8 +90,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildTileConfirmation(SceneWiring scene)
         {
-            GameObject l_Root = scene.Root("CNV_TileConfirmation", false);
-            l_Root.AddComponent<Canvas>();
+            GameObject l_Root = scene.Canvas("CNV_TileConfirmation", false);
             SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasTileConfirmation", scene.Add<CanvasTileConfirmation>(l_Root));
             SceneWiring.Fill(l_Root);
         }
@@ -204,7 +202,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Apparition, "m_Light", l_Lights);
             SceneWiring.Set(l_Apparition, "m_LightColor", l_LightColors);
             SceneWiring.Set(l_Canvas, "m_ChoiceApparition", l_Apparition);
-            SceneWiring.Set(l_Canvas, "m_BulbManagers", new[] { Bulbs(l_Root, "Bulbs") });
+            SceneWiring.Set(l_Canvas, "m_BulbManagers", new[] { scene.Bulbs(SceneWiring.Child(l_Root, "Bulbs", ui: true), Board.BULB_COUNT) });
             SceneWiring.Fill(l_Root);
         }
 
@@ -233,7 +231,7 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Canvas, "m_Wheels", l_Wheels);
-            SceneWiring.Set(l_Canvas, "m_BulbManager", Bulbs(l_Root, "Bulbs"));
+            SceneWiring.Set(l_Canvas, "m_BulbManager", scene.Bulbs(SceneWiring.Child(l_Root, "Bulbs", ui: true), Board.BULB_COUNT));
 
             GameObject l_Reward = SceneWiring.Child(l_Root, "Reward", ui: true);
             ChessPieceRewardWheelBehaviour l_RewardWheel = l_Reward.AddComponent<ChessPieceRewardWheelBehaviour>();
@@ -317,8 +315,8 @@ namespace Sytavio.CHE.Host
             ChoiceBehaviourTile l_Choice = SceneWiring.Child(l_Reward, "TileChoice", ui: true).AddComponent<ChoiceBehaviourTile>();
             SceneWiring.Set(l_Choice, "m_CanvasPachinko", l_Canvas);
             SceneWiring.Set(l_Canvas, "m_ChoiceBehaviourTile", l_Choice);
-            SceneWiring.Set(l_Canvas, "m_BulbManager_Left", Bulbs(l_Root, "BulbsLeft"));
-            SceneWiring.Set(l_Canvas, "m_BulbManager_Right", Bulbs(l_Root, "BulbsRight"));
+            SceneWiring.Set(l_Canvas, "m_BulbManager_Left", scene.Bulbs(SceneWiring.Child(l_Root, "BulbsLeft", ui: true), Board.BULB_COUNT));
+            SceneWiring.Set(l_Canvas, "m_BulbManager_Right", scene.Bulbs(SceneWiring.Child(l_Root, "BulbsRight", ui: true), Board.BULB_COUNT));
             SceneWiring.Fill(l_Root, assets: false);
         }
 
@@ -404,21 +402,6 @@ namespace Sytavio.CHE.Host
             SceneWiring.Get<Transform>(l_Infos, "m_Container").localScale = Vector3.zero;
             SceneWiring.Set(l_Tile, "m_Visual_World", l_World);
             return l_Tile;
-        }
-
-        /// <summary>
-        /// A string of light bulbs that the lights run along.
-        /// </summary>
-        private static LightBulbManager Bulbs(GameObject parent, string name)
-        {
-            GameObject l_Object = SceneWiring.Child(parent, name, ui: true);
-            LightBulbManager l_Manager = l_Object.AddComponent<LightBulbManager>();
-            for (int i = 0; i < BULB_COUNT; i++)
-            {
-                l_Manager.LightBulbs.Add(SceneWiring.Child(l_Object, "Bulb_" + (i + 1), ui: true).AddComponent<LightBulbBehaviour>());
-            }
-
-            return l_Manager;
         }
 
         #endregion

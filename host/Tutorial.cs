@@ -43,6 +43,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Tutorial, "m_TutorialStart", Step<TutorialStepBehaviour>());
             SceneWiring.Set(l_Tutorial, "m_TutorialShop", Step<TutorialShopBehaviour>());
             SceneWiring.Set(l_Tutorial, "m_TutorialWave_2", Step<TutorialStepBehaviour_2>());
+            SceneWiring.Set(l_Tutorial, "m_TutorialPlacePieceFromStockToBoard", Step<TutorialStockToBoard>());
 
             BuildInGame(scene, l_Tutorial);
             BuildShop(scene, l_Tutorial);

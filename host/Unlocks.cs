@@ -75,7 +75,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildNotifications(SceneWiring scene)
         {
-            GameObject l_Canvas = Canvas(scene, "CNV_UnlockGambitNotification", true);
+            GameObject l_Canvas = scene.Canvas("CNV_UnlockGambitNotification", true);
             Canvas_UnlockGambitsNotification l_Notifications = scene.Add<Canvas_UnlockGambitsNotification>(l_Canvas);
             SceneWiring.Set(l_Notifications, "m_NotificationParent", SceneWiring.Child(l_Canvas, "Notifications", ui: true).transform);
 
@@ -84,7 +84,7 @@ namespace Sytavio.CHE.Host
             l_Prefab.AddComponent<CanvasGroup>();
             SceneWiring.Set(l_Notifications, "m_Notification", scene.Add<UI_NotificationUnlockGambitBehaviour>(l_Prefab));
 
-            GameObject l_EndOfRun = Canvas(scene, "CNV_UnlockGambit", false);
+            GameObject l_EndOfRun = scene.Canvas("CNV_UnlockGambit", false);
             Canvas_UnlockGambitEndOfRun l_Unlocks = scene.Add<Canvas_UnlockGambitEndOfRun>(l_EndOfRun);
             GameObject l_Hint = new GameObject("Hint", typeof(RectTransform));
             l_Hint.MarkAsPrefab();
@@ -156,7 +156,7 @@ namespace Sytavio.CHE.Host
             string[] l_Texts = { "m_TXT_RunProgression", "m_TXT_RunPieces", "m_TXT_RunTiles", "m_TXT_RunEnemyModifier", "m_TXT_RunBosses", "m_TXT_RunStrains" };
             for (int i = 0; i < l_Texts.Length; i++)
             {
-                Text(l_RunInfo, l_Pages[i], l_Texts[i]);
+                SceneWiring.Texts(l_RunInfo, l_Pages[i], l_Texts[i]);
             }
         }
 
@@ -165,10 +165,9 @@ namespace Sytavio.CHE.Host
         /// </summary>
         private static void BuildPause(SceneWiring scene)
         {
-            GameObject l_Canvas = Canvas(scene, "CNV_PAUSE", false);
+            GameObject l_Canvas = scene.Canvas("CNV_PAUSE", false);
             PauseCanvas l_Pause = scene.Add<PauseCanvas>(l_Canvas);
-            Text(l_Pause, l_Canvas, "m_TXT_Header");
-            Text(l_Pause, l_Canvas, "m_TXT_MainMenu");
+            SceneWiring.Texts(l_Pause, l_Canvas, "m_TXT_Header", "m_TXT_MainMenu");
             SceneWiring.Get<SerializableDictionary<State, GameObject>>(scene.Placed<InterfaceManager>(), "m_CanvasPerState")[State.PAUSE] = l_Canvas;
         }
 
@@ -213,8 +212,7 @@ namespace Sytavio.CHE.Host
                 GameObject l_Container = SceneWiring.Child(l_Object, "Container", ui: true);
                 l_Container.transform.localScale = Vector3.zero;
                 SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
-                Text(l_Info, l_Container, "m_TextCost");
-                Text(l_Info, l_Container, "m_SellExplanation");
+                SceneWiring.Texts(l_Info, l_Container, "m_TextCost", "m_SellExplanation");
                 SceneWiring.Fill(l_Object);
             }
 
@@ -228,10 +226,7 @@ namespace Sytavio.CHE.Host
                 l_Container.transform.localScale = Vector3.zero;
                 SceneWiring.Set(l_Info, "m_Container", l_Container.transform);
                 SceneWiring.Set(l_Info, "m_Canvas", l_Object.GetComponent<Canvas>());
-                foreach (string l_Field in new[] { "m_TextTitle", "m_TextDescription", "m_TextRarity", "m_TextCost", "m_SellExplanation" })
-                {
-                    Text(l_Info, l_Container, l_Field);
-                }
+                SceneWiring.Texts(l_Info, l_Container, "m_TextTitle", "m_TextDescription", "m_TextRarity", "m_TextCost", "m_SellExplanation");
 
                 SceneWiring.Set(l_Info, "m_SellContainer", SceneWiring.Child(l_Container, "Sell", ui: true).transform);
                 GambitMedalFeedback l_Medals = SceneWiring.Child(l_Container, "Medals", false, ui: true).AddComponent<GambitMedalFeedback>();
@@ -302,18 +297,7 @@ namespace Sytavio.CHE.Host
                 return;
             }
 
-            GameObject l_Parent = SceneWiring.Child(piece.gameObject, field, ui: true);
-            List<Transform> l_Places = new List<Transform>();
-            foreach (Vector2Int l_Direction in directions)
-            {
-                for (int l_Step = 1; l_Step <= reach; l_Step++)
-                {
-                    Vector3 l_Offset = new Vector3(l_Direction.x, l_Direction.y, 0f) * l_Step * Board.SPACING;
-                    l_Places.Add(SceneWiring.Child(l_Parent, field + "_" + l_Places.Count, localPosition: l_Offset).transform);
-                }
-            }
-
-            SceneWiring.Set(piece, field, l_Places.ToArray());
+            SceneWiring.Set(piece, field, Board.Places(SceneWiring.Child(piece.gameObject, field, ui: true).transform, field, directions, reach));
         }
 
         private static Type InfoType(string id)
@@ -401,10 +385,8 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(canvas, "m_DefaultPlace", SceneWiring.Child(l_Canvas, "DefaultPlace", ui: true).transform);
             SceneWiring.Set(canvas, "m_PlaceToReach", SceneWiring.Child(l_Canvas, "PlaceToReach", ui: true).transform);
 
-            foreach (string l_Tab in new[] { "m_TXT_Header", "m_TXT_Progression", "m_TXT_Pieces", "m_TXT_Tiles", "m_TXT_EnemyModifier", "m_TXT_Bosses", "m_TXT_Strains", "m_TXT_GambitCount" })
-            {
-                Text(canvas, l_Container, l_Tab);
-            }
+            SceneWiring.Texts(canvas, l_Container, "m_TXT_Header", "m_TXT_Progression", "m_TXT_Pieces", "m_TXT_Tiles", "m_TXT_EnemyModifier", "m_TXT_Bosses",
+                "m_TXT_Strains", "m_TXT_GambitCount");
 
             string[] l_Names = { "Progression", "Pieces", "Tiles", "EnemyModifier", "Bosses", "Strains" };
             GameObject[] l_Pages = l_Names.Select(n => SceneWiring.Child(l_Container, "Page_" + n, false, ui: true)).ToArray();
@@ -422,18 +404,6 @@ namespace Sytavio.CHE.Host
             {
                 JsonUtility.FromJsonOverwrite(l_Item, scene.Add<T>(SceneWiring.Child(parent, typeof(T).Name, ui: true)));
             }
-        }
-
-        private static GameObject Canvas(SceneWiring scene, string name, bool active)
-        {
-            GameObject l_Canvas = scene.Root(name, active);
-            l_Canvas.AddComponent<Canvas>();
-            return l_Canvas;
-        }
-
-        private static void Text(MonoBehaviour owner, GameObject parent, string field)
-        {
-            SceneWiring.Set(owner, field, SceneWiring.Child(parent, field, ui: true).AddComponent<TextMeshProUGUI>());
         }
 
         #endregion
