@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Sytavio.CHE.GameSpecific;
 using Sytavio.Core;
 using TMPro;
 using UnityEngine;
@@ -326,18 +327,28 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_StartRun, "m_PatDot", l_PatDots);
 
+            // New run, the seed field, continue and back, one below the other: the gamepad lands on new run.
+            RewiredSelectable l_NewRun = Menus.ActionButton(l_StartRun.gameObject, "BTN_NewRun", l_StartRun.NewRun, new Vector3(0f, 200f, 0f));
+            Menus.Layer(l_StartRun.gameObject, l_NewRun);
+
             // The continue button, greyed out and covered by "no run in progress" while there is none.
-            Button l_Continue = SceneWiring.Child(l_StartRun.gameObject, "BTN_Continue").AddComponent<Button>();
+            Button l_Continue = SceneWiring.Child(l_StartRun.gameObject, "BTN_Continue", ui: true).AddComponent<Button>();
             l_Continue.onClick.AddListener(l_StartRun.Continue);
             SceneWiring.Set(l_StartRun, "ContinueSelectable", l_Continue);
             GameObject l_NoRun = SceneWiring.Child(l_Continue.gameObject, "NoRunInProgress");
             SceneWiring.Set(l_StartRun, "m_HideContinueButton", l_NoRun);
             SceneWiring.Set(l_StartRun, "m_NoRunInProgress", SceneWiring.Child(l_NoRun, "m_NoRunInProgress").AddComponent<TextMeshProUGUI>());
 
-            GameObject l_SeedField = SceneWiring.Child(SceneWiring.Child(l_StartRun.gameObject, "SeedContainer"), "SeedInput");
+            GameObject l_SeedContainer = SceneWiring.Child(l_StartRun.gameObject, "SeedContainer", ui: true, localPosition: new Vector3(0f, 100f, 0f));
+            SceneWiring.Set(l_StartRun, "m_InputFieldDefaultPosition", SceneWiring.Child(l_StartRun.gameObject, "SeedPlace", localPosition: l_SeedContainer.transform.localPosition).transform);
+            GameObject l_SeedField = SceneWiring.Child(l_SeedContainer, "SeedInput");
             TMP_InputField l_Input = l_SeedField.AddComponent<TMP_InputField>();
             l_Input.textComponent = SceneWiring.Child(l_SeedField, "SeedText").AddComponent<TextMeshProUGUI>();
             SceneWiring.Set(l_StartRun, "m_InputField", l_Input);
+            InputFieldSelectable l_SeedSelectable = l_SeedContainer.AddComponent<InputFieldSelectable>();
+            SceneWiring.Set(l_SeedSelectable, "_inputField", l_Input);
+            SceneWiring.Set(l_SeedSelectable, "_buttonToDisableWhenFocused", l_NewRun);
+            SceneWiring.Button(l_StartRun.gameObject, "BTN_Back", l_StartRun.Back).transform.localPosition = new Vector3(0f, -100f, 0f);
             SceneWiring.Set(l_StartRun, "m_TextSpawner", TextSpawner(l_StartRun.transform));
 
             CanvasPieceSelector l_Selector = scene.Placed<CanvasPieceSelector>();
@@ -356,6 +367,7 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Selector, "m_Wheels", l_Wheels);
+            SceneWiring.Set(l_Selector, "m_Selectable", Menus.ActionButton(l_Selector.gameObject, "BTN_Stop", l_Selector.StopWheels, new Vector3(0f, -300f, 0f)));
             SceneWiring.Set(l_Selector, "m_BulbManager", scene.Bulbs(l_Selector.gameObject, BULB_COUNT));
 
             // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.

@@ -500,13 +500,25 @@ namespace Sytavio.CHE.Host
         /// <summary>
         /// The canvas's navigation layer: the gamepad lands on its first button and sees its glyphs.
         /// </summary>
-        private static NavigationLayer Layer(GameObject canvas, Selectable firstSelected)
+        public static NavigationLayer Layer(GameObject canvas, Selectable firstSelected)
         {
             NavigationLayer l_Layer = canvas.AddComponent<NavigationLayer>();
             l_Layer.FirstSelected = firstSelected;
             s_GlyphSelections.TryGetValue(canvas.name, out GlyphSelection l_Glyphs);
             SceneWiring.Set(l_Layer, "_glyphSelection", l_Glyphs);
             return l_Layer;
+        }
+
+        /// <summary>
+        /// A button that the gamepad's submit presses while it is selected, through a Rewired action.
+        /// </summary>
+        public static RewiredSelectable ActionButton(GameObject parent, string name, UnityAction onSubmit, Vector3 localPosition)
+        {
+            GameObject l_Object = SceneWiring.Child(parent, name, ui: true, localPosition: localPosition);
+            RewiredActionHandler l_Handler = l_Object.AddComponent<RewiredActionHandler>();
+            l_Handler.SetRequirements(RewiredConsts.Action.UiSubmit, PressBehaviour.Any, new List<GameObject> { l_Object });
+            l_Handler.OnActionTriggered.AddListener(onSubmit);
+            return l_Object.AddComponent<RewiredSelectable>();
         }
 
         /// <summary>
