@@ -118,6 +118,7 @@ namespace Sytavio.CHE.Host
         {
             (State.MENU, typeof(CanvasMenu)),
             (State.INGAME, null),
+            (State.TILE_PLACEMENT, null),
             (State.LOAD_RUN, typeof(LoadCurrentRun_Canvas)),
             (State.START_RUN, typeof(StartRunCanvas)),
             (State.DIFFICULTY, typeof(CanvasDifficulty)),

@@ -314,11 +314,14 @@ namespace Sytavio.CHE.Host
         private static void BuildBoardFocus(SceneWiring scene)
         {
             CanvasPreparation l_Preparation = scene.Placed<CanvasPreparation>();
-            NavigationFocusSelectable l_Board = BoardSelectable(l_Preparation.gameObject);
+            NavigationFocusSelectable l_Board = AreaSelectable(l_Preparation.gameObject, GameplayArea.Board);
             SceneWiring.Set(l_Preparation, "m_BoardSelectable", l_Board);
             SceneWiring.Set(l_Preparation, "m_NavigationLayer", Layer(l_Preparation.gameObject, l_Board));
-            GameObject l_InGame = GameScene.CanvasOf(scene, State.INGAME);
-            Layer(l_InGame, BoardSelectable(l_InGame));
+            foreach (State l_State in new[] { State.INGAME, State.TILE_PLACEMENT })
+            {
+                GameObject l_Canvas = GameScene.CanvasOf(scene, l_State);
+                Layer(l_Canvas, AreaSelectable(l_Canvas, GameplayArea.Board));
+            }
 
             GamePadSelectionManager l_Selection = scene.Placed<GamePadSelectionManager>();
             GameObject l_Cursor = SceneWiring.Child(l_Selection.gameObject, "Cursor");
@@ -327,13 +330,14 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// The board as a selectable of the canvas, in its middle: selected, it hands the board to the gamepad's cursor.
+        /// A gameplay area (the board, the gambits) as a selectable of the canvas, in its middle: selected, it hands the area
+        /// to the gamepad's cursor.
         /// </summary>
-        private static NavigationFocusSelectable BoardSelectable(GameObject canvas)
+        public static NavigationFocusSelectable AreaSelectable(GameObject canvas, GameplayArea area)
         {
-            NavigationFocusSelectable l_Board = SceneWiring.Child(canvas, "Board", ui: true).AddComponent<NavigationFocusSelectable>();
-            SceneWiring.Set(l_Board, "_gameplayArea", GameplayArea.Board);
-            return l_Board;
+            NavigationFocusSelectable l_Area = SceneWiring.Child(canvas, area.ToString(), ui: true).AddComponent<NavigationFocusSelectable>();
+            SceneWiring.Set(l_Area, "_gameplayArea", area);
+            return l_Area;
         }
 
         /// <summary>
@@ -367,10 +371,11 @@ namespace Sytavio.CHE.Host
         #region Gamepad
 
         /// <summary>
-        /// The host's gamepad: holds the button bound to an action (or pushes its axis) for a frame, then lets it go.
-        /// As the UI input module does, a push of the navigation axes moves the selection and a submit clicks the selected button.
+        /// The host's gamepad: holds the button bound to an action (or pushes its axis) for a frame, or for seconds when given,
+        /// then lets it go. As the UI input module does, a push of the navigation axes moves the selection and a submit clicks
+        /// the selected button.
         /// </summary>
-        public static void Gamepad(int actionId, float? axis)
+        public static void Gamepad(int actionId, float? axis, float seconds = 0f)
         {
             GameObject l_Selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             if (axis.HasValue)
@@ -383,6 +388,7 @@ namespace Sytavio.CHE.Host
             }
 
             EngineLoop.Tick();
+            EngineLoop.Run(seconds);
 
             if (l_Selected != null && l_Selected.activeInHierarchy)
             {

@@ -4,6 +4,7 @@ using System.Text;
 using Sytavio.Core;
 using Sytavio.TextHelpers;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -56,21 +57,29 @@ namespace Sytavio.CHE.Host
             ShopCanvas l_Shop = scene.Placed<ShopCanvas>();
             GameObject l_Root = l_Shop.gameObject;
             GameObject l_Container = SceneWiring.Child(l_Root, "Container");
-            GameObject l_Items = SceneWiring.Child(l_Container, "Items");
+            GameObject l_Items = SceneWiring.Child(l_Container, "Items", localPosition: new Vector3(0f, 200f, 0f));
             Button l_Next = SceneWiring.Button(l_Container, "ButtonNext", l_Shop.Next, image: true);
+            l_Next.transform.localPosition = new Vector3(0f, -400f, 0f);
 
             SceneWiring.Set(l_Shop, "m_Container", l_Container.transform);
             SceneWiring.Set(l_Shop, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace").transform);
             SceneWiring.Set(l_Shop, "m_HiddenPlace", SceneWiring.Child(l_Root, "HiddenPlace", ui: true, localPosition: new Vector3(0f, -1200f, 0f)).transform);
             SceneWiring.Set(l_Shop, "m_ItemContainer", l_Items.transform);
             SceneWiring.Set(l_Shop, "m_TokenContainer", SceneWiring.Child(l_Container, "Tokens").transform);
-            SceneWiring.Set(l_Shop, "m_TileContainer", SceneWiring.Child(l_Container, "Tiles").transform);
+            SceneWiring.Set(l_Shop, "m_TileContainer", SceneWiring.Child(l_Container, "Tiles", localPosition: new Vector3(400f, 0f, 0f)).transform);
             SceneWiring.Set(l_Shop, "m_ButtonNext", l_Next.transform);
 
             ShopnavigationUtility l_Navigation = l_Root.AddComponent<ShopnavigationUtility>();
             SceneWiring.Set(l_Navigation, "next", l_Next.GetComponent<Selectable>());
-            SceneWiring.Set(l_Navigation, "reroll", SceneWiring.Button(l_Container, "ButtonReroll", image: true));
-            SceneWiring.Set(l_Navigation, "upgrade", SceneWiring.Button(l_Container, "ButtonUpgrade", image: true));
+            // The rows as the gamepad moves between them: reroll left of the items, the tokens and tiles below, then upgrade and next.
+            Button l_Reroll = SceneWiring.Button(l_Container, "ButtonReroll", l_Shop.Reroll, image: true);
+            l_Reroll.transform.localPosition = new Vector3(-400f, 200f, 0f);
+            Button l_Upgrade = SceneWiring.Button(l_Container, "ButtonUpgrade", l_Shop.Upgrade, image: true);
+            l_Upgrade.transform.localPosition = new Vector3(0f, -200f, 0f);
+            SceneWiring.Set(l_Navigation, "reroll", l_Reroll);
+            SceneWiring.Set(l_Navigation, "upgrade", l_Upgrade);
+            SceneWiring.Set(l_Navigation, "gambits", Menus.AreaSelectable(l_Root, GameplayArea.Gambits));
+            SceneWiring.Set(l_Navigation, "board", Menus.Layer(l_Root, Menus.AreaSelectable(l_Root, GameplayArea.Board)).FirstSelected);
             SceneWiring.Set(l_Shop, "m_Navigation", l_Navigation);
 
             SceneWiring.Set(l_Shop, "m_GambitToBuyPrefab", Offer<GambitToBuy>("GambitToBuy", true));
@@ -91,24 +100,33 @@ namespace Sytavio.CHE.Host
         private static void BuildTileConfirmation(SceneWiring scene)
         {
             GameObject l_Root = scene.Canvas("CNV_TileConfirmation", false);
-            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasTileConfirmation", scene.Add<CanvasTileConfirmation>(l_Root));
+            CanvasTileConfirmation l_Confirmation = scene.Add<CanvasTileConfirmation>(l_Root);
+            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasTileConfirmation", l_Confirmation);
+            Button l_Yes = SceneWiring.Button(l_Root, "BTN_Yes", l_Confirmation.Yes, below: true);
+            Menus.Layer(l_Root, l_Yes);
+            SceneWiring.Button(l_Root, "BTN_No", l_Confirmation.No, below: true);
             SceneWiring.Fill(l_Root);
         }
 
         /// <summary>
-        /// An offer of the shop: a button with its background (greyed once bought), and its lock when it has one.
+        /// An offer of the shop: a button with its background (greyed once bought) that buys it, and its lock when it has one,
+        /// which the gamepad's lock button turns while the offer is selected.
         /// </summary>
         private static T Offer<T>(string name, bool locked) where T : MonoBehaviour
         {
             GameObject l_Root = new GameObject(name, typeof(RectTransform));
             l_Root.MarkAsPrefab();
             l_Root.AddComponent<Image>();
-            l_Root.AddComponent<Button>();
+            Button l_Buy = l_Root.AddComponent<Button>();
             T l_Offer = l_Root.AddComponent<T>();
+            l_Buy.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), l_Offer, "OnClick"));
             if (locked)
             {
                 GameObject l_Lock = SceneWiring.Child(l_Root, "Lock", ui: true);
                 LockButton l_Button = l_Lock.AddComponent<LockButton>();
+                RewiredActionHandler l_Handler = l_Lock.AddComponent<RewiredActionHandler>();
+                l_Handler.SetRequirements(RewiredConsts.Action.ToggleLockItem, PressBehaviour.Any, new System.Collections.Generic.List<GameObject> { l_Root });
+                l_Handler.OnActionTriggered.AddListener(l_Button.Use);
                 SceneWiring.Set(l_Button, "m_Parent", l_Root.transform);
                 SceneWiring.Set(l_Button, "m_Spawner", Board.TextSpawner(l_Lock.transform));
             }
@@ -144,8 +162,9 @@ namespace Sytavio.CHE.Host
             GameObject l_Root = new GameObject(l_Holder, typeof(RectTransform));
             l_Root.MarkAsPrefab();
             l_Root.AddComponent<Image>();
-            l_Root.AddComponent<Button>();
+            Button l_Buy = l_Root.AddComponent<Button>();
             TileToBuy l_Tile = (TileToBuy)l_Root.AddComponent(SceneWiring.GameType(l_Holder));
+            l_Buy.onClick.AddListener(l_Tile.OnClick);
             JsonUtility.FromJsonOverwrite(values, l_Tile);
             SceneWiring.Fill(l_Root);
             return l_Tile;

@@ -379,8 +379,10 @@ namespace Sytavio.CHE
                 .Select(i => i.GetComponent<Selectable>())
                 .Where(s => s != null)
                 .ToList();
+            // The tiles for sale follow the tokens on their row
             List<Selectable> tokens = m_TokenToBuyInstances
                 .Select(t => t.GetComponent<Selectable>())
+                .Concat(m_TileContainer.GetComponentsInChildren<TileToBuy>().Select(t => t.GetComponent<Selectable>()))
                 .Where(s => s != null)
                 .ToList();
             m_Navigation.SetupNavigation(items, tokens);

@@ -328,6 +328,17 @@ namespace UnityEngine
             }
             object result = type.IsValueType ? value : CreateRaw(type);
             CopyFields(value, result, map, depth + 1);
+            if (value is UnityEngine.Events.UnityEventBase unityEvent)
+            {
+                // The calls set in the inspector on engine objects go with the clone, pointed at the clone's own objects.
+                foreach (Delegate listener in unityEvent.m_Listeners)
+                {
+                    if (listener.Target is Object target)
+                    {
+                        ((UnityEngine.Events.UnityEventBase)result).m_Listeners.Add(Delegate.CreateDelegate(listener.GetType(), DeepCopy(target, map, depth), listener.Method));
+                    }
+                }
+            }
             return result;
         }
 

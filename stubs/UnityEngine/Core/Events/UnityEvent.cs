@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine not available here): runtime listeners added, removed and invoked in order.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine not available here): listeners added, removed and invoked in order; those on engine objects are cloned with their object, as the inspector's calls are.
 using System;
 using System.Collections.Generic;
 
