@@ -337,6 +337,17 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
+        /// An area of the world (the stock or the gambits) as a selectable where it lies beside the canvas's buttons: selected,
+        /// it hands that area to the gamepad's cursor.
+        /// </summary>
+        public static NavigationFocusSelectable AreaSelectable(GameObject parent, GameplayArea area, Vector3 localPosition)
+        {
+            NavigationFocusSelectable l_Area = SceneWiring.Child(parent, area.ToString(), ui: true, localPosition: localPosition).AddComponent<NavigationFocusSelectable>();
+            SceneWiring.Set(l_Area, "_gameplayArea", area);
+            return l_Area;
+        }
+
+        /// <summary>
         /// The button glyphs: one set for the keyboard, one for the gamepad, a blank sprite named after each key or button.
         /// </summary>
         private static void BuildGlyphs(SceneWiring scene)

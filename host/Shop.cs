@@ -176,21 +176,30 @@ namespace Sytavio.CHE.Host
         #region Token games
 
         /// <summary>
-        /// The gachapon: its lights, and the three choices the opened capsule shows.
+        /// The gachapon: its lights, and the three choices the opened capsule shows, side by side, each a button that takes its
+        /// gambit, with the skip below them and the gambits' area on their right. They show once the capsule comes, and the
+        /// gamepad lands on the first choice once they have appeared.
         /// </summary>
         private static void BuildGachapon(SceneWiring scene)
         {
             CanvasGachapon l_Canvas = scene.Placed<CanvasGachapon>();
             GameObject l_Root = l_Canvas.gameObject;
             ChoiceApparition l_Apparition = scene.Add<ChoiceApparition>(l_Root);
+            GameObject l_Selection = SceneWiring.Child(l_Root, "Selection", false, ui: true);
+            GameObject l_Container = SceneWiring.Child(l_Selection, "ContainerGambit", false, ui: true);
+            SceneWiring.Set(l_Canvas, "m_SelectionGameObject", l_Selection);
+            SceneWiring.Set(l_Canvas, "m_ContainerGambit", l_Container);
 
             ChoiceBehaviour[] l_Choices = new ChoiceBehaviour[GACHAPON_CHOICES];
             Transform[] l_Pivots = new Transform[GACHAPON_CHOICES];
             Image[] l_Lights = new Image[GACHAPON_CHOICES];
             Image[] l_LightColors = new Image[GACHAPON_CHOICES];
+            Button[] l_Takes = new Button[GACHAPON_CHOICES];
             for (int i = 0; i < GACHAPON_CHOICES; i++)
             {
-                l_Choices[i] = SceneWiring.Child(l_Root, "Choice_" + (i + 1), ui: true).AddComponent<ChoiceBehaviour>();
+                l_Choices[i] = SceneWiring.Child(l_Container, "Choice_" + (i + 1), ui: true, localPosition: new Vector3(300f * (i - 1), 0f, 0f)).AddComponent<ChoiceBehaviour>();
+                l_Takes[i] = l_Choices[i].gameObject.AddComponent<Button>();
+                l_Takes[i].onClick.AddListener(l_Choices[i].RightClick);
                 l_Pivots[i] = SceneWiring.Child(l_Root, "Pivot_" + (i + 1), ui: true).transform;
                 l_Lights[i] = SceneWiring.Child(l_Pivots[i].gameObject, "Light", ui: true).AddComponent<Image>();
                 l_LightColors[i] = SceneWiring.Child(l_Pivots[i].gameObject, "LightColor", ui: true).AddComponent<Image>();
@@ -202,13 +211,22 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Apparition, "m_Light", l_Lights);
             SceneWiring.Set(l_Apparition, "m_LightColor", l_LightColors);
             SceneWiring.Set(l_Canvas, "m_ChoiceApparition", l_Apparition);
+            Button l_Skip = SceneWiring.Button(l_Selection, "ButtonSkip", l_Canvas.Close, image: true);
+            l_Skip.transform.localPosition = new Vector3(0f, -300f, 0f);
+            SceneWiring.Set(l_Canvas, "m_SkipButton", l_Skip.transform);
+            SceneWiring.Set(l_Canvas, "m_SkipGroup", l_Skip.gameObject.AddComponent<CanvasGroup>());
+            SceneWiring.Texts(l_Canvas, l_Skip.gameObject, "m_TXTSkip");
+            Menus.AreaSelectable(l_Selection, GameplayArea.Gambits, new Vector3(600f, 0f, 0f));
+            Menus.Layer(l_Selection, l_Takes[0]);
             SceneWiring.Set(l_Canvas, "m_BulbManagers", new[] { scene.Bulbs(SceneWiring.Child(l_Root, "Bulbs", ui: true), Board.BULB_COUNT) });
             SceneWiring.Fill(l_Root);
         }
 
         /// <summary>
-        /// The piece wheel: three wheels of the six pieces, its lights, and the reward that offers each piece drawn.
-        /// The choices sit beside the reward, not in it: they are made, and selected, while the reward is still hidden.
+        /// The piece wheel: three wheels of the six pieces, its lights, the stop below them (a layer of its own, which the
+        /// gamepad lands on as the wheel opens), and the reward that offers each piece drawn, with the stock's area on the left
+        /// and the skip below. The choices sit beside the reward, not in it: they are made, and selected, while the reward is
+        /// still hidden.
         /// </summary>
         private static void BuildWheel(SceneWiring scene)
         {
@@ -232,27 +250,39 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_Canvas, "m_Wheels", l_Wheels);
             SceneWiring.Set(l_Canvas, "m_BulbManager", scene.Bulbs(SceneWiring.Child(l_Root, "Bulbs", ui: true), Board.BULB_COUNT));
+            Button l_Stop = SceneWiring.Button(l_Root, "ButtonStop", l_Canvas.StopWheels, image: true);
+            l_Stop.transform.localPosition = new Vector3(0f, -300f, 0f);
+            SceneWiring.Set(l_Canvas, "m_Button", l_Stop.transform);
+            SceneWiring.Texts(l_Canvas, l_Stop.gameObject, "m_TextStop");
+            Menus.Layer(l_Stop.gameObject, l_Stop);
 
             GameObject l_Reward = SceneWiring.Child(l_Root, "Reward", ui: true);
             ChessPieceRewardWheelBehaviour l_RewardWheel = l_Reward.AddComponent<ChessPieceRewardWheelBehaviour>();
             SceneWiring.Set(l_RewardWheel, "m_NavigationLayer", l_Reward.AddComponent<NavigationLayer>());
             SceneWiring.Set(l_RewardWheel, "m_Parent", SceneWiring.Child(l_Root, "Choices", ui: true).transform);
-            SceneWiring.Set(l_RewardWheel, "stock", SceneWiring.Button(l_Reward, "ButtonStock", image: true));
-            SceneWiring.Set(l_RewardWheel, "skip", SceneWiring.Button(l_Reward, "ButtonSkip", image: true));
+            SceneWiring.Set(l_RewardWheel, "stock", Menus.AreaSelectable(l_Reward, GameplayArea.Stock, new Vector3(-600f, 0f, 0f)));
+            Button l_Skip = SceneWiring.Button(l_Reward, "ButtonSkip", l_Canvas.Close, image: true);
+            l_Skip.transform.localPosition = new Vector3(0f, -200f, 0f);
+            SceneWiring.Set(l_RewardWheel, "skip", l_Skip);
+            SceneWiring.Set(l_Canvas, "m_ButtonSkip", l_Skip.transform);
+            SceneWiring.Set(l_Canvas, "m_GroupSkip", l_Skip.gameObject.AddComponent<CanvasGroup>());
+            SceneWiring.Texts(l_Canvas, l_Skip.gameObject, "m_TXT_Skip");
             SceneWiring.Set(l_RewardWheel, "m_ChoiceBehaviourChessPiece", PieceChoice());
             SceneWiring.Set(l_Canvas, "m_ChessPieceRewardWheelBehaviour", l_RewardWheel);
             SceneWiring.Fill(l_Root, assets: false);
         }
 
         /// <summary>
-        /// A piece the wheel offers: its take button, which hides once a piece is picked.
+        /// A piece the wheel offers: its take button, which takes the piece as pointing at it and clicking does, and hides once
+        /// a piece is picked.
         /// </summary>
         private static ChoiceBehaviourChessPiece PieceChoice()
         {
             GameObject l_Root = new GameObject("PieceChoice", typeof(RectTransform));
             l_Root.MarkAsPrefab();
             ChoiceBehaviourChessPiece l_Choice = l_Root.AddComponent<ChoiceBehaviourChessPiece>();
-            Button l_Button = SceneWiring.Button(l_Root, "ButtonTake", image: true);
+            Button l_Button = SceneWiring.Button(l_Root, "ButtonTake", l_Choice.OnMouseOver, image: true);
+            l_Button.onClick.AddListener(l_Choice.RightClick);
             l_Button.gameObject.AddComponent<EventTrigger>();
             SceneWiring.Set(l_Choice, "m_Button", l_Button.transform);
             SceneWiring.Fill(l_Root);
@@ -317,6 +347,25 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Canvas, "m_ChoiceBehaviourTile", l_Choice);
             SceneWiring.Set(l_Canvas, "m_BulbManager_Left", scene.Bulbs(SceneWiring.Child(l_Root, "BulbsLeft", ui: true), Board.BULB_COUNT));
             SceneWiring.Set(l_Canvas, "m_BulbManager_Right", scene.Bulbs(SceneWiring.Child(l_Root, "BulbsRight", ui: true), Board.BULB_COUNT));
+
+            // The launch with the hits on either side, a layer of their own that the gamepad lands on as the pachinko opens; then
+            // the reward's take with its skip below, a layer that it lands on once the token has fallen.
+            GameObject l_Controls = SceneWiring.Child(l_Root, "Controls", ui: true, localPosition: new Vector3(0f, -400f, 0f));
+            Button l_Launch = SceneWiring.Button(l_Controls, "ButtonLaunch", l_Canvas.PressLaunch, image: true);
+            SceneWiring.Set(l_Canvas, "m_ButtonLaunch", l_Launch.transform);
+            SceneWiring.Texts(l_Canvas, l_Launch.gameObject, "m_Launch");
+            SceneWiring.Set(l_Canvas, "m_ButtonLeft", SceneWiring.Button(l_Controls, "ButtonLeft", l_Canvas.HitLeft, image: true).transform);
+            SceneWiring.Set(l_Canvas, "m_ButtonRight", SceneWiring.Button(l_Controls, "ButtonRight", l_Canvas.HitRight, image: true).transform);
+            SceneWiring.Get<Transform>(l_Canvas, "m_ButtonLeft").localPosition = new Vector3(-300f, 0f, 0f);
+            SceneWiring.Get<Transform>(l_Canvas, "m_ButtonRight").localPosition = new Vector3(300f, 0f, 0f);
+            Menus.Layer(l_Controls, l_Launch);
+            Button l_Take = SceneWiring.Button(l_Choice.gameObject, "ButtonTake", l_Choice.OnClick, image: true);
+            Button l_Skip = SceneWiring.Button(l_Choice.gameObject, "ButtonSkip", l_Choice.Skip, image: true, below: true);
+            SceneWiring.Set(l_Choice, "m_Take", l_Take.transform);
+            SceneWiring.Set(l_Choice, "m_SkipButton", l_Skip.transform);
+            SceneWiring.Texts(l_Canvas, l_Take.gameObject, "m_Take");
+            SceneWiring.Texts(l_Canvas, l_Skip.gameObject, "m_Skip");
+            Menus.Layer(l_Reward, l_Take);
             SceneWiring.Fill(l_Root, assets: false);
         }
 
