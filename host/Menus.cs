@@ -330,12 +330,12 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// A gameplay area (the board, the gambits) as a selectable of the canvas, in its middle: selected, it hands the area
-        /// to the gamepad's cursor.
+        /// An area of the world (the board, the stock, the gambits) as a selectable of the canvas, in its middle or where it lies
+        /// beside the canvas's buttons: selected, it hands that area to the gamepad's cursor.
         /// </summary>
-        public static NavigationFocusSelectable AreaSelectable(GameObject canvas, GameplayArea area)
+        public static NavigationFocusSelectable AreaSelectable(GameObject canvas, GameplayArea area, Vector3 localPosition = default)
         {
-            NavigationFocusSelectable l_Area = SceneWiring.Child(canvas, area.ToString(), ui: true).AddComponent<NavigationFocusSelectable>();
+            NavigationFocusSelectable l_Area = SceneWiring.Child(canvas, area.ToString(), ui: true, localPosition: localPosition).AddComponent<NavigationFocusSelectable>();
             SceneWiring.Set(l_Area, "_gameplayArea", area);
             return l_Area;
         }
