@@ -328,6 +328,7 @@ namespace UnityEngine
             }
             object result = type.IsValueType ? value : CreateRaw(type);
             CopyFields(value, result, map, depth + 1);
+            (result as Events.UnityEventBase)?.CopyListeners((Events.UnityEventBase)value, map);
             return result;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine not available here): runtime listeners added, removed and invoked in order.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent (engine not available here): listeners added, removed and invoked in order, and cloned by Instantiate as persistent calls are.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +9,16 @@ namespace UnityEngine.Events
     {
         [NonSerialized]
         internal readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        // Instantiate: the listeners come along as Unity's persistent calls do, those on an object of the original on the clone's own.
+        internal void CopyListeners(UnityEventBase source, Dictionary<Object, Object> map)
+        {
+            foreach (Delegate listener in source.m_Listeners)
+            {
+                m_Listeners.Add(listener.Target is Object target && map.TryGetValue(target, out Object mapped)
+                    ? Delegate.CreateDelegate(listener.GetType(), mapped, listener.Method) : listener);
+            }
+        }
     }
 
     [Serializable]
