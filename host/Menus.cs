@@ -367,10 +367,11 @@ namespace Sytavio.CHE.Host
         #region Gamepad
 
         /// <summary>
-        /// The host's gamepad: holds the button bound to an action (or pushes its axis) for a frame, then lets it go.
-        /// As the UI input module does, a push of the navigation axes moves the selection and a submit clicks the selected button.
+        /// The host's gamepad: holds the button bound to an action (or pushes its axis) for a frame, or that many seconds more,
+        /// then lets it go. As the UI input module does, a push of the navigation axes moves the selection and a submit clicks
+        /// the selected button.
         /// </summary>
-        public static void Gamepad(int actionId, float? axis)
+        public static void Gamepad(int actionId, float? axis, float seconds = 0f)
         {
             GameObject l_Selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             if (axis.HasValue)
@@ -400,6 +401,7 @@ namespace Sytavio.CHE.Host
                 }
             }
 
+            EngineLoop.Run(seconds);
             if (axis.HasValue)
             {
                 ReInput.SetGamepadAxis(actionId, 0f);
@@ -524,11 +526,19 @@ namespace Sytavio.CHE.Host
         /// <summary>
         /// The gamepad's cancel button closes the canvas.
         /// </summary>
-        private static void Cancel(GameObject canvas, UnityAction close)
+        public static void Cancel(GameObject canvas, UnityAction close)
         {
-            RewiredActionHandler l_Handler = canvas.AddComponent<RewiredActionHandler>();
-            l_Handler.SetRequirements(RewiredConsts.Action.UiCancel, PressBehaviour.Any);
-            l_Handler.OnActionTriggered.AddListener(close);
+            OnAction(canvas, RewiredConsts.Action.UiCancel, close);
+        }
+
+        /// <summary>
+        /// The gamepad's button of that Rewired action calls the handler while the object is active.
+        /// </summary>
+        public static void OnAction(GameObject target, int actionId, UnityAction onAction)
+        {
+            RewiredActionHandler l_Handler = target.AddComponent<RewiredActionHandler>();
+            l_Handler.SetRequirements(actionId, PressBehaviour.Any);
+            l_Handler.OnActionTriggered.AddListener(onAction);
         }
 
         #endregion

@@ -5,6 +5,7 @@ using Sytavio.Module.Pooling;
 using Sytavio.TextHelpers;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Sytavio.CHE.Host
@@ -31,7 +32,9 @@ namespace Sytavio.CHE.Host
         public static void Build(SceneWiring scene)
         {
             BuildInGame(scene);
+            BuildPromotion(scene);
             BuildWin(scene);
+            BuildResults(scene);
             BuildOverlays(scene);
             BuildTutorial(scene);
         }
@@ -58,18 +61,39 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Wait, "m_WaitPriceContainer", l_Price);
             SceneWiring.Set(l_Wait, "m_TXT_Price", Text(l_Price, "TXT_WaitPrice"));
 
-            PauseButton l_Pause = scene.Add<PauseButton>(SceneWiring.Child(l_Canvas, "BTN_Pause"));
-            RunInfoButton l_RunInfo = scene.Add<RunInfoButton>(SceneWiring.Child(l_Canvas, "BTN_RunInfo"));
-
-            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_ButtonsHiddenOnLose", new[] { l_Wait.transform, l_Pause.transform, l_RunInfo.transform });
+            SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_ButtonsHiddenOnLose", new[] { l_Wait.transform }.Concat(Unlocks.HudButtons(scene, l_Canvas)).ToArray());
         }
 
         /// <summary>
-        /// The win canvas counts each reward up on the text that shows it.
+        /// The promotion's choices, one a piece in a row: each clone's button, where the gamepad lands on the first (the canvas
+        /// selects it when its layer becomes current), promotes to its piece.
+        /// </summary>
+        private static void BuildPromotion(SceneWiring scene)
+        {
+            PromotionCanvas l_Promotion = scene.Placed<PromotionCanvas>();
+            GameObject l_Row = SceneWiring.Child(l_Promotion.gameObject, "Choices", ui: true);
+            l_Row.AddComponent<HorizontalLayoutGroup>().spacing = 100f;
+            SceneWiring.Set(l_Promotion, "m_Parent", l_Row.transform);
+
+            GameObject l_Root = new GameObject("ButtonPromotion", typeof(RectTransform));
+            l_Root.MarkAsPrefab();
+            ButtonPromotion l_Choice = l_Root.AddComponent<ButtonPromotion>();
+            SceneWiring.Set(l_Choice, "m_selectionTarget", SceneWiring.Button(l_Root, "Button", l_Choice.OnClick).gameObject);
+            SceneWiring.Fill(l_Root);
+            SceneWiring.Set(l_Promotion, "m_PromotionButtonInstance", l_Choice);
+            Menus.Layer(l_Promotion.gameObject, null);
+        }
+
+        /// <summary>
+        /// The win canvas counts each reward up on the text that shows it; its collect button is where the gamepad lands.
         /// </summary>
         private static void BuildWin(SceneWiring scene)
         {
             WinCanvas l_Win = scene.Placed<WinCanvas>();
+            Button l_Collect = SceneWiring.Button(l_Win.gameObject, "BTN_Collect", l_Win.ButtonClick);
+            SceneWiring.Set(l_Win, "m_Button", l_Collect.transform);
+            SceneWiring.Set(l_Win, "m_ButtonText", Text(l_Collect.gameObject, "m_ButtonText"));
+            Menus.Layer(l_Win.gameObject, l_Collect);
             foreach (string l_Reward in new[] { "m_Text_WinCoinReward_Dollars", "m_Text_PiecesCaptured_Dollars", "m_Text_PiecesBonus_Dollars" })
             {
                 TMP_Text l_Text = Text(l_Win.gameObject, l_Reward);
@@ -85,6 +109,37 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Pool, "m_PooledObject", l_Coin);
             SceneWiring.Set(l_Pool, "m_InitialCount", MONEY_POOL_SIZE);
             SceneWiring.Set(l_Money, "m_MoneyPool", l_Pool);
+        }
+
+        /// <summary>
+        /// The end of a run, lost or won: new run, main menu and the strains, one below the other, where the gamepad lands on
+        /// new run, and the seed's copy button; the strains unlocked by a won run show over it until closed.
+        /// </summary>
+        private static void BuildResults(SceneWiring scene)
+        {
+            foreach (ResultCanvas l_Result in new ResultCanvas[] { scene.Placed<LoseCanvas>(), scene.Placed<SuccessCanvas>() })
+            {
+                Menus.Layer(l_Result.gameObject, ResultButton(l_Result, "m_ButtonNewRun", l_Result.NewRunButton, "m_TXT_NewRun"));
+                ResultButton(l_Result, "m_ButtonMainMenu", l_Result.NextButton, "m_TXT_MainMenu");
+                ResultButton(l_Result, "m_ButtonStrains", l_Result.Strains, "m_TXT_StrainSelection");
+                SceneWiring.Texts(l_Result, SceneWiring.Button(l_Result.gameObject, "BTN_CopySeed", l_Result.CopySeed, below: true).gameObject, "m_Copy");
+            }
+
+            CanvasStrainUnlock l_Unlock = scene.Placed<CanvasStrainUnlock>();
+            GameObject l_Container = SceneWiring.Child(l_Unlock.gameObject, "Buttons", ui: true);
+            SceneWiring.Set(l_Unlock, "m_ButtonContainer", l_Container.transform);
+            Menus.Layer(l_Unlock.gameObject, SceneWiring.Button(l_Container, "BTN_Close", l_Unlock.Close));
+        }
+
+        /// <summary>
+        /// A button of the end of a run, below those before it, in the canvas's field and holding its text.
+        /// </summary>
+        private static Button ResultButton(ResultCanvas result, string field, UnityAction onClick, string text)
+        {
+            Button l_Button = SceneWiring.Button(result.gameObject, field.Replace("m_Button", "BTN_"), onClick, below: true);
+            SceneWiring.Set(result, field, l_Button.transform);
+            SceneWiring.Texts(result, l_Button.gameObject, text);
+            return l_Button;
         }
 
         /// <summary>

@@ -86,7 +86,8 @@ namespace Sytavio.CHE.Host
                         EngineLoop.Tick();
                         return null;
                     case "button":
-                        Menus.Gamepad(int.Parse(l_Words[1]), l_Words.Length > 2 ? float.Parse(l_Words[2], CultureInfo.InvariantCulture) : (float?)null);
+                        Menus.Gamepad(int.Parse(l_Words[1]), l_Words.Length > 2 ? float.Parse(l_Words[2], CultureInfo.InvariantCulture) : (float?)null,
+                            l_Words.Length > 3 ? float.Parse(l_Words[3], CultureInfo.InvariantCulture) : 0f);
                         return null;
                     case "wait":
                         EngineLoop.Run(float.Parse(l_Words[1], CultureInfo.InvariantCulture));

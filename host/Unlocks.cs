@@ -92,6 +92,11 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_HintCircle, "m_Image", l_Hint.AddComponent<Image>());
             SceneWiring.Set(l_HintCircle, "m_RectTransform", l_Hint.transform);
             SceneWiring.Set(l_Unlocks, "m_HintBehaviour", l_HintCircle);
+            // Its close button, where the gamepad lands; left and right turn the unlocks (the canvas reads them), not the selection.
+            Button l_Close = SceneWiring.Button(l_EndOfRun, "BTN_Close", l_Unlocks.Close);
+            l_Close.navigation = new Navigation { mode = Navigation.Mode.None };
+            SceneWiring.Set(l_Unlocks, "m_Close", l_Close.transform);
+            Menus.Layer(l_EndOfRun, l_Close);
             SceneWiring.Set(scene.Placed<InterfaceManager>(), "m_CanvasUnlockGambit", l_EndOfRun);
         }
 
@@ -158,22 +163,34 @@ namespace Sytavio.CHE.Host
             {
                 SceneWiring.Texts(l_RunInfo, l_Pages[i], l_Texts[i]);
             }
+
+            // The gamepad lands on close; its shoulder buttons turn the pages, its cancel button closes too.
+            GameObject l_Canvas = l_RunInfo.gameObject;
+            Menus.Layer(l_Canvas, SceneWiring.Button(l_Canvas, "BTN_Close", l_RunInfo.Close));
+            Menus.Cancel(l_Canvas, l_RunInfo.Close);
+            Menus.OnAction(l_Canvas, RewiredConsts.Action.PreviousTab, l_RunInfo.DecreaseIndex);
+            Menus.OnAction(l_Canvas, RewiredConsts.Action.NextTab, l_RunInfo.IncreaseIndex);
         }
 
         /// <summary>
-        /// The pause screen, shown in the PAUSE state.
+        /// The pause screen, shown in the PAUSE state: resume, and the main menu below it, where the gamepad lands on resume
+        /// and its cancel button resumes too.
         /// </summary>
         private static void BuildPause(SceneWiring scene)
         {
             GameObject l_Canvas = scene.Canvas("CNV_PAUSE", false);
             PauseCanvas l_Pause = scene.Add<PauseCanvas>(l_Canvas);
-            SceneWiring.Texts(l_Pause, l_Canvas, "m_TXT_Header", "m_TXT_MainMenu");
+            SceneWiring.Texts(l_Pause, l_Canvas, "m_TXT_Header");
+            Button l_Resume = SceneWiring.Button(l_Canvas, "BTN_Resume", l_Pause.Resume, below: true);
+            SceneWiring.Texts(l_Pause, SceneWiring.Button(l_Canvas, "BTN_MainMenu", l_Pause.MainMenu, below: true).gameObject, "m_TXT_MainMenu");
+            Menus.Layer(l_Canvas, l_Resume);
+            Menus.Cancel(l_Canvas, l_Pause.Resume);
             SceneWiring.Get<SerializableDictionary<State, GameObject>>(scene.Placed<InterfaceManager>(), "m_CanvasPerState")[State.PAUSE] = l_Canvas;
         }
 
         /// <summary>
         /// The pause and run info buttons the player has at hand while arranging the board and in the shop (the in-game
-        /// canvas holds its own).
+        /// canvas holds its own, Play).
         /// </summary>
         private static void BuildHud(SceneWiring scene)
         {
@@ -181,10 +198,23 @@ namespace Sytavio.CHE.Host
             {
                 if (l_Screen != null)
                 {
-                    HudButton(scene.Add<PauseButton>(SceneWiring.Child(l_Screen.gameObject, "BTN_Pause", ui: true)));
-                    HudButton(scene.Add<RunInfoButton>(SceneWiring.Child(l_Screen.gameObject, "BTN_RunInfo", ui: true)));
+                    HudButtons(scene, l_Screen.gameObject);
                 }
             }
+        }
+
+        /// <summary>
+        /// The pause and run info buttons of a screen, which the gamepad's pause (UiPause) and info (ToggleInfo) buttons press too.
+        /// </summary>
+        public static Transform[] HudButtons(SceneWiring scene, GameObject screen)
+        {
+            PauseButton l_Pause = scene.Add<PauseButton>(SceneWiring.Child(screen, "BTN_Pause", ui: true));
+            HudButton(l_Pause);
+            Menus.OnAction(l_Pause.gameObject, RewiredConsts.Action.UiPause, l_Pause.ClickOnPauseButton);
+            RunInfoButton l_RunInfo = scene.Add<RunInfoButton>(SceneWiring.Child(screen, "BTN_RunInfo", ui: true));
+            HudButton(l_RunInfo);
+            Menus.OnAction(l_RunInfo.gameObject, RewiredConsts.Action.ToggleInfo, l_RunInfo.ClockOnRunInfo);
+            return new[] { l_Pause.transform, l_RunInfo.transform };
         }
 
         private static void HudButton(MonoBehaviour button)
