@@ -367,7 +367,8 @@ namespace Sytavio.CHE.Host
             }
 
             SceneWiring.Set(l_Selector, "m_Wheels", l_Wheels);
-            SceneWiring.Set(l_Selector, "m_Selectable", Menus.ActionButton(l_Selector.gameObject, "BTN_Stop", l_Selector.StopWheels, new Vector3(0f, -300f, 0f)));
+            SceneWiring.Set(l_Selector, "m_Selectable", Menus.Layer(l_Selector.gameObject,
+                Menus.ActionButton(l_Selector.gameObject, "BTN_Stop", l_Selector.StopWheels, new Vector3(0f, -300f, 0f))).FirstSelected);
             SceneWiring.Set(l_Selector, "m_BulbManager", scene.Bulbs(l_Selector.gameObject, BULB_COUNT));
 
             // The placement screen's boss info, scaled up once the tutorial is done: "boss incoming" shows in boss games only.

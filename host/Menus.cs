@@ -530,11 +530,19 @@ namespace Sytavio.CHE.Host
         /// <summary>
         /// The gamepad's cancel button closes the canvas.
         /// </summary>
-        private static void Cancel(GameObject canvas, UnityAction close)
+        public static void Cancel(GameObject canvas, UnityAction close)
         {
-            RewiredActionHandler l_Handler = canvas.AddComponent<RewiredActionHandler>();
-            l_Handler.SetRequirements(RewiredConsts.Action.UiCancel, PressBehaviour.Any);
-            l_Handler.OnActionTriggered.AddListener(close);
+            OnAction(canvas, RewiredConsts.Action.UiCancel, close);
+        }
+
+        /// <summary>
+        /// The gamepad's button of that Rewired action calls the handler while the object is active.
+        /// </summary>
+        public static void OnAction(GameObject target, int actionId, UnityAction onAction)
+        {
+            RewiredActionHandler l_Handler = target.AddComponent<RewiredActionHandler>();
+            l_Handler.SetRequirements(actionId, PressBehaviour.Any);
+            l_Handler.OnActionTriggered.AddListener(onAction);
         }
 
         #endregion
