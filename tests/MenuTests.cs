@@ -328,48 +328,43 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
-        public void TheGamepadCursorPicksAPieceOnTheBoardAndPutsItDownElsewhere()
+        public void WithTheGamepadAloneARunIsStartedItsPiecesPlacedItsGameWonAndTheShopUsed()
         {
-            using Game l_Game = NewRunOnTheBoard();
-            Assert.Equal(State.BOARD_PLACEMENT, GameManager.Instance.CurrentState);
-
+            using Game l_Game = new Game();
+            File.WriteAllText(l_Game.SavePath, "{\"TutorialDone_Playtest\": true}");
+            l_Game.Boot();
             using Gamepad l_Gamepad = new Gamepad(l_Game);
-            Assert.True(GamePadSelectionManager.Instance.HasFocus);
-            BasePieceBehaviour l_Piece = TileUnderCursor().Piece;
-            Assert.NotNull(l_Piece);
 
-            l_Game.Run("button 0");
-            Assert.Equal(l_Piece, SelectionManager.Instance.CurrentPiece);
-            TileBehaviour l_From = TileUnderCursor();
-            l_Game.Run("button 6 1");
-            if (TileUnderCursor() == l_From)
-            {
-                l_Game.Run("button 6 -1");
-            }
+            // Play, new run, the wheel's stop, then the bishop from d1 to e1 and down to GO
+            Pad(l_Game, "0", "0");
+            Assert.Equal(State.PIECE_SELECTION, GameManager.Instance.CurrentState);
+            l_Game.Run("wait 5", "button 0", "wait 14");
+            Pad(l_Game, "7 1", "6 1", "0", "6 1", "0");
+            Assert.Equal(PieceType.BISHOP, Host.Board.Square("e1").Piece.GetPieceType(true));
+            Pad(l_Game, "7 -1", "7 -1", "7 -1", "7 -1", "0");
 
-            TileBehaviour l_To = TileUnderCursor();
-            l_Game.Run("button 0");
-            Assert.NotEqual(l_From, l_To);
-            Assert.Equal(l_To, l_Piece.CurrentTile);
-            Assert.Null(SelectionManager.Instance.CurrentPiece);
+            // The bishop takes the pawn on b4, the pawn on c2 the one come down to d3
+            l_Game.Run("wait 2");
+            Pad(l_Game, "6 1", "6 1", "0", "6 -1", "7 1", "6 -1", "0");
+            l_Game.Run("wait 5");
+            Pad(l_Game, "7 -1", "6 1", "0", "6 1", "0");
+            l_Game.Run("wait 10", "button 0", "wait 3");
+            Assert.Equal(State.SHOP, GameManager.Instance.CurrentState);
+
+            // Right from the board: the first token, bought
+            int l_Coins = ChessDataManager.Instance.Coins;
+            Pad(l_Game, "6 1", "0");
+            Assert.Equal(State.WHEEL_GAME, GameManager.Instance.CurrentState);
+            Assert.True(ChessDataManager.Instance.Coins < l_Coins);
         }
 
         [Fact]
-        public void DownFromTheBoardTheGamepadReachesGoThenInGameTheWait()
+        public void InGameDownFromTheBoardTheGamepadReachesTheWait()
         {
             using Game l_Game = NewRunOnTheBoard();
+            l_Game.Run("press CanvasPreparation.Ready", "wait 2");
 
             using Gamepad l_Gamepad = new Gamepad(l_Game);
-            for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
-            {
-                l_Game.Run("button 7 -1", "wait 0.5");
-            }
-
-            Assert.Equal("BTN_GO", EventSystem.current.currentSelectedGameObject.name);
-            l_Game.Run("button 7 1", "wait 0.5");
-            Assert.True(GamePadSelectionManager.Instance.HasFocus);
-
-            l_Game.Run("press CanvasPreparation.Ready", "wait 2");
             Assert.True(GamePadSelectionManager.Instance.HasFocus);
             for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
             {
@@ -404,9 +399,15 @@ namespace Sytavio.CHE.Tests
             }
         }
 
-        private static TileBehaviour TileUnderCursor()
+        /// <summary>
+        /// The gamepad's buttons (an action id, and the axis pushed where given), one after another as a player presses them.
+        /// </summary>
+        private static void Pad(Game game, params string[] buttons)
         {
-            return GameplayObjectsCache.Tiles.First(t => Vector2.Distance(t.transform.position, GamePadSelectionManager.Instance.Position) < 0.01f);
+            foreach (string l_Button in buttons)
+            {
+                game.Run("button " + l_Button, "wait 0.5");
+            }
         }
 
         #endregion
