@@ -312,7 +312,8 @@ namespace Sytavio.CHE.Host
 
             GameObject l_Reward = SceneWiring.Child(l_Root, "Reward", ui: true);
             SceneWiring.Set(l_Canvas, "m_GroupReward", l_Reward.AddComponent<CanvasGroup>());
-            ChoiceBehaviourTile l_Choice = SceneWiring.Child(l_Reward, "TileChoice", ui: true).AddComponent<ChoiceBehaviourTile>();
+            ChoiceBehaviourTile l_Choice = l_Reward.AddComponent<ChoiceBehaviourTile>();
+            SceneWiring.Set(l_Choice, "m_CanvasGroup", l_Reward.GetComponent<CanvasGroup>());
             SceneWiring.Set(l_Choice, "m_CanvasPachinko", l_Canvas);
             SceneWiring.Set(l_Canvas, "m_ChoiceBehaviourTile", l_Choice);
             SceneWiring.Set(l_Canvas, "m_BulbManager_Left", scene.Bulbs(SceneWiring.Child(l_Root, "BulbsLeft", ui: true), Board.BULB_COUNT));

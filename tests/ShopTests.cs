@@ -234,7 +234,10 @@ namespace Sytavio.CHE.Tests
             Assert.Equal((State.PACHINKO, 14), (GameManager.Instance.CurrentState, Coins));
             PachinkoComparmentBehaviour l_Caught = Object.FindObjectsOfType<PachinkoComparmentBehaviour>()
                 .Single(c => Host.SceneWiring.Get<ParticleSystem>(c, "m_PS_Win").isPlaying);
-            TileType l_Tile = Host.SceneWiring.Get<SO_Tiles>(l_Caught, "m_Infos").TileType;
+            SO_Tiles l_Won = Host.SceneWiring.Get<SO_Tiles>(l_Caught, "m_Infos");
+            TileType l_Tile = l_Won.TileType;
+            Assert.Equal("m_Title: " + LocalizationManager.Instance.GetTraduction()["tile"][l_Won.TileName],
+                l_Game.Run("show").Split('\n').Select(l => l.Trim()).Single(l => l.StartsWith("m_Title")));
             l_Game.Run("press ChoiceBehaviourTile.OnClick", "wait 1", "click c3", "wait 4");
             Assert.Equal(State.SHOP, GameManager.Instance.CurrentState);
             TileBehaviour l_Square = Square("c3");

@@ -115,17 +115,20 @@ namespace UnityEngine
             {
                 return;
             }
-            bool active = go.activeInHierarchy;
-            if (active != go.m_LiveActive)
+            // As Unity does, the whole hierarchy turns active (or inactive) before its components hear of it, parents first.
+            List<GameObject> tree = new List<GameObject>();
+            Collect(go, tree);
+            List<GameObject> changed = tree.FindAll(node => node.activeInHierarchy != node.m_LiveActive);
+            changed.ForEach(node => node.m_LiveActive = !node.m_LiveActive);
+            foreach (GameObject node in changed)
             {
-                go.m_LiveActive = active;
-                foreach (Component component in go.m_Components.ToArray())
+                foreach (Component component in node.m_Components.ToArray())
                 {
-                    if (component.m_Destroyed || go.m_LiveActive != active)
+                    if (component.m_Destroyed)
                     {
                         continue;
                     }
-                    if (active)
+                    if (node.m_LiveActive)
                     {
                         component.OnBecameActive();
                     }
@@ -134,10 +137,6 @@ namespace UnityEngine
                         component.OnBecameInactive();
                     }
                 }
-            }
-            foreach (Transform child in go.transform.m_Children.ToArray())
-            {
-                RefreshActive(child.m_GameObject);
             }
         }
 
