@@ -521,9 +521,7 @@ namespace Sytavio.CHE.Host
         public static RewiredSelectable ActionButton(GameObject parent, string name, UnityAction onSubmit, Vector3 localPosition)
         {
             GameObject l_Object = SceneWiring.Child(parent, name, ui: true, localPosition: localPosition);
-            RewiredActionHandler l_Handler = l_Object.AddComponent<RewiredActionHandler>();
-            l_Handler.SetRequirements(RewiredConsts.Action.UiSubmit, PressBehaviour.Any, new List<GameObject> { l_Object });
-            l_Handler.OnActionTriggered.AddListener(onSubmit);
+            OnAction(l_Object, RewiredConsts.Action.UiSubmit, onSubmit, l_Object);
             return l_Object.AddComponent<RewiredSelectable>();
         }
 
@@ -536,12 +534,13 @@ namespace Sytavio.CHE.Host
         }
 
         /// <summary>
-        /// The gamepad's button of that Rewired action calls the handler while the object is active.
+        /// The gamepad's button of that Rewired action calls the handler while the object is active, and only while that one
+        /// is selected where given.
         /// </summary>
-        public static void OnAction(GameObject target, int actionId, UnityAction onAction)
+        public static void OnAction(GameObject target, int actionId, UnityAction onAction, GameObject whileSelected = null)
         {
             RewiredActionHandler l_Handler = target.AddComponent<RewiredActionHandler>();
-            l_Handler.SetRequirements(actionId, PressBehaviour.Any);
+            l_Handler.SetRequirements(actionId, PressBehaviour.Any, whileSelected != null ? new List<GameObject> { whileSelected } : null);
             l_Handler.OnActionTriggered.AddListener(onAction);
         }
 

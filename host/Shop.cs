@@ -124,9 +124,7 @@ namespace Sytavio.CHE.Host
             {
                 GameObject l_Lock = SceneWiring.Child(l_Root, "Lock", ui: true);
                 LockButton l_Button = l_Lock.AddComponent<LockButton>();
-                RewiredActionHandler l_Handler = l_Lock.AddComponent<RewiredActionHandler>();
-                l_Handler.SetRequirements(RewiredConsts.Action.ToggleLockItem, PressBehaviour.Any, new System.Collections.Generic.List<GameObject> { l_Root });
-                l_Handler.OnActionTriggered.AddListener(l_Button.Use);
+                Menus.OnAction(l_Lock, RewiredConsts.Action.ToggleLockItem, l_Button.Use, l_Root);
                 SceneWiring.Set(l_Button, "m_Parent", l_Root.transform);
                 SceneWiring.Set(l_Button, "m_Spawner", Board.TextSpawner(l_Lock.transform));
             }
