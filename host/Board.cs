@@ -348,7 +348,7 @@ namespace Sytavio.CHE.Host
             InputFieldSelectable l_SeedSelectable = l_SeedContainer.AddComponent<InputFieldSelectable>();
             SceneWiring.Set(l_SeedSelectable, "_inputField", l_Input);
             SceneWiring.Set(l_SeedSelectable, "_buttonToDisableWhenFocused", l_NewRun);
-            SceneWiring.Button(l_StartRun.gameObject, "BTN_Back", l_StartRun.Back).transform.localPosition = new Vector3(0f, -100f, 0f);
+            SceneWiring.Button(l_StartRun.gameObject, "BTN_Back", l_StartRun.Back, localPosition: new Vector3(0f, -100f, 0f));
             SceneWiring.Set(l_StartRun, "m_TextSpawner", TextSpawner(l_StartRun.transform));
 
             CanvasPieceSelector l_Selector = scene.Placed<CanvasPieceSelector>();

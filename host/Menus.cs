@@ -96,8 +96,7 @@ namespace Sytavio.CHE.Host
             Button l_FirstTab = null;
             for (int i = 0; i < l_Pages.Length; i++)
             {
-                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Pages[i], l_Shows[i], below: true);
-                l_Tab.transform.localPosition = new Vector3(200f * i, 400f, 0f);
+                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Pages[i], l_Shows[i], localPosition: new Vector3(200f * i, 400f, 0f));
                 l_FirstTab = l_FirstTab ?? l_Tab;
                 ButtonSettings l_TabLook = l_Tab.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_TabLook, "m_Background", l_Tab.gameObject.AddComponent<Image>());
@@ -272,8 +271,7 @@ namespace Sytavio.CHE.Host
             for (int i = 0; i < l_Slides.Length; i++)
             {
                 int l_Index = i;
-                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Slides[i], () => l_Credits.ChangeSlide(l_Index), below: true);
-                l_Tab.transform.localPosition = new Vector3(200f * i, 400f, 0f);
+                Button l_Tab = SceneWiring.Button(l_Canvas, "TAB_" + l_Slides[i], () => l_Credits.ChangeSlide(l_Index), localPosition: new Vector3(200f * i, 400f, 0f));
                 l_First = l_First ?? l_Tab;
                 l_Tabs[i] = l_Tab.gameObject.AddComponent<ButtonSettings>();
                 SceneWiring.Set(l_Tabs[i], "m_Background", l_Tab.gameObject.AddComponent<Image>());

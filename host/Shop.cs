@@ -58,8 +58,7 @@ namespace Sytavio.CHE.Host
             GameObject l_Root = l_Shop.gameObject;
             GameObject l_Container = SceneWiring.Child(l_Root, "Container");
             GameObject l_Items = SceneWiring.Child(l_Container, "Items", localPosition: new Vector3(0f, 200f, 0f));
-            Button l_Next = SceneWiring.Button(l_Container, "ButtonNext", l_Shop.Next, image: true);
-            l_Next.transform.localPosition = new Vector3(0f, -400f, 0f);
+            Button l_Next = SceneWiring.Button(l_Container, "ButtonNext", l_Shop.Next, image: true, localPosition: new Vector3(0f, -400f, 0f));
 
             SceneWiring.Set(l_Shop, "m_Container", l_Container.transform);
             SceneWiring.Set(l_Shop, "m_VisiblePlace", SceneWiring.Child(l_Root, "VisiblePlace").transform);
@@ -72,12 +71,8 @@ namespace Sytavio.CHE.Host
             ShopnavigationUtility l_Navigation = l_Root.AddComponent<ShopnavigationUtility>();
             SceneWiring.Set(l_Navigation, "next", l_Next.GetComponent<Selectable>());
             // The rows as the gamepad moves between them: reroll left of the items, the tokens and tiles below, then upgrade and next.
-            Button l_Reroll = SceneWiring.Button(l_Container, "ButtonReroll", l_Shop.Reroll, image: true);
-            l_Reroll.transform.localPosition = new Vector3(-400f, 200f, 0f);
-            Button l_Upgrade = SceneWiring.Button(l_Container, "ButtonUpgrade", l_Shop.Upgrade, image: true);
-            l_Upgrade.transform.localPosition = new Vector3(0f, -200f, 0f);
-            SceneWiring.Set(l_Navigation, "reroll", l_Reroll);
-            SceneWiring.Set(l_Navigation, "upgrade", l_Upgrade);
+            SceneWiring.Set(l_Navigation, "reroll", SceneWiring.Button(l_Container, "ButtonReroll", l_Shop.Reroll, image: true, localPosition: new Vector3(-400f, 200f, 0f)));
+            SceneWiring.Set(l_Navigation, "upgrade", SceneWiring.Button(l_Container, "ButtonUpgrade", l_Shop.Upgrade, image: true, localPosition: new Vector3(0f, -200f, 0f)));
             SceneWiring.Set(l_Navigation, "gambits", Menus.AreaSelectable(l_Root, GameplayArea.Gambits));
             SceneWiring.Set(l_Navigation, "board", Menus.Layer(l_Root, Menus.AreaSelectable(l_Root, GameplayArea.Board)).FirstSelected);
             SceneWiring.Set(l_Shop, "m_Navigation", l_Navigation);
@@ -228,8 +223,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_Apparition, "m_Light", l_Lights);
             SceneWiring.Set(l_Apparition, "m_LightColor", l_LightColors);
             SceneWiring.Set(l_Canvas, "m_ChoiceApparition", l_Apparition);
-            Button l_Skip = SceneWiring.Button(l_Selection, "ButtonSkip", l_Canvas.Close, image: true);
-            l_Skip.transform.localPosition = new Vector3(0f, -300f, 0f);
+            Button l_Skip = SceneWiring.Button(l_Selection, "ButtonSkip", l_Canvas.Close, image: true, localPosition: new Vector3(0f, -300f, 0f));
             SceneWiring.Set(l_Canvas, "m_SkipButton", l_Skip.transform);
             SceneWiring.Set(l_Canvas, "m_SkipGroup", l_Skip.gameObject.AddComponent<CanvasGroup>());
             SceneWiring.Texts(l_Canvas, l_Skip.gameObject, "m_TXTSkip");
@@ -267,8 +261,7 @@ namespace Sytavio.CHE.Host
 
             SceneWiring.Set(l_Canvas, "m_Wheels", l_Wheels);
             SceneWiring.Set(l_Canvas, "m_BulbManager", scene.Bulbs(SceneWiring.Child(l_Root, "Bulbs", ui: true), Board.BULB_COUNT));
-            Button l_Stop = SceneWiring.Button(l_Root, "ButtonStop", l_Canvas.StopWheels, image: true);
-            l_Stop.transform.localPosition = new Vector3(0f, -300f, 0f);
+            Button l_Stop = SceneWiring.Button(l_Root, "ButtonStop", l_Canvas.StopWheels, image: true, localPosition: new Vector3(0f, -300f, 0f));
             SceneWiring.Set(l_Canvas, "m_Button", l_Stop.transform);
             SceneWiring.Texts(l_Canvas, l_Stop.gameObject, "m_TextStop");
             Menus.Layer(l_Stop.gameObject, l_Stop);
@@ -278,8 +271,7 @@ namespace Sytavio.CHE.Host
             SceneWiring.Set(l_RewardWheel, "m_NavigationLayer", l_Reward.AddComponent<NavigationLayer>());
             SceneWiring.Set(l_RewardWheel, "m_Parent", SceneWiring.Child(l_Root, "Choices", ui: true).transform);
             SceneWiring.Set(l_RewardWheel, "stock", Menus.AreaSelectable(l_Reward, GameplayArea.Stock, new Vector3(-600f, 0f, 0f)));
-            Button l_Skip = SceneWiring.Button(l_Reward, "ButtonSkip", l_Canvas.Close, image: true);
-            l_Skip.transform.localPosition = new Vector3(0f, -200f, 0f);
+            Button l_Skip = SceneWiring.Button(l_Reward, "ButtonSkip", l_Canvas.Close, image: true, localPosition: new Vector3(0f, -200f, 0f));
             SceneWiring.Set(l_RewardWheel, "skip", l_Skip);
             SceneWiring.Set(l_Canvas, "m_ButtonSkip", l_Skip.transform);
             SceneWiring.Set(l_Canvas, "m_GroupSkip", l_Skip.gameObject.AddComponent<CanvasGroup>());
@@ -372,10 +364,8 @@ namespace Sytavio.CHE.Host
             Button l_Launch = SceneWiring.Button(l_Controls, "ButtonLaunch", l_Canvas.PressLaunch, image: true);
             SceneWiring.Set(l_Canvas, "m_ButtonLaunch", l_Launch.transform);
             SceneWiring.Texts(l_Canvas, l_Launch.gameObject, "m_Launch");
-            SceneWiring.Set(l_Canvas, "m_ButtonLeft", SceneWiring.Button(l_Controls, "ButtonLeft", l_Canvas.HitLeft, image: true).transform);
-            SceneWiring.Set(l_Canvas, "m_ButtonRight", SceneWiring.Button(l_Controls, "ButtonRight", l_Canvas.HitRight, image: true).transform);
-            SceneWiring.Get<Transform>(l_Canvas, "m_ButtonLeft").localPosition = new Vector3(-300f, 0f, 0f);
-            SceneWiring.Get<Transform>(l_Canvas, "m_ButtonRight").localPosition = new Vector3(300f, 0f, 0f);
+            SceneWiring.Set(l_Canvas, "m_ButtonLeft", SceneWiring.Button(l_Controls, "ButtonLeft", l_Canvas.HitLeft, image: true, localPosition: new Vector3(-300f, 0f, 0f)).transform);
+            SceneWiring.Set(l_Canvas, "m_ButtonRight", SceneWiring.Button(l_Controls, "ButtonRight", l_Canvas.HitRight, image: true, localPosition: new Vector3(300f, 0f, 0f)).transform);
             Menus.Layer(l_Controls, l_Launch);
             Button l_Take = SceneWiring.Button(l_Choice.gameObject, "ButtonTake", l_Choice.OnClick, image: true);
             Button l_Skip = SceneWiring.Button(l_Choice.gameObject, "ButtonSkip", l_Choice.Skip, image: true, below: true);
