@@ -43,7 +43,7 @@ namespace Sytavio.CHE.Host
         /// </summary>
         public static int Span(string[] words, int index)
         {
-            return IsName(words[index]) ? index : index + 1;
+            return IsName(words[index]) ? 1 : 2;
         }
 
         private static bool IsName(string word)
