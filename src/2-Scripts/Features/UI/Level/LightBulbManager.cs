@@ -44,6 +44,7 @@ namespace Sytavio.CHE
 
         private void OnDestroy()
         {
+            if (m_GlobalBlinkTween != null && m_GlobalBlinkTween.IsActive()) m_GlobalBlinkTween.Kill();
             if (m_IsShop)
             {
                 if (SingletonMonoBehaviour<PieceManager>.Instance)
