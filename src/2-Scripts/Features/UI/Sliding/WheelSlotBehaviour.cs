@@ -63,6 +63,7 @@ namespace Sytavio.CHE
         public void Initialize(bool bonusOn)
         {
             m_Broken = false;
+            KillBrokenSequence();
             
             if (m_PieceIndex != -1)
             {
