@@ -77,7 +77,7 @@ namespace Sytavio.CHE
                     .SetEase(Ease.OutBack))
                     .Append(m_Rect.DOPunchScale(Vector3.one * m_PunchScale, 0.3f, 8, 0.8f))
                     .AppendInterval(m_VisibleDuration)
-                    .Join(m_CanvasGroup.DOFade(1f, m_HideDuration))
+                    .Append(m_CanvasGroup.DOFade(1f, m_HideDuration))
                     .Join(m_Rect.DOAnchorPosX(xOffset, m_HideDuration)
                     .SetEase(Ease.InBack))
                     .OnComplete(() => 
