@@ -36,6 +36,7 @@ namespace Sytavio.CHE
 				{
 					var tile = raycastHit2D.transform.GetComponent<TileBehaviour>();
 					if (tile.HasFell && GambitManager.Instance.JumpGambit && PieceColor == PieceColor.WHITE) continue;
+					if(tile.HasFell) continue;  // out of board
 					if(tile.IsStock) continue;  // out of board
 					if (tile.Piece == null || tile.Piece.PieceColor == GetOppositeColor() && !tile.Piece.Modifier.IsProtected) m_TilesAvailable.Add(item: tile);
 				}
