@@ -370,6 +370,8 @@ namespace Sytavio.CHE
                         GambitManager.Instance.OnDruidEnable?.Invoke();
                     }
                     Pieces[i] = newPiece;
+                    newPiece.CurrentTile = Places[i];
+                    Places[i].Piece = newPiece;
                     OnEarnPiece?.Invoke(type);
                     break;
                 }
