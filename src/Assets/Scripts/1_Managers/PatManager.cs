@@ -73,7 +73,7 @@ namespace Sytavio.CHE
 
             if (BossManager.Instance.Deer)
             {
-                DataManager.Instance.Data.Pat_TilesOnBoard = DataManager.Instance.Data.TilesOnBoard;
+                DataManager.Instance.Data.Pat_TilesOnBoard = (string[])DataManager.Instance.Data.TilesOnBoard.Clone();
                 int cpt = 0;
                 var board = BoardManager.Instance.Board;
                 int rows = board.GetUpperBound(0);
