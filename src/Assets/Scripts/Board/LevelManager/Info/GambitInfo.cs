@@ -72,7 +72,7 @@ namespace Sytavio.CHE
             LocalizationManager.Instance.OnChangeLanguage += Traduction;
         }
 
-        private void OnDestroy()
+        protected virtual void OnDestroy()
         {
             if (LocalizationManager.Instance)
             {

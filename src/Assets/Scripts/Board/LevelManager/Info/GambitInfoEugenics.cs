@@ -16,8 +16,9 @@ namespace Sytavio.CHE
             UpdateText(GambitManager.Instance.GambitFocus);
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             if (GambitManager.Instance)
             {
                 GambitManager.Instance.OnUpdateEugenicGambitFocus -= UpdateText;
