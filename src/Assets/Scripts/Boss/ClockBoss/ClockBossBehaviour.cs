@@ -453,7 +453,7 @@ namespace Sytavio.CHE
             m_Teeth_Up.DOLocalMove(m_TeethUpDefaultPosition, 0.2f).SetDelay(0.8f);
 
 
-            Reset = StartCoroutine(CO_Reset(0.8f));
+            Reset = StartCoroutine(CO_Reset(1f));
 
         }
 
