@@ -292,6 +292,7 @@ namespace Sytavio.CHE.Tests
                 Give(l_First, "hourglass");
                 l_First.Run("press CanvasPreparation.Ready", "wait 3", "drag c2 c4", "wait 5", "drag c4 d4", "wait 5");
                 Assert.Equal(2, ChessDataManager.Instance.HourglassCount);
+                Assert.Equal(2, DataManager.Instance.Data.BarronUnlock);
                 Assert.Contains("1: hourglass  m_TextCounter=2", l_First.Run("show"));
                 l_Path = l_First.DataPath;
                 File.Copy(l_First.SavePath, l_Path + ".save.json", true);

@@ -51,6 +51,8 @@ namespace Sytavio.CHE
                         Destroy(gameObject);
                         return;
                     }
+
+                    break;
                 }
             }
         }
