@@ -51,6 +51,7 @@ namespace Sytavio.CHE
                         Destroy(gameObject);
                         return;
                     }
+                    return;
                 }
             }
         }
