@@ -362,9 +362,14 @@ namespace Sytavio.CHE.Tests
         public void InGameDownFromTheBoardTheGamepadReachesTheWait()
         {
             using Game l_Game = NewRunOnTheBoard();
-            l_Game.Run("press CanvasPreparation.Ready", "wait 2");
-
             using Gamepad l_Gamepad = new Gamepad(l_Game);
+
+            // In placement, the pawn held on c2 goes to the stock's free place that the shoulder button points at
+            Pad(l_Game, "0", "4", "0");
+            Assert.Null(Host.Board.Square("c2").Piece);
+            Assert.Equal(PieceType.PAWN, StockManager.Instance.Places.Single(p => p.Piece).Piece.GetPieceType(true));
+
+            l_Game.Run("press CanvasPreparation.Ready", "wait 2");
             Assert.True(GamePadSelectionManager.Instance.HasFocus);
             for (int i = 0; i < 6 && GamePadSelectionManager.Instance.HasFocus; i++)
             {

@@ -387,7 +387,7 @@ namespace Sytavio.CHE
 
             var options = new SelectionOptions
             {
-                IsHolding = area == GameplayArea.Gambits ? isHolding : currentPiece,
+                IsHolding = area == GameplayArea.Gambits ? currentPiece : isHolding,
                 HeldPiece = currentPiece,
                 Origin = center,
                 Direction = direction,
