@@ -230,9 +230,12 @@ namespace Sytavio.CHE
             // Tutorial Logic
             if (!ChessDataManager.Instance.TutorialDonePlaytest)
             {
-                if (result.Count >= 1)
+                if (ChessDataManager.Instance.CurrentWave == 1)
                 {
-                    result[0] = TutorialManager.Instance.TutorialGambit;
+                    if (result.Count >= 1)
+                    {
+                        result[0] = TutorialManager.Instance.TutorialGambit;
+                    }
                 }
                 else if (!ChessDataManager.Instance.SecondShopDone)
                 {
@@ -261,8 +264,8 @@ namespace Sytavio.CHE
             {
                 var (isFocus, focus) = BuildBalanceManager.Instance.GetWeightedRandomGambit(canBeDamped);
 
-                List<SO_Gambit> pool = isFocus && EnoughGambitUnlocked(focus)
-                    ? m_FocusMap[focus].ToList()
+                List<SO_Gambit> pool = isFocus && EnoughGambitUnlocked(focus) && m_FocusMap[focus].Intersect(gambits).Any()
+                    ? m_FocusMap[focus].Intersect(gambits).ToList()
                     : gambits.ToList();
 
                 List<SO_Gambit> anchored = new List<SO_Gambit>();
