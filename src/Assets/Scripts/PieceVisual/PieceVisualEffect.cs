@@ -1097,6 +1097,7 @@ namespace Sytavio.CHE
 
             m_JawTop.transform.DOLocalMove(m_JawTopPlaceToReach.localPosition, 0.25f).SetEase(Ease.OutQuad).SetDelay(0.25f);
             m_JawDown.transform.DOLocalMove(m_JawDownPlaceToReach.localPosition, 0.25f).SetEase(Ease.OutQuad).SetDelay(0.25f);
+            m_Disappear = true;
             m_DefaultSprite.DOFade(0, 0.25f).SetDelay(0.25f);
         }
         #endregion
