@@ -215,8 +215,8 @@ namespace Sytavio.CHE
             {
                 if (m_CurrentGambit)
                 {
-                    m_CurrentGambit.transform.DOFollow(m_GambitPlace.GambitParent, 0.1f);
-                    m_CurrentGambit.parent = m_GambitPlace.GambitParent;
+                    m_CurrentGambit.transform.DOFollow(m_PreviousGambitPlace.GambitParent, 0.1f);
+                    m_CurrentGambit.parent = m_PreviousGambitPlace.GambitParent;
                     m_CurrentGambit = null;
                 }
                 if (m_CurrentPiece)
@@ -581,7 +581,7 @@ namespace Sytavio.CHE
                     return;
                 }
 
-                if(!ChessDataManager.Instance.TutorialDonePlaytest && hit_Tile.transform)
+                if(!ChessDataManager.Instance.TutorialDonePlaytest && hit_Tile.transform && m_CurrentPiece != null)
                 {
                     TileBehaviour temp = hit_Tile.transform.GetComponent<TileBehaviour>();
                     
@@ -1052,7 +1052,7 @@ namespace Sytavio.CHE
                 if(m_CurrentPiece != null)
                     m_CurrentPiece.CurrentTile.ShowCurrentTile();
 
-                if (ActiveControlType == ControlType.CLICK_TO_MOVE && ControlSchemeManager.CurrentControlScheme != EControlScheme.Gamepad)
+                if (m_CurrentPiece != null && ActiveControlType == ControlType.CLICK_TO_MOVE && ControlSchemeManager.CurrentControlScheme != EControlScheme.Gamepad)
                     m_CurrentPiece.transform.DOLocalMove(m_CurrentPiece.transform.localPosition + Vector3.up * 0.3f, 0.25f).SetEase(Ease.OutBack);
             }
             //Click to move and gambit selected
