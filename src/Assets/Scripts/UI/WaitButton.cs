@@ -115,6 +115,8 @@ namespace Sytavio.CHE
                             Wait();
                             return;
                         }
+                        FeedbackCantBuy();
+                        return;
                     }
                     else
                     {
