@@ -209,6 +209,7 @@ namespace Sytavio.CHE
 
 
             ChangeStateToIdle();
+            Invoke("EnableReset", 0.0f);
         }
 
         private IEnumerator CO_ShowTextPower(float delay)
