@@ -96,7 +96,7 @@ namespace Sytavio.CHE
                             index = SingletonMonoBehaviour<ChessDataManager>.Instance.GetRandomOccurrence("WAVE_MANAGER_MODIFICATOR_DETECTED_RANDOM_2", 0, m_CurrentWaves[i].State.Length);
                         }
 
-                        while (m_CurrentWaves[i].Pieces[index] == PieceType.QUEEN && state == PieceState.MAGICIAN)
+                        while ((m_CurrentWaves[i].Pieces[index] == PieceType.QUEEN && state == PieceState.MAGICIAN) || m_CurrentWaves[i].State[index] == PieceState.BOSS)
                         {
                             state = (PieceState)SingletonMonoBehaviour<ChessDataManager>.Instance.GetRandomOccurrence("WAVE_MANAGER_MODIFICATOR_DETECTED_MAGICIAN_NO_QUEEN", 2, 5);
                             index = SingletonMonoBehaviour<ChessDataManager>.Instance.GetRandomOccurrence("WAVE_MANAGER_MODIFICATOR_DETECTED_MAGICIAN_NO_QUEEN_RANDOM", 0, m_CurrentWaves[i].State.Length);
