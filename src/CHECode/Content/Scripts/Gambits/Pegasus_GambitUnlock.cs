@@ -37,6 +37,7 @@ namespace Sytavio.CHE
                         Destroy(this.gameObject);
                         return;
                     }
+                    return;
                 }
             }
         }
