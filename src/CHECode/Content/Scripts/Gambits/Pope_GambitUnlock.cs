@@ -33,6 +33,7 @@ namespace Sytavio.CHE
                     {
                         Unlock();
                     }
+                    return;
                 }
             }
         }
