@@ -59,12 +59,14 @@ namespace Sytavio.Widgets
             public string Text;
             public Color? Color;
             public Space Space;
+            public Transform Target;
 
-            public FloatingTextData(string text, Color? color, Space space = Space.World)
+            public FloatingTextData(string text, Color? color, Space space = Space.World, Transform target = null)
             {
                 Text = text;
                 Color = color;
                 Space = space;
+                Target = target;
             }
         }
 
@@ -91,7 +93,7 @@ namespace Sytavio.Widgets
         {
             if (!m_AllowStack && m_Pool.BusyCount != 0)
             {
-                m_TextWaitingRoom.Enqueue(new FloatingTextData(text, color, space));
+                m_TextWaitingRoom.Enqueue(new FloatingTextData(text, color, space, targetTransform));
                 return;
             }
             
@@ -116,7 +118,7 @@ namespace Sytavio.Widgets
             if (m_TextWaitingRoom.Count > 0)
             {
                 var d = m_TextWaitingRoom.Dequeue();
-                Spawn(d.Text, d.Color, d.Space);
+                Spawn(d.Text, d.Color, d.Space, d.Target);
             }
         }
         
