@@ -48,6 +48,11 @@ namespace Sytavio.Module.Pooling
 			m_PooledObject = pooledObject;
 			m_InitialCount = initialCount;
 			m_ExtensionMethod = extensionMethod;
+			if ( m_Pool == null )
+			{
+				m_Pool = new Queue<GameObject>( m_InitialCount );
+				m_TakenObjects = new List<GameObject>( 0 );
+			}
 			HardClear();
 
 			StartCoroutine( PopulatePool() );
@@ -100,7 +105,7 @@ namespace Sytavio.Module.Pooling
 						AddToPool();
 						break;
 					case ExtensionMethod.Double:
-						for ( int i = 0; i < m_InitialCount; ++i )
+						for ( int i = 0; i < Mathf.Max( 1, m_InitialCount ); ++i )
 						{
 							AddToPool();
 						}
