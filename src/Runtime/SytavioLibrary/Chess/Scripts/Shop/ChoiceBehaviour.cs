@@ -209,6 +209,7 @@ namespace Sytavio.CHE
             }
 
             m_Used = true;
+            m_ChoiceApparition.CanSelect = false;
 
             // On pick example gambit -> For tutorial
             ChessDataManager.Instance.OnPickGachaponGambit?.Invoke();
