@@ -471,6 +471,9 @@ namespace Sytavio.SaveSystem
         {
             T data;
 
+            if (!System.IO.File.Exists(SavePath) && System.IO.File.Exists(TempSavePath))
+                System.IO.File.Move(TempSavePath, SavePath);
+
             if (System.IO.File.Exists(SavePath))
             {
                 try
@@ -480,9 +483,11 @@ namespace Sytavio.SaveSystem
                     
                     BaseData.Instance = data;
                 }
-                catch
+                catch (System.Exception e)
                 {
-                    Debug.LogWarning("Save corrupted. Creating new save.");
+                    Debug.LogWarning("Save corrupted. Creating new save. " + e);
+                    try { System.IO.File.Copy(SavePath, SavePath + ".bak", true); }
+                    catch (System.Exception copyError) { Debug.LogError("Save backup failed : " + copyError); }
                     data = new T();
                     BaseData.Instance = data;
                     

@@ -40,6 +40,7 @@ namespace Sytavio.CHE.Tests
 
             Assert.Equal(0, DataManager.Instance.Data.WinCounter);
             Assert.NotNull(Serializer.Deserialize<Data>(File.ReadAllText(l_Game.SavePath)));
+            Assert.Equal("{ not json", File.ReadAllText(l_Game.SavePath + ".bak"));
         }
 
         [Fact]
