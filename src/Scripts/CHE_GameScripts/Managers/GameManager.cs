@@ -372,6 +372,8 @@ namespace Sytavio.Core
 
         public void StartNewRunDifficulty(DIFFICULTY difficulty)
         {
+            DataManager.Instance.Data.StartNewRun();
+            DataManager.Instance.Data.CurrentDifficulty = difficulty;
             SetRandomSeed();
             StartGame();
         }
@@ -379,6 +381,7 @@ namespace Sytavio.Core
         public void StartNewSeededRunDifficulty(uint _seed, DIFFICULTY difficulty)
         {
             DataManager.Instance.Data.StartNewRun();
+            DataManager.Instance.Data.CurrentDifficulty = difficulty;
             DataManager.Instance.Data.Seed = _seed;
             
             StartGame();
