@@ -450,18 +450,29 @@ namespace Sytavio.CHE
 
         private IEnumerator CO_SendApi(string method, string path, string json, Action<UnityWebRequest> onDone)
         {
-            using (UnityWebRequest request = new UnityWebRequest(m_ApiBaseUrl + path, method))
+            for (int attempt = 0; attempt < 2; attempt++)
             {
-                request.downloadHandler = new DownloadHandlerBuffer();
-                if (json != null)
+                using (UnityWebRequest request = new UnityWebRequest(m_ApiBaseUrl + path, method))
                 {
-                    request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(json));
-                    request.SetRequestHeader("Content-Type", "application/json");
+                    request.downloadHandler = new DownloadHandlerBuffer();
+                    if (json != null)
+                    {
+                        request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(json));
+                        request.SetRequestHeader("Content-Type", "application/json");
+                    }
+                    request.SetRequestHeader("Authorization", "Bearer " + m_AccessToken);
+                    request.SetRequestHeader("Client-Id", m_ClientId);
+                    yield return request.SendWebRequest();
+                    string refreshToken = DataManager.Instance.SettingData.RefreshToken;
+                    if (attempt == 0 && request.responseCode == 401 && !string.IsNullOrEmpty(refreshToken))
+                    {
+                        // access token expired: renew it and send the request again
+                        yield return CO_RefreshToken(refreshToken);
+                        continue;
+                    }
+                    onDone?.Invoke(request);
+                    yield break;
                 }
-                request.SetRequestHeader("Authorization", "Bearer " + m_AccessToken);
-                request.SetRequestHeader("Client-Id", m_ClientId);
-                yield return request.SendWebRequest();
-                onDone?.Invoke(request);
             }
         }
 
