@@ -57,7 +57,7 @@ namespace Sytavio.CHE
                 if (bias == 0f)
                     continue;
 
-                boostedValue += bias;
+                boostedValue = bias;
                 var cumulative = defaultValue + boostedValue;
                 
                 values.Add((type, cumulative));
