@@ -358,8 +358,8 @@ namespace Sytavio.CHE
 
             KillColorTween();
             KillOrthoSizeTween();
-            m_Camera.DOColor(defaultColor, 2f);
-            m_Camera.DOOrthoSize(orthoReach, orthoSizeDuration);
+            m_CameraColorTween = m_Camera.DOColor(defaultColor, 2f);
+            m_CameraOrthoSizeTween = m_Camera.DOOrthoSize(orthoReach, orthoSizeDuration);
 
             StopAllCoroutines();
             StartCoroutine(CO_ChangeColorSmoothly(ambiance_1, ambiance_2, lerp));
