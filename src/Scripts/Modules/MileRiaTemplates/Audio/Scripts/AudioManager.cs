@@ -590,7 +590,11 @@ namespace Sytavio.Module.Audio
                 yield return null;
             }
             Queue<SoundData> gottenSource = m_BeingPlayedSourcesData[eventName];
-            if (gottenSource.Count > 0) gottenSource.Dequeue();
+            for (int i = 0, count = gottenSource.Count; i < count; i++)
+            {
+                var playedData = gottenSource.Dequeue();
+                if (playedData.Source != s) gottenSource.Enqueue(playedData);
+            }
 
             // Return the Audio Source to the pool
             if (!customSource)
@@ -679,7 +683,7 @@ namespace Sytavio.Module.Audio
                 while (m_BeingPlayedSourcesData[eventName].Count > 0)
                 {
                     SoundData data = m_BeingPlayedSourcesData[eventName].Dequeue();
-                    StopSoundData(data, false, timeToFadeOut);
+                    StopSoundData(data, data.Source.transform != transform, timeToFadeOut);
                 }
             }
         }
@@ -701,7 +705,7 @@ namespace Sytavio.Module.Audio
                     var dequeuedData = m_BeingPlayedSourcesData[eventName].Dequeue();
                     if (dequeuedData.Source == customSource)
                     {
-                        StopSoundData(dequeuedData, customSource, timeToFadeOut);
+                        StopSoundData(dequeuedData, dequeuedData.Source.transform != transform, timeToFadeOut);
                     }
                     else
                     {
@@ -1131,16 +1135,19 @@ namespace Sytavio.Module.Audio
             if (!m_BeingPlayedSourcesData.ContainsKey(eventName)) return;
 
             var data = AudioEventFile.GetEvent(eventName);
-            var dequeuedData = m_BeingPlayedSourcesData[eventName].Dequeue();
-            if (data.SoundType == SoundType.Ambience)
+            for (int i = 0, count = m_BeingPlayedSourcesData[eventName].Count; i < count; i++)
             {
-                dequeuedData.Source.volume = newVolume * DataManager.Instance.SettingData.MusicVolume / 100f;
+                var dequeuedData = m_BeingPlayedSourcesData[eventName].Dequeue();
+                if (data.SoundType == SoundType.Ambience)
+                {
+                    dequeuedData.Source.volume = newVolume * DataManager.Instance.SettingData.MusicVolume / 100f;
+                }
+                else
+                {
+                    dequeuedData.Source.volume = newVolume * DataManager.Instance.SettingData.EffectVolume / 100f;
+                }
+                m_BeingPlayedSourcesData[eventName].Enqueue(dequeuedData);
             }
-            else
-            {
-                dequeuedData.Source.volume = newVolume * DataManager.Instance.SettingData.EffectVolume / 100f;
-            }
-            m_BeingPlayedSourcesData[eventName].Enqueue(dequeuedData);
         }
 
         /// <summary>
@@ -1174,7 +1181,7 @@ namespace Sytavio.Module.Audio
         /// <param name="eventName"></param>
         public float GetVolume(string eventName)
         {
-            if (!m_BeingPlayedSourcesData.ContainsKey(eventName))
+            if (!m_BeingPlayedSourcesData.ContainsKey(eventName) || m_BeingPlayedSourcesData[eventName].Count == 0)
                 return 0;
 
             return m_BeingPlayedSourcesData[eventName].Peek().Source.volume;
