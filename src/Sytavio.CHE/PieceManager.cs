@@ -149,7 +149,10 @@ namespace Sytavio.CHE
 			global::Sytavio.CHE.BasePieceBehaviour[] array = global::UnityEngine.Object.FindObjectsOfType<global::Sytavio.CHE.BasePieceBehaviour>();
 			foreach (global::Sytavio.CHE.BasePieceBehaviour basePieceBehaviour in array)
 			{
-				list.Add(basePieceBehaviour.GetPieceType(false));
+				if (basePieceBehaviour.PieceColor == global::Sytavio.CHE.PieceColor.WHITE)
+				{
+					list.Add(basePieceBehaviour.GetPieceType(false));
+				}
 			}
 			return list;
 		}
