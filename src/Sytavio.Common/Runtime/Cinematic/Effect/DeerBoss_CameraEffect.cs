@@ -41,6 +41,10 @@ namespace Sytavio.CHE
                 .Instance
                 .Move(m_DefaultPlace, 1f, 10f);
 
+            SingletonMonoBehaviour<CameraManager>
+                .Instance
+                .ChangeOrthoSize(m_DefaultZoom, 1f, 10f);
+
             Invoke(nameof(DestroyEffect), 8.2f);
         }
 
