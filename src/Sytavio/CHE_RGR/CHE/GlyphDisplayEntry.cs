@@ -24,7 +24,7 @@ namespace Sytavio.CHE
 
         public void Init( string table, string key, List<Sprite> glyphs )
         {
-            if(!(string.Equals(table, _cachedTable) || string.Equals(key, _cachedKey) || !(Sytavio.Core.DataManager.Instance.SettingData.CurrentLanguage == _cachedLanguage)))
+            if(string.Equals(table, _cachedTable) && string.Equals(key, _cachedKey) && Sytavio.Core.DataManager.Instance.SettingData.CurrentLanguage == _cachedLanguage)
             {
                 return;
             }
