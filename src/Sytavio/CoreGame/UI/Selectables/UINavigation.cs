@@ -247,6 +247,7 @@ namespace Sytavio.CHE
 
             gameObject.SendMessage ("OnLayerSelected", SendMessageOptions.DontRequireReceiver);
             
+            SelectableChangeManager.OnSelectionChanged -= OnSelectionChanged;
             SelectableChangeManager.OnSelectionChanged += OnSelectionChanged;
             
             if (_gatherSelectables)
