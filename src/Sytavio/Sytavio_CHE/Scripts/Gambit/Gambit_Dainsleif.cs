@@ -22,6 +22,7 @@ namespace Sytavio.CHE
         {
             if (piece.GetPieceType() == PieceType.KING || GambitManager.Instance.AnarchistEnable)
             {
+                m_Piece = piece;
                 EnemyManager.Instance.SkipTurn();
             }
         }
