@@ -85,10 +85,12 @@ namespace Sytavio.ScriptableObjectSuite
                             if (async)
                             {
                                 var type = loadOnDemandFieldInfo.FieldType;
+                                ResourceRequest request;
                                 if (typeof(Sprite) == type)
-                                    loadOnDemandFieldInfo.SetValue(this, Resources.LoadAsync<Sprite>(resPath.ResourcePath));
+                                    request = Resources.LoadAsync<Sprite>(resPath.ResourcePath);
                                 else
-                                    loadOnDemandFieldInfo.SetValue(this, Resources.LoadAsync(resPath.ResourcePath));
+                                    request = Resources.LoadAsync(resPath.ResourcePath);
+                                request.completed += op => loadOnDemandFieldInfo.SetValue(this, request.asset);
                             }
                             else
                             {
