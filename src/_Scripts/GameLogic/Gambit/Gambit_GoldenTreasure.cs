@@ -17,7 +17,7 @@ namespace Sytavio.CHE
 
         void OnDestroy()
         {
-            if (SelectionManager.Instance != null)
+            if (EnemyManager.Instance != null)
             {
                 EnemyManager.Instance.OnCapture -= Behave;
             }
