@@ -17,8 +17,9 @@ namespace Sytavio.CHE
             UpdateText(GambitManager.Instance.CopyCatPieceType);
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             if (GambitManager.Instance)
             {
                 GambitManager.Instance.OnUpdateCopyCatPiece -= UpdateText;

@@ -15,8 +15,9 @@ namespace Sytavio.CHE
             UpdateText(ChessDataManager.Instance.DragonEggRarity);
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             if (ChessDataManager.Instance)
             {
                 ChessDataManager.Instance.OnUpdateDragonEgg -= UpdateText;
