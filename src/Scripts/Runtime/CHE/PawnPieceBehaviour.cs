@@ -47,7 +47,7 @@ namespace Sytavio.CHE
                     
                     if (_Tile.HasFell && SingletonMonoBehaviour<GambitManager>.Instance.JumpGambit && PieceColor == PieceColor.WHITE)
                         continue;
-                    if (_Tile.IsStock || _Tile.Piece != null)
+                    if (_Tile.HasFell || _Tile.IsStock || _Tile.Piece != null)
                         continue;
 
                     _ToReturn.Add(_Tile);
@@ -99,7 +99,7 @@ namespace Sytavio.CHE
 
                         if (_Tile.HasFell && SingletonMonoBehaviour<GambitManager>.Instance.JumpGambit && PieceColor == PieceColor.WHITE)
                             continue;
-                        if (_Tile.IsStock)
+                        if (_Tile.HasFell || _Tile.IsStock)
                             continue;
                         if (_Tile.Piece == null)
                             _ToReturn.Add(_Tile);
@@ -122,7 +122,7 @@ namespace Sytavio.CHE
 
                         if (_Tile.HasFell && SingletonMonoBehaviour<GambitManager>.Instance.JumpGambit && PieceColor == PieceColor.WHITE)
                             continue;
-                        if (_Tile.IsStock)
+                        if (_Tile.HasFell || _Tile.IsStock)
                             continue;
                         if (_Tile.Piece == null)
                             _ToReturn.Add(_Tile);
@@ -145,7 +145,7 @@ namespace Sytavio.CHE
 
                         if (_Tile.HasFell && SingletonMonoBehaviour<GambitManager>.Instance.JumpGambit && PieceColor == PieceColor.WHITE)
                             continue;
-                        if (_Tile.IsStock)
+                        if (_Tile.HasFell || _Tile.IsStock)
                             continue;
                         if (_Tile.Piece == null)
                             _ToReturn.Add(_Tile);
