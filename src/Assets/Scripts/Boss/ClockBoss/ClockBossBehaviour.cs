@@ -164,6 +164,7 @@ namespace Sytavio.CHE
                 yield return null;
                 AppearInstant();
                 PlaceCameraToDefaultPositionForBoss();
+                EnableReset();
                 yield break;
             }
 
