@@ -1,6 +1,5 @@
 using Sytavio.Core;
 using UnityEngine;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -23,10 +22,10 @@ namespace Sytavio.CHE
         {
             if(piece.GetPieceType() != PieceType.KNIGHT) return;
 
-            blu.DataManager.Instance.Data.CowboyHorseUnlock++;
+            DataManager.Instance.Data.CowboyHorseUnlock++;
             
-            if(!(blu.DataManager.Instance.Data.CowboyHorseUnlock >= m_PieceToCaptureWithAKnight)) return;
-                blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            if(!(DataManager.Instance.Data.CowboyHorseUnlock >= m_PieceToCaptureWithAKnight)) return;
+                SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                 Destroy(gameObject);
         }
     }

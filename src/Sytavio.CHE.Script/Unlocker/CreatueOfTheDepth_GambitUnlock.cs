@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -24,8 +23,8 @@ namespace Sytavio.CHE
             if(tileBehaviour.Piece == null || tileBehaviour.Piece.PieceColor != PieceColor.WHITE)
                 return;
                 
-            blu.DataManager.Instance.Data.CreatureOfTheDepth_Unlock++;
-            if(blu.DataManager.Instance.Data.CreatureOfTheDepth_Unlock < m_FallingPieceCountToUnlock)
+            DataManager.Instance.Data.CreatureOfTheDepth_Unlock++;
+            if(DataManager.Instance.Data.CreatureOfTheDepth_Unlock < m_FallingPieceCountToUnlock)
                 return;
                 
             this.Unlock();

@@ -1,6 +1,5 @@
 using Sytavio.Core;
 using UnityEngine;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -10,23 +9,23 @@ namespace Sytavio.CHE
 
         protected override void SubscribeToEvent()
         {
-            blu.SingletonMonoBehaviour<PieceManager>.Instance.OnBuyPiece += CheckIfUnlock;
-            blu.SingletonMonoBehaviour<GameManager>.Instance.onStateChanged += Reset;
+            SingletonMonoBehaviour<PieceManager>.Instance.OnBuyPiece += CheckIfUnlock;
+            SingletonMonoBehaviour<GameManager>.Instance.onStateChanged += Reset;
         }
 
 
         protected override void UnSubscribeToEvent()
         {
-            if (blu.SingletonMonoBehaviour<PieceManager>.Instance)
-                blu.SingletonMonoBehaviour<PieceManager>.Instance.OnBuyPiece -= CheckIfUnlock;
+            if (SingletonMonoBehaviour<PieceManager>.Instance)
+                SingletonMonoBehaviour<PieceManager>.Instance.OnBuyPiece -= CheckIfUnlock;
 
-            if (blu.SingletonMonoBehaviour<GameManager>.Instance)
-                blu.SingletonMonoBehaviour<GameManager>.Instance.onStateChanged -= Reset;
+            if (SingletonMonoBehaviour<GameManager>.Instance)
+                SingletonMonoBehaviour<GameManager>.Instance.onStateChanged -= Reset;
         }
 
-        private void Reset(blu.State state)
+        private void Reset(State state)
         {
-            if (state == blu.State.BOARD_PLACEMENT && blu.SingletonMonoBehaviour<GameManager>.Instance.PreviousState == blu.State.PIECE_SELECTION)
+            if (state == State.BOARD_PLACEMENT && SingletonMonoBehaviour<GameManager>.Instance.PreviousState == State.PIECE_SELECTION)
             {
                 DataManager.Instance.Data.DainsleafUnlock = 0;
             }
@@ -34,12 +33,12 @@ namespace Sytavio.CHE
 
         private void CheckIfUnlock(PieceType piece)
         {
-            if (piece.Equals(PieceType.KING) || blu.SingletonMonoBehaviour<GambitManager>.Instance.AnarchistEnable) 
+            if (piece.Equals(PieceType.KING) || SingletonMonoBehaviour<GambitManager>.Instance.AnarchistEnable) 
             {
                 DataManager.Instance.Data.DainsleafUnlock++;
                 if (DataManager.Instance.Data.DainsleafUnlock >= m_KingToBuy)
                 {
-                    blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                    SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                     Destroy(gameObject);
                 }
             }

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -20,11 +19,11 @@ namespace Sytavio.CHE
 
         private void CheckIfUnlock()
         {
-            blu.DataManager.Instance.Data.Dina_Unlock++;
+            DataManager.Instance.Data.Dina_Unlock++;
 
-            if (!(blu.DataManager.Instance.Data.Dina_Unlock >= m_TurnToSkipThanksToTrap)) return;
+            if (!(DataManager.Instance.Data.Dina_Unlock >= m_TurnToSkipThanksToTrap)) return;
 
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(gameObject);
         }
     }

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -29,7 +29,7 @@ namespace Sytavio.CHE
             transform.localScale = Vector3.zero;
             m_Selectable.enabled = false;
 
-            if (!blu.DataManager.Instance.Data.TutorialDone_Playtest) return;
+            if (!DataManager.Instance.Data.TutorialDone_Playtest) return;
 
             m_Showed = false;
             m_Chance = -1;
@@ -49,7 +49,7 @@ namespace Sytavio.CHE
         {
             if (m_Showed) return;
             
-            if (!blu.DataManager.Instance.Data.TutorialDone_Playtest) return;
+            if (!DataManager.Instance.Data.TutorialDone_Playtest) return;
             
             m_Chance++;
             if (Random.Range(m_Chance, 6) < 5) return;
@@ -63,13 +63,13 @@ namespace Sytavio.CHE
 
         private void Update()
         {
-            if (!blu.DataManager.Instance.Data.TutorialDone_Playtest) return;
+            if (!DataManager.Instance.Data.TutorialDone_Playtest) return;
             m_GodRays.Rotate(Vector3.forward * Time.deltaTime * m_GodRaysSpeed);
         }
 
         public void CheckIfUnlock()
         {
-            if (!blu.DataManager.Instance.Data.TutorialDone_Playtest) return;
+            if (!DataManager.Instance.Data.TutorialDone_Playtest) return;
             
             if (!m_Showed) return;
             

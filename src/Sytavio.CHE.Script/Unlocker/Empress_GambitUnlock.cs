@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -9,20 +8,20 @@ namespace Sytavio.CHE
 
         protected override void SubscribeToEvent()
         {
-            blu.SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn += IncreaseBraveKnightUnlock;
+            SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn += IncreaseBraveKnightUnlock;
         }
 
         protected override void UnSubscribeToEvent()
         {
-            if (blu.SingletonMonoBehaviour<TurnManager>.Instance)
-                blu.SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn -= IncreaseBraveKnightUnlock;
+            if (SingletonMonoBehaviour<TurnManager>.Instance)
+                SingletonMonoBehaviour<TurnManager>.Instance.OnEnemyTurn -= IncreaseBraveKnightUnlock;
         }
 
         private void IncreaseBraveKnightUnlock()
         {
             bool existKnight = false;
             bool existRook = false;
-            foreach ( var VARIABLE in blu.SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
+            foreach ( var VARIABLE in SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
             {
                 if(VARIABLE.GetPieceType().Equals(PieceType.KNIGHT))
                     existKnight = true;
@@ -35,7 +34,7 @@ namespace Sytavio.CHE
                     DataManager.Instance.Data.EmpressUnlock++;
                     if (DataManager.Instance.Data.EmpressUnlock < m_TurnToReach) return;
                     
-                    blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                    SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                     Destroy(gameObject);
                     return;
                 }

@@ -1,4 +1,4 @@
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -19,14 +19,14 @@ namespace Sytavio.CHE
 
         private void CheckIfUnlock(BasePieceBehaviour __, TileBehaviour tile)
         {
-            if(blu.SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) != TileColor.BLACK)
+            if(SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) != TileColor.BLACK)
                 return;
 
-            blu.DataManager.Instance.Data.Enigma_Unlock++;
+            DataManager.Instance.Data.Enigma_Unlock++;
             
-            if(!(blu.DataManager.Instance.Data.Enigma_Unlock >= m_BlackTileToMoveOn)) return;
+            if(!(DataManager.Instance.Data.Enigma_Unlock >= m_BlackTileToMoveOn)) return;
             
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(gameObject);
         }
     }

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -12,15 +11,15 @@ namespace Sytavio.CHE
 
         protected override void UnSubscribeToEvent()
         {
-            if(blu.SingletonMonoBehaviour<SellManager>.Instance)
-                blu.SingletonMonoBehaviour<SellManager>.Instance.OnSellGambit -= CheckIfUnlock;
+            if(SingletonMonoBehaviour<SellManager>.Instance)
+                SingletonMonoBehaviour<SellManager>.Instance.OnSellGambit -= CheckIfUnlock;
         }
 
         private void CheckIfUnlock(GambitBehaviour gambit)
         {
             if(!gambit.Info.ID.Equals("philosopher")) return;
             
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(this.gameObject);
         }
     }

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -21,13 +20,13 @@ namespace Sytavio.CHE
         private void CheckIfUnlock(BasePieceBehaviour piece, BasePieceBehaviour __, TileBehaviour tile)
         {
             if(!piece.GetPieceType().Equals(PieceType.BISHOP)) return;
-            if(blu.SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) != TileColor.BLACK) return;
-            blu.DataManager.Instance.Data.ExorcistUnlock++;
+            if(SingletonMonoBehaviour<TileManager>.Instance.GetTileColor(tile.TileColor) != TileColor.BLACK) return;
+            DataManager.Instance.Data.ExorcistUnlock++;
             
-            if(!(blu.DataManager.Instance.Data.ExorcistUnlock >= m_BishopCaptureOnBlackTile)) 
+            if(!(DataManager.Instance.Data.ExorcistUnlock >= m_BishopCaptureOnBlackTile)) 
                 return;
 
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(gameObject);
         }
     }

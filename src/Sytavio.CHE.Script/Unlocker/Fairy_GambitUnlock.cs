@@ -1,6 +1,5 @@
 using Sytavio.Core;
 using UnityEngine;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -10,20 +9,20 @@ namespace Sytavio.CHE
 
         protected override void SubscribeToEvent()
         {
-            blu.SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer += CheckIfUnlock;
+            SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer += CheckIfUnlock;
         }
 
         protected override void UnSubscribeToEvent()
         {
-            if (blu.SingletonMonoBehaviour<PromotionManager>.Instance)
-                blu.SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer -= CheckIfUnlock;
+            if (SingletonMonoBehaviour<PromotionManager>.Instance)
+                SingletonMonoBehaviour<PromotionManager>.Instance.OnPromotePlayer -= CheckIfUnlock;
         }
 
         private void CheckIfUnlock(PieceType _)
         {
             int counter = 0;
 
-            var tiles = blu.SingletonMonoBehaviour<BoardManager>.Instance.Board;
+            var tiles = SingletonMonoBehaviour<BoardManager>.Instance.Board;
 
             var maxRow = tiles.GetUpperBound(0);
             var maxCol = tiles.GetUpperBound(1);
@@ -38,7 +37,7 @@ namespace Sytavio.CHE
                     if(counter < m_BenedictionTileToHaveOnPromotion)
                         continue;
                     
-                    blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                    SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                     Destroy(gameObject);
                     return;
                 }

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -10,19 +10,19 @@ namespace Sytavio.CHE
 
         protected override void SubscribeToEvent()
         {
-            blu.SingletonMonoBehaviour<blu.GameManager>.Instance.onStateChanged += CheckIfUnlock;
+            SingletonMonoBehaviour<GameManager>.Instance.onStateChanged += CheckIfUnlock;
         }
 
         protected override void UnSubscribeToEvent()
         {
-            if(blu.SingletonMonoBehaviour<blu.GameManager>.Instance)
-                blu.SingletonMonoBehaviour<blu.GameManager>.Instance.onStateChanged -= CheckIfUnlock;
+            if(SingletonMonoBehaviour<GameManager>.Instance)
+                SingletonMonoBehaviour<GameManager>.Instance.onStateChanged -= CheckIfUnlock;
         }
 
-        private void CheckIfUnlock(blu.State state)
+        private void CheckIfUnlock(State state)
         {
-            if(!state.Equals(blu.State.INGAME)) return;
-            if(!blu.SingletonMonoBehaviour<blu.GameManager>.Instance.PreviousState.Equals(blu.State.BOARD_PLACEMENT)) return;
+            if(!state.Equals(State.INGAME)) return;
+            if(!SingletonMonoBehaviour<GameManager>.Instance.PreviousState.Equals(State.BOARD_PLACEMENT)) return;
 
             StartCoroutine(CO_UnlockDelayed(0.8f));
         }
@@ -32,10 +32,10 @@ namespace Sytavio.CHE
             yield return new WaitForSeconds(delay);
 
             int counter = 0;
-            foreach (var piece in blu.SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
+            foreach (var piece in SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
             {
                 counter = 0;
-                if(piece.GetPieceType().Equals(PieceType.KING) || blu.SingletonMonoBehaviour<GambitManager>.Instance.AnarchistEnable)
+                if(piece.GetPieceType().Equals(PieceType.KING) || SingletonMonoBehaviour<GambitManager>.Instance.AnarchistEnable)
                 {
                     foreach (var VARIABLE in piece.GetNeighbourTiles())
                     {
@@ -44,7 +44,7 @@ namespace Sytavio.CHE
                             counter++;
                             if (counter == m_PieceToBeAroundTheKing)
                             {
-                                blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                                SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                                 Destroy(this.gameObject);
                                 yield break;
                             }

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -27,7 +26,7 @@ namespace Sytavio.CHE
 
                 if (!(Sytavio.Core.DataManager.Instance.Data.GOAT_Unlock >= m_MoveToPerform)) return;
 
-                blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                 Destroy(gameObject);
             }
         }

@@ -1,5 +1,4 @@
 using Sytavio.Core;
-using blu = Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -19,13 +18,13 @@ namespace Sytavio.CHE
         private void CheckIfUnlock(BasePieceBehaviour piece)
         {   
             if(piece.GetPieceType().Equals(PieceType.QUEEN) ||
-                (piece.GetPieceType().Equals(PieceType.BISHOP) && blu.SingletonMonoBehaviour<GambitManager>.Instance.PopeEnable)) 
+                (piece.GetPieceType().Equals(PieceType.BISHOP) && SingletonMonoBehaviour<GambitManager>.Instance.PopeEnable)) 
             {
-                blu.DataManager.Instance.Data.GloriousEvolution_Unlock++;
+                DataManager.Instance.Data.GloriousEvolution_Unlock++;
 
-                if (blu.DataManager.Instance.Data.GloriousEvolution_Unlock < 10) return;
+                if (DataManager.Instance.Data.GloriousEvolution_Unlock < 10) return;
             
-                blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+                SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
                 Destroy(gameObject);
             }
         }

@@ -1,4 +1,4 @@
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -19,11 +19,11 @@ namespace Sytavio.CHE
 
         private void CheckIfUnlock()
         {
-            blu.DataManager.Instance.Data.GoldenClover_Unlock++;
+            DataManager.Instance.Data.GoldenClover_Unlock++;
             
-            if (!(blu.DataManager.Instance.Data.GoldenClover_Unlock >= m_TileToTriggerChanceBeforeUnlock)) return;
+            if (!(DataManager.Instance.Data.GoldenClover_Unlock >= m_TileToTriggerChanceBeforeUnlock)) return;
 
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(this.gameObject);
         }
     }

@@ -1,4 +1,4 @@
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -23,11 +23,11 @@ namespace Sytavio.CHE
         {
             if (!tile.Equals(TileType.GOLD)) return;
             
-            blu.DataManager.Instance.Data.GoldenIdol_Unlock++;
+            DataManager.Instance.Data.GoldenIdol_Unlock++;
 
-            if (!(blu.DataManager.Instance.Data.GoldenIdol_Unlock >= m_GoldenTileToPlace)) return;
+            if (!(DataManager.Instance.Data.GoldenIdol_Unlock >= m_GoldenTileToPlace)) return;
 
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(gameObject);
         }
     }

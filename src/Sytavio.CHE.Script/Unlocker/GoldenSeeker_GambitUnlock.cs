@@ -1,5 +1,5 @@
 using UnityEngine;
-using blu = Sytavio.Core;
+using Sytavio.Core;
 
 namespace Sytavio.CHE
 {
@@ -26,7 +26,7 @@ namespace Sytavio.CHE
             
             if (!(Sytavio.Core.DataManager.Instance.Data.GoldSeeker_Unlock >= m_PieceToCaptureWhileBeingGolden)) return;
 
-            blu.SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
+            SingletonMonoBehaviour<GambitUnlockManager>.Instance.UnlockGambit(m_GambitId);
             Destroy(gameObject);
         }
     }
