@@ -21,12 +21,12 @@ namespace Sytavio.CHE
         {
             bool existKnight = false;
             bool existRook = false;
-            foreach ( var VARIABLE in SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
+            foreach ( var piece in SingletonMonoBehaviour<PieceManager>.Instance.GetWhitePieces())
             {
-                if(VARIABLE.GetPieceType().Equals(PieceType.KNIGHT))
+                if(piece.GetPieceType().Equals(PieceType.KNIGHT))
                     existKnight = true;
                 
-                if(VARIABLE.GetPieceType().Equals(PieceType.ROOK))
+                if(piece.GetPieceType().Equals(PieceType.ROOK))
                     existRook = true;
                 
                 if( existKnight && existRook)

@@ -37,9 +37,9 @@ namespace Sytavio.CHE
                 counter = 0;
                 if(piece.GetPieceType().Equals(PieceType.KING) || SingletonMonoBehaviour<GambitManager>.Instance.AnarchistEnable)
                 {
-                    foreach (var VARIABLE in piece.GetNeighbourTiles())
+                    foreach (var tile in piece.GetNeighbourTiles())
                     {
-                        if (VARIABLE.Piece != null)
+                        if (tile.Piece != null)
                         {
                             counter++;
                             if (counter == m_PieceToBeAroundTheKing)

@@ -21,10 +21,10 @@ namespace Sytavio.CHE
             if(!state.Equals(State.INGAME)) return;
             if(!SingletonMonoBehaviour<GameManager>.Instance.PreviousState.Equals(State.BOARD_PLACEMENT)) return;
             
-            foreach (var VARIABLE in SingletonMonoBehaviour<StockManager>.Instance.Places)
+            foreach (var place in SingletonMonoBehaviour<StockManager>.Instance.Places)
             {
-                if(VARIABLE.Piece == null) continue;
-                if(!VARIABLE.Piece.GetPieceType().Equals(PieceType.QUEEN)) continue;
+                if(place.Piece == null) continue;
+                if(!place.Piece.GetPieceType().Equals(PieceType.QUEEN)) continue;
                 counter++;
 
                 if (counter < 3) continue;
