@@ -309,6 +309,23 @@ namespace Sytavio.CHE.Tests
         }
 
         [Fact]
+        public void TheCauldronFilledWhileTheStockIsFullStartsAgainEmpty()
+        {
+            using Game l_Game = Placement();
+            ChessDataManager.Instance.CauldronPieceCaptured[0] = (int)PieceType.PAWN;
+            Give(l_Game, "cauldron");
+            while (StockManager.Instance.RoomAvailable())
+            {
+                StockManager.Instance.AddPiece(PieceType.KNIGHT);
+            }
+
+            // The bishop on b2 takes the pawn on d4: the second capture, and no room for what the cauldron makes.
+            l_Game.Run("drag d1 b2", "wait 1", "press CanvasPreparation.Ready", "wait 3", "drag b2 d4", "wait 5");
+            Assert.Equal(PieceType.BISHOP, Square("d4").Piece.GetPieceType(true));
+            Assert.Equal(new[] { -1, -1, -1 }, ChessDataManager.Instance.CauldronPieceCaptured);
+        }
+
+        [Fact]
         public void AnUnlockReachedIsSavedAndNotified_TheEndOfTheRunShowsItUntilClosed()
         {
             using Game l_Game = Placement("{\"TutorialDone_Playtest\": true, \"TutorialStockToBoard_Seen\": true, \"Enigma_Unlock\": 99}");

@@ -75,6 +75,11 @@ namespace Sytavio.CHE
 
                 m_Index = 0;
 
+                for (int i = 0; i < DataManager.Instance.Data.CauldronPieceCaptured.Length; i++)
+                {
+                    ChessDataManager.Instance.CauldronPieceCaptured[i] = -1;
+                }
+
                 if (!StockManager.Instance.RoomAvailable())
                     return;
 
@@ -82,11 +87,6 @@ namespace Sytavio.CHE
                 PieceType type = m_Types[ChessDataManager.Instance.GetRandomOccurrence(occurrenceKey, 0, m_Types.Length)];
 
                 StockManager.Instance.AddPiece(type, transform.position, false);
-
-                for (int i = 0; i < DataManager.Instance.Data.CauldronPieceCaptured.Length; i++)
-                {
-                    ChessDataManager.Instance.CauldronPieceCaptured[i] = -1;
-                }
             }
         }
     }
