@@ -13,6 +13,7 @@ using UnityEngine.UI;
 using Sytavio.Module.Audio;
 namespace Sytavio.CHE {
     public abstract class BaseTutorialBehaviourStep : MonoBehaviour {
+        [Header("SETTINGS")]
         private int _index = 0;
 
         [Header("REFERENCES")]
@@ -33,7 +34,6 @@ namespace Sytavio.CHE {
         [SerializeField] private AutoLayoutRebuilder[] m_Rebuilders;
         private Coroutine m_Routine;
 
-        [Header("SETTINGS")]
         protected int Index {
             get => _index;
             set {
